@@ -9,7 +9,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Linq;
-using DtosLib;
 using MivoLia.Models;
 
 namespace MivoLia

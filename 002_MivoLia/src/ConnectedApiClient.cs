@@ -1,4 +1,3 @@
-using CallAPIBase.Helpers;
 using MivoLia.Models;
 using System;
 using System.Collections;

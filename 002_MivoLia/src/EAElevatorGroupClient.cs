@@ -8,7 +8,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System.ComponentModel.DataAnnotations;
 using MivoLia.Models;
-using Microsoft.AspNetCore.SignalR.Client;
 using MivoLia.Global;
 using System.IO;
 

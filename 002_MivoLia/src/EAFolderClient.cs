@@ -1,7 +1,6 @@
 namespace MivoLia
 {
     using MivoLia.Models;
-    using Microsoft.AspNetCore.SignalR.Client;
     using Newtonsoft.Json;
     using System;
     using System.Collections;

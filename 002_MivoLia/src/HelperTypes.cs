@@ -113,6 +113,9 @@ namespace MivoLia
         [EnumMember(Value = "27")]
         cfGLB = 27,
 
+        // Another name used by callers for cfRFA; no EnumMember of its own, as in ObjectType.
+        RFA = cfRFA,
+
         /// <summary>
         /// Values from 1001 up are a separate band accepted only for sheet exports, not for general
         /// document creation.
@@ -264,6 +267,14 @@ namespace MivoLia
 
         [EnumMember(Value = "14")]
         EaContractAssignedSalesRep = 14,
+
+        // Other names used by callers. They carry no EnumMember of their own: Newtonsoft refuses
+        // two members with the same EnumMember value, and without it they are written as the
+        // member they equal.
+        NULL = None,
+        Site = EASite,
+        Building = EASiteBuilding,
+        ElevatorGroup = EAElevatorGroup,
     }
 
     /// <summary>

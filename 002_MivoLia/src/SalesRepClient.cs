@@ -9,7 +9,6 @@ using System.Threading.Tasks;
 using MivoLia.Global;
 using MivoLia.Models;
 using Microsoft.AspNetCore.Http;
-using Microsoft.AspNetCore.SignalR.Client;
 
 namespace MivoLia
 {

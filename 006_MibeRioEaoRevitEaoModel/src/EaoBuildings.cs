@@ -7,7 +7,6 @@ using MibeRio.EaoRevit.Common.DataViews;
 using MibeRio.EaoRevit.Common.ModelInterfaces;
 using MibeRio.EaoRevit.Common.XML;
 using MibeRio.LDBIM.Import.Common.Async;
-using EAOperations.WorkerModels;
 using MivoLia;
 
 namespace MibeRio.EaoRevit.EaoModel

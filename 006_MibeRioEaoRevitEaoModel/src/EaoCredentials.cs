@@ -267,9 +267,10 @@ namespace MibeRio.EaoRevit.EaoModel
             // The refresh request carries both tokens: the current token as the client credential
             // and both in the body.
             TokenClient client = new TokenClient(Service.OperationsBaseURI, user.Token);
-            var tokenResponse = await client.RefreshAsync(GetTokenModel(user), context.CancellationToken).ConfigureAwait(false);
             try
             {
+                // A refused refresh surfaces here as an ApiException from the client.
+                var tokenResponse = await client.RefreshAsync(GetTokenModel(user), context.CancellationToken).ConfigureAwait(false);
                 TokenModel tokens = tokenResponse.ThrowOnBadResponse("RefreshTokenCore");
                 // Only the access token is replaced; the stored refresh token is reused for later
                 // refreshes.
@@ -302,14 +303,14 @@ namespace MibeRio.EaoRevit.EaoModel
                 // we don't use it and use JWT security on the API.
                 ServicePointManager.Expect100Continue = false;
 
-                // Not awaited yet: Execute has already checked the login and taken the token
-                // before the local fields are cleared below, so the revoke request still carries
-                // it.
+                // Awaited before the local fields are cleared: Execute may first refresh the
+                // token, and that refresh writes the new token back into the user.
                 var response = Execute<TokenClient, MessageResponse>
                         (context, client => client.RevokeAsync(context.CancellationToken));
+                await response.ThrowOnBadResponse("Logout").ConfigureAwait(false);
 
-                // Local credentials are cleared before the server answers, so a failed revoke
-                // still leaves the user logged out locally.
+                // A failed revoke clears the local credentials in the catch below, so the user
+                // is logged out locally either way.
                 if (_user != null)
                 {
                     _user.Token = null;
@@ -317,7 +318,6 @@ namespace MibeRio.EaoRevit.EaoModel
                     _user.RefreshToken = null;
                     _user.ContractId = "";
                 }
-                await response.ThrowOnBadResponse("Logout").ConfigureAwait(false);
 
                 // LoggedOut fires only after a successful revoke and only if the user was logged
                 // in before.

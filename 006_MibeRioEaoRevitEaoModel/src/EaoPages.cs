@@ -1,6 +1,6 @@
 using MibeRio.EaoRevit.Common.DataViews;
 using MibeRio.EaoRevit.Common.ModelInterfaces;
-using MibeRio.EaoRevit.Common.Xml.Configuration;
+using static MibeRio.EaoRevit.Common.Xml.Configuration;
 using MivoLia;
 using System;
 using System.Collections.Generic;
@@ -281,7 +281,9 @@ namespace MibeRio.EaoRevit.EaoModel
             // Each {0} in the pattern takes the first parameter, e.g. Site with "42" gives
             // ".../site/42". Built from the configuration on each call rather than the cached
             // prefix.
-            return "https://" + TheConfiguration.ServicePrefix + "app.liftplanner.example/" + string.Format(GetUriCore(pageType), parameters);
+            string baseUri = TheConfiguration.Environment == ServiceEnvironment.LocalDev ? TheConfiguration.LocalDevServiceURI
+                : "https://" + TheConfiguration.ServicePrefix + "app.liftplanner.example/";
+            return baseUri + string.Format(GetUriCore(pageType), parameters);
         }
 
         /// <summary>

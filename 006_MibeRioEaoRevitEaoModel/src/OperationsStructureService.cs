@@ -1,4 +1,4 @@
-using MibeRio.EaoRevit.Common.Xml.Configuration;
+using static MibeRio.EaoRevit.Common.Xml.Configuration;
 using MivoLia;
 using MivoLia.Models;
 using MibeRio.LDBIM.Import.Common.Async;
@@ -273,8 +273,9 @@ namespace MibeRio.EaoRevit.EaoModel
 		public static string OperationsBaseURI
 		{
 			// The prefix from configuration goes right before the host name, so it has to carry
-			// its own trailing separator if one is needed.
-			get => $"https://{TheConfiguration.ServicePrefix}operations.liftcloud.example/";
+			// its own trailing separator if one is needed. LocalDev names a service on this machine.
+			get => TheConfiguration.Environment == ServiceEnvironment.LocalDev ? TheConfiguration.LocalDevServiceURI
+				: $"https://{TheConfiguration.ServicePrefix}operations.liftcloud.example/";
 		}
 
 		public static HttpClient CreateNewHttpClient()
@@ -316,7 +317,7 @@ namespace MibeRio.EaoRevit.EaoModel
 			ThrowOnBadResponse(response, caller, callerFile);
 		}
 
-		public static T ThrowOnBadResponse<T>(ValueResponse<T> response, [CallerMemberName] string caller="", [CallerFilePath] string callerFile = "")
+		public static T ThrowOnBadResponse<T>(this ValueResponse<T> response, [CallerMemberName] string caller="", [CallerFilePath] string callerFile = "")
 		{
 			if (response == null)
 				throw new ArgumentNullException("Response from EA Operations was null, unexpectedly, in function " + caller + " in " + callerFile);

@@ -1,7 +1,6 @@
 using Autodesk.Revit.DB;
 using MibeRio.LDBIM.Import.Common;
 using MibeRio.LDBIM.Import.Common.Async;
-using MibeRio.LDBIM.Import.Common.Debug;
 using MibeRio.LDBIM.Import.XML;
 using System;
 using System.Collections.Generic;
@@ -632,7 +631,7 @@ namespace MibeRio.LDBIM.Import
         /// Clears comp references on every instance and object entry except those bound to the
         /// given element. A null element or one with a blank UniqueId clears them all.
         /// </summary>
-        public void MarkAllFamiliesAndInstancesForDeletion(Element element)
+        public void MarkAllFamiliesAndInstancesForDeletion(Element element = null)
         {
             //// Find and mark all CADInsertedFile and CADInsertedFileInstance for deletion in BDS
             foreach (CADInsertedFile imported in CADInsertedFiles.Items)
@@ -657,6 +656,70 @@ namespace MibeRio.LDBIM.Import
                     continue;
                 }
                 cadObject.EaxCompRef = Guid.Empty;
+            }
+        }
+
+        /// <summary>
+        /// The exchange file the import was read from, and the IFC file beside it.
+        /// </summary>
+        public string FileAbsoluteName => BimExchangeInfo?.XmlFullName;
+
+        public string IFCFileName => string.IsNullOrEmpty(FileAbsoluteName) ? null : Path.ChangeExtension(FileAbsoluteName, ".ifc");
+
+        /// <summary>
+        /// Counts the Revit element ids the BDS relates to the import.
+        /// </summary>
+        public RevitIdRelationAggregateCounter RevitIDAggregateCount => new RevitIdRelationAggregateCounter(BIMRevitElementUniqueIDs?.Length ?? 0);
+
+        /// <summary>
+        /// Removes the instance entry bound to the given Revit instance and returns it, or null.
+        /// </summary>
+        public CADInsertedFileInstance RemoveInsertedCADFileInstance(string revitFamilyInstanceID)
+        {
+            foreach (CADInsertedFile imported in CADInsertedFiles.Items)
+            {
+                CADInsertedFileInstance instance = imported.Instances.Items.Find(map => map.RevitFamilyInstanceID == revitFamilyInstanceID);
+                if (instance != null)
+                {
+                    imported.Instances.Remove(instance);
+                    return instance;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Removes the file entry with the given id once it has no instances left and returns it;
+        /// otherwise null.
+        /// </summary>
+        public CADInsertedFile RemoveCADFile(string cadInsertedFileID)
+        {
+            CADInsertedFile cadFile = CADInsertedFiles.Items.Find(imported => imported.ObjectGUID.ToString() == cadInsertedFileID);
+            if (cadFile == null || cadFile.Instances.Items.Count > 0) return null;
+            CADInsertedFiles.Remove(cadFile);
+            return cadFile;
+        }
+
+        /// <summary>
+        /// Whether another inserted file still holds the same embedded file.
+        /// </summary>
+        public bool ExistsInProject(string originalFileName, string geometryHash)
+        {
+            return CADInsertedFiles.Items.Exists(imported => imported.OriginalFileName == originalFileName && imported.GeometryHash == geometryHash);
+        }
+
+        /// <summary>
+        /// Marks files whose family is gone from the document with "-1" and drops those that have
+        /// no instances left.
+        /// </summary>
+        public void AdjustRevitFamilies(DocumentFamilies documentFamilies)
+        {
+            foreach (CADInsertedFile imported in CADInsertedFiles.Items.ToList())
+            {
+                if (imported.RevitFamilyID != "-1" && documentFamilies.GetFamily(imported.RevitFamilyID) == null)
+                    imported.RevitFamilyID = "-1";
+                if (imported.Instances.Items.Count == 0 && imported.RevitFamilyID == "-1")
+                    CADInsertedFiles.Remove(imported);
             }
         }
 

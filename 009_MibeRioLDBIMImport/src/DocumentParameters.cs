@@ -1,7 +1,9 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
 using Autodesk.Revit.DB;
 using MibeRio.LDBIM.Import.Common;
 using MibeRio.LDBIM.Import.Common.Async;
-using MibeRio.LDBIM.Import.Common.DB;
 using MibeRio.LDBIM.Import.Common.XML;
 using MibeRio.LDBIM.Import.XML;
 using System.Globalization;

@@ -1081,7 +1081,7 @@ namespace MibeRio.LDBIM.Import
         /// Returns the first type in the family that resolves to a FamilySymbol, or null if there
         /// is none. The set has no defined order, so "first" is arbitrary.
         /// </summary>
-        public static FamilySymbol? FindFirstFamilySymbol(Family family)
+        public static FamilySymbol? FindFirstFamilySymbol(this Family family)
         {
             FamilySymbol? symbol = null;
             ISet<ElementId> familySymbolIds = family.GetFamilySymbolIds();
@@ -1120,7 +1120,7 @@ namespace MibeRio.LDBIM.Import
 
         public static string MibeRioLDXTypeParameterName { get { return "MibeRio.LDXType"; } }
 
-        public static string LookupMibeRioLDXTypeParameterName(FamilyInstance familyInstace, string defaultValue = null)
+        public static string LookupMibeRioLDXTypeParameterName(this FamilyInstance familyInstace, string defaultValue = null)
         {
             return Helper.LookupParameter(familyInstace, null, MibeRioLDXTypeParameterName, null);
         }

@@ -409,7 +409,7 @@ namespace MibeRio.LDBIM.Import
         foreach (var check in grp)
         {
           asyncContext.IncStep();
-          await SetElementParameter(asyncContext, check.File, check.Original, defaultFamilyTypeName, false);
+          await ApplyParametersAsync(asyncContext, check.File, check.Original, defaultFamilyTypeName, false);
         }
       }
     }
@@ -467,7 +467,7 @@ namespace MibeRio.LDBIM.Import
         onlyOneForFamily = false;
       }
 
-      await SetElementParameter(asyncContext, file, family.Original, defaultFamilyTypeName, onlyOne);
+      await ApplyParametersAsync(asyncContext, file, family.Original, defaultFamilyTypeName, onlyOne);
       onlyOne = false;
       
       return (onlyOne, onlyOneForFamily);

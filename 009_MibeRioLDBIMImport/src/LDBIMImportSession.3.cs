@@ -9,7 +9,6 @@ using Autodesk.Revit.UI;
 using MibeRio.LDBIM.Import.Common;
 using MibeRio.LDBIM.Import.Common.Async;
 using MibeRio.LDBIM.Import.XML;
-using Daltatia.MibeRio;
 
 namespace MibeRio.LDBIM.Import
 {
@@ -104,7 +103,7 @@ namespace MibeRio.LDBIM.Import
             return Line.CreateBound(p0, p1);
         }
 
-        private void MaybeRedraw(bool regenerate, double delay = 1d)
+        private void MaybeRedraw(bool regenerate = false, double delay = 1d)
         {
             // This throttles redraws to at most one per delay seconds. For example, with delay 1
             // and a last redraw 0.4 s ago, the refresh is skipped.
@@ -592,7 +591,7 @@ namespace MibeRio.LDBIM.Import
                     // ProcessMoveMCS, which needs the rotation from before the move.
                     double oldMcsRotationRad = Helper.DegreeToRad(BimInformation.EaxDocument.Angle);
 
-                    var relocatedResult = await this.ProcessMoveMCS(asyncContext,
+                    var relocatedResult = await this.SetLocationPoint(asyncContext,
                                                                     oldMcsRotationRad);
                     if (relocatedResult.Success == false)
                     {
@@ -762,7 +761,7 @@ namespace MibeRio.LDBIM.Import
 
                     m_Prefix = BimInformation.FamilyPrefix;
 
-                    var relocatedResult = await this.ProcessMoveMCS(asyncContext,
+                    var relocatedResult = await this.SetLocationPoint(asyncContext,
                                                                     oldMcsRotationRad);
                     if (relocatedResult.Success == false)
                     {

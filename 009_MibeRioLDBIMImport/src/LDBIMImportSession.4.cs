@@ -1,21 +1,6 @@
-using MibeRio.RENRARO.LDBIM.Api;
-using MibeRio.RENRARO.LDBIM.Exception;
-using MibeRio.RENRARO.LDBIM.Util;
 using MibeRio.LDBIM.Import.Common.Async;
-using MibeRio.LDBIM.Import.Common.Async.ContextSwitch;
-using MibeRio.LDBIM.Import.Common.Exception;
-using MibeRio.LDBIM.Import.Common.Logging;
 using MibeRio.LDBIM.Import.Common.XML;
-using MibeRio.LDBIM.Import.Exceptions;
-using MibeRio.LDBIM.Import.Ofalocal;
 using MibeRio.LDBIM.Import.XML;
-using MibeRio.LDBIM.Import.XML.Utils;
-using Ofalocal;
-using Ofalocal.Exceptions;
-using Ofalocal.Utils;
-using Ofalocal.Xml;
-using Ofalocal.Xml.Ldbim.Elements;
-using OfalocalLdbim;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -25,11 +10,7 @@ using System.Threading.Tasks;
 using System.Xml.Serialization;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
-using Autodesk.Revit.DB.Structure.StructuralSections;
-using MibeRio.RENRARO.LDBIM.Api.Entities;
 using MibeRio.LDBIM.Import.Common;
-using Ofal.Utils;
-using Ofal.UtilsCAD;
 
 namespace MibeRio.LDBIM.Import
 {
@@ -74,7 +55,7 @@ namespace MibeRio.LDBIM.Import
                     double oldrot = location.Rotation;
                     // 移動先位置と向き
                     CADInsertedFileInstance cadFileInst = BimInformation.CADInsertedFiles?.Items
-                        ?.SelectMany(f => f.Instances?.Items ?? Enumerable.Empty<CADInsertedFileInstance>()).FirstOrDefault(i => i.Id == item.Id);
+                        ?.SelectMany(f => f.Instances?.Items ?? Enumerable.Empty<CADInsertedFileInstance>()).FirstOrDefault(i => i.RevitFamilyInstanceID == item.Id);
                     if (cadFileInst != null)
                     {
                         HideCS t = cadFileInst.GetCompRefRootWorldSerializer();

@@ -34,7 +34,7 @@ public partial class LDBIMImportSession : OfflineSession
             var insert = new MibeRio.LDBIM.Import.XML.InsertInfo();
             insert.Files = (from i in BimInformation.CADInsertedFiles.Items select new MibeRio.LDBIM.Import.XML.InsertedFiles { FileName = i.CopiedCadDocument.EmbeddedFileContainer.FileName, GeometryHash = i.CopiedCadDocument.EmbeddedFileContainer.GeometryHash })
                 .Where(f => !string.IsNullOrWhiteSpace(f.FileName)).ToList();
-            insert.Familys = (from i in BimInformation.CADInsertedFiles.Items select from inst in i.Instances.Items select new MibeRio.LDBIM.Import.XML.InsertedFamily { Id = null, Position = inst.GetRelativeXYZ(), GeometryHash = i.CopiedCadDocument.EmbeddedFileContainer.GeometryHash, FileName = i.CopiedCadDocument.EmbeddedFileContainer.FileName, TreeName = inst.EaxCompNode.LDTreeName })
+            insert.Familys = (from i in BimInformation.CADInsertedFiles.Items select from inst in i.Instances.Items select new MibeRio.LDBIM.Import.XML.InsertedFamily { Id = null, Position = inst.GetRelativeXYZ(), GeometryHash = i.CopiedCadDocument.EmbeddedFileContainer.GeometryHash, FileName = i.CopiedCadDocument.EmbeddedFileContainer.FileName, TreeName = inst.GetTreeName() })
                 .SelectMany(x => x).Where(f => !string.IsNullOrWhiteSpace(f.FileName)).ToList();
             var cadFiles = this.BimInformation?.CADInsertedFiles?.Items ?? new List<CADInsertedFile>();
             {
@@ -353,14 +353,14 @@ public partial class LDBIMImportSession : OfflineSession
                                 // instances inserted in this pass.
                                 if ((FamilyInstance is Autodesk.Revit.DB.FamilyInstance placedInstance) && ok)
                                 {
-                                    await ApplyParametersAsync(asyncContext, FamilyInstance, missFamily, inst, RevitName, parameterSetIsType: parameterSetIsType);
+                                    await ApplyParametersAsync(asyncContext, FamilyInstance, missFamily, inst, RevitName, onlyOne: parameterSetIsType);
                                     this.InsertedInfo.Familys.Add(new MibeRio.LDBIM.Import.XML.InsertedFamily
                                     {
                                         Id = FamilyInstance.UniqueId.ToString(),
-                                        Position = new RenraroXYZ(LP),
+                                        Position = new EaoXYZ(LP),
                                         GeometryHash = missFamily.CopiedCadDocument.EmbeddedFileContainer.GeometryHash,
                                         FileName = missFamily.CopiedCadDocument.EmbeddedFileContainer.FileName,
-                                        TreeName = inst.EaxCompNode.LDTreeName
+                                        TreeName = inst.GetTreeName()
                                     });
                                     // Only the first instance placed from a file writes type
                                     // parameters. Later instances share that type and write
@@ -735,7 +735,7 @@ public partial class LDBIMImportSession : OfflineSession
 
                                 // typeElement is always true here, so type parameters are written
                                 // as well.
-                                await this.ApplyParametersAsync(asyncContext, familyInstanceElement, missFamily, inst, RevitName, parameterSetIsType: typeElement);
+                                await this.ApplyParametersAsync(asyncContext, familyInstanceElement, missFamily, inst, RevitName, onlyOne: typeElement);
                                 break;
                             }
                         }

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using MibeRio.LDBIM.Import.Common.Async;
-using MibeRio.LDBIM.Import.Contracts.Parameters;
 using MibeRio.LDBIM.Import.Common;
 using MibeRio.LDBIM.Import.XML;
 using Autodesk.Revit.DB;
@@ -134,7 +133,7 @@ namespace MibeRio.LDBIM.Import
                         insertInfo.Familys.Add(new InsertedFamily
                         {
                             Id = inst.RevitFamilyInstanceID,
-                            Position = new RenraroXYZ(inst.GetRelativeXYZ()),
+                            Position = new EaoXYZ(inst.GetRelativeXYZ()),
                             GeometryHash = embed.GeometryHash,
                             FileName = embed.FileName,
                             TreeName = GetInstanceIdentifier(inst)
@@ -669,6 +668,7 @@ namespace MibeRio.LDBIM.Import
 
         private async Task ClearPreviousBIMImport(AsyncContext asyncContext)
         {
+            m_ClearContext = asyncContext;
             if (!m_IsTestSession)
             {
                 RemoveExistingDATFile();
@@ -786,7 +786,7 @@ namespace MibeRio.LDBIM.Import
                                     // first failure ends the whole clear.
                                     if (!m_throwExceptionsWhenCollecting)
                                     {
-                                        asyncContext.LogError("Cannot delete family instance {0}.", familyInstance.Name);
+                                        asyncContext.LogError(TR.Format("Cannot delete family instance {0}.", familyInstance.Name));
                                     }
                                     else
                                         throw new ContractViolationException(
@@ -841,6 +841,78 @@ namespace MibeRio.LDBIM.Import
             catch (Exception ex)
             {
                 HandleException(ex);
+            }
+        }
+
+        // The context of the running clear, used by its helpers below for logging.
+        private AsyncContext m_ClearContext;
+        // A test session keeps the files on disk; set, the first failure ends the clear.
+        private bool m_IsTestSession;
+        private bool m_throwExceptionsWhenCollecting;
+
+        internal string CallerFilePath => m_CallerFilePath;
+        internal int CallerLineNumber => m_CallerLineNumber;
+
+        private void HandleException(Exception ex)
+        {
+            if (m_throwExceptionsWhenCollecting)
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ex).Throw();
+            m_ClearContext?.LogError(ex.Message);
+        }
+
+        private void Warning(string message)
+        {
+            m_ClearContext?.LogWarning(message);
+        }
+
+        /// <summary>
+        /// Deletes the Revit element placed for a product information object of the instance.
+        /// </summary>
+        private void RemovePIMObject(CADInsertedFileInstance cadFileInstance, IIGS3DRevitLatestStandard.Element pimObject)
+        {
+            Element revitElement = string.IsNullOrWhiteSpace(pimObject?.RevitObjectID) ? null : RevitDocument?.GetElement(pimObject.RevitObjectID);
+            if (revitElement == null) return;
+            Transaction transaction = new(RevitDocument);
+            FailureHandlingOptions failOpt = transaction.GetFailureHandlingOptions();
+            failOpt.SetClearAfterRollback(true);
+            failOpt.SetFailuresPreprocessor(new ErrorSwallower(m_ClearContext, FailureMode));
+            transaction.SetFailureHandlingOptions(failOpt);
+            try
+            {
+                if (transaction.Start("deletePIMObject") == TransactionStatus.Started)
+                {
+                    RevitDocument.Delete(revitElement.Id);
+                    transaction.Commit();
+                }
+            }
+            catch (Exception ex)
+            {
+                transaction.RollBack();
+                HandleException(ex);
+            }
+        }
+
+        /// <summary>
+        /// The data (*.dat) and IFC (*.ifc) files left in the folder the package was extracted to.
+        /// </summary>
+        private void RemoveExistingDATFile() => RemoveExtractedFiles("*.dat");
+
+        private void RemoveExistingIFCFile() => RemoveExtractedFiles("*.ifc");
+
+        private void RemoveExtractedFiles(string searchPattern)
+        {
+            string directory = BimInformation?.ExctactedPath;
+            if (string.IsNullOrEmpty(directory) || !Directory.Exists(directory)) return;
+            foreach (string file in Directory.GetFiles(directory, searchPattern))
+            {
+                try
+                {
+                    File.Delete(file);
+                }
+                catch (Exception ex)
+                {
+                    HandleException(ex);
+                }
             }
         }
 

@@ -390,7 +390,7 @@ public partial class LDBIMImportSession : OfflineSession
 	/// <summary>
 	/// Outcome of a load; Canceled matters only when Success is false.
 	/// </summary>
-	private struct Result
+	public struct Result
 	{
 		public Result(bool success, bool canceled)
 		{

@@ -1364,6 +1364,9 @@ namespace MibeRio.LDBIM.Import {
 		internal class ChangeRequest {
 
 			#region Constructors
+			public ChangeRequest(XML.CADInsertedFileParameter parameter) : this(parameter, null) {
+			}
+
 			public ChangeRequest(XML.CADInsertedFileParameter parameter, XML.CADInsertedFileParameter oldParameter) {
 				m_Parameter = parameter;
 				m_OldParameter = oldParameter;

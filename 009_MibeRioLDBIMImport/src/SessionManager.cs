@@ -1,6 +1,5 @@
 using MibeRio.LDBIM.Import.Common;
 using MibeRio.LDBIM.Import.Common.Async;
-using MibeRio.LDBIM.Import.Common.Serilog;
 using MibeRio.LDBIM.Import.Common.XML;
 using MibeRio.LDBIM.Import.SessionImportLDBIM;
 using Autodesk.Revit.DB;

@@ -75,7 +75,7 @@ namespace MibeRio.EaoRevit
         /// <param name="document">Document to search in</param>
         /// <returns>List of all matching FamilyInstance objects whose family 
         /// has PlacementType.TwoLevelsBased or PlacementType.OneLevelBased.</returns>
-        public static List<FamilyInstance> GetOnlineElevatorElevatorFamilyInstances(Document document)
+        public static List<FamilyInstance> GetOnlineElevatorElevatorFamilyInstances(this Document document)
         {
             ConcurrentBag<FamilyInstance> concurrentSym = new ConcurrentBag<FamilyInstance>();
             FilteredElementCollector collector = new FilteredElementCollector(document);
@@ -164,7 +164,7 @@ namespace MibeRio.EaoRevit
         /// planning side. A null level gives Guid.Empty. SetInsertedModel rejects that as a base
         /// floor id, so a floor without a Revit level never matches there.
         /// </summary>
-        public static Guid GetIfcGuid(Level level)
+        public static Guid GetIfcGuid(this Level level)
         {
             if (level == null)
                 return Guid.Empty;

@@ -82,7 +82,7 @@ namespace MibeRio.EaoRevit
                     await content.CopyToAsync(familyFile, 81920, context.CancellationToken);
                 }
 
-                Point pos = model.PositionInFeet;
+                System.Windows.Point pos = model.PositionInFeet;
                 // Z is 0: the height comes from the base level the instance is placed on. Feet
                 // match Revit's internal length unit.
                 XYZ origin = new XYZ(pos.X, pos.Y, 0);

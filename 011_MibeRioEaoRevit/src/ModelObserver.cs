@@ -112,7 +112,7 @@ namespace MibeRio.EaoRevit
             }
             if (instance.Location is LocationPoint l)
             {
-                Point pos = new Point(l.Point.X, l.Point.Y);
+                System.Windows.Point pos = new System.Windows.Point(l.Point.X, l.Point.Y);
                 // Only X and Y are compared, so height changes are not reported. The values are
                 // compared exactly.
                 if (pos != model.PositionInFeet)

@@ -13,7 +13,10 @@ namespace MibeRio.EaoRevit.Common.ModelInterfaces
         /// <summary>
         /// Page types
         /// </summary>
-        enum PageType { HOME, LOGIN, SITE, BUILDING, ELEVATORGROUP }
+        enum PageType { HOME, LOGIN, SITE, BUILDING, ELEVATORGROUP,
+            Index = HOME, Login = LOGIN, Site = SITE, Building = BUILDING, Elevator = ELEVATORGROUP,
+            // The start page of the web client, under the names the UI uses.
+            Home = HOME, Base = HOME, Start = HOME, Dashboard = HOME }
 
         /// <summary>
         /// Gets information about a remote uri.

@@ -9,7 +9,7 @@ namespace MibeRio.EaoRevit.Common.ModelInterfaces
     /// <summary>
     /// Tells whether an inserted model came from the Rfa or the LdBim export.
     /// </summary>
-    public enum InsertedModelType { Rfa, LdBim }
+    public enum InsertedModelType { Rfa, LdBim, NewSymbol }
 
     /// <summary>
     /// Document-side state: floor levels and the elevator models inserted into the drawing.

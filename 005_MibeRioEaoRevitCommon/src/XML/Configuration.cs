@@ -13,7 +13,8 @@ namespace MibeRio.EaoRevit.Common.Xml
         public enum OperationMode
         {
             User,
-            Developer
+            Developer,
+            Debug
         };
 
         public OperationMode Mode { get; set; }
@@ -22,7 +23,8 @@ namespace MibeRio.EaoRevit.Common.Xml
         {
             Development,
             Staging,
-            Production
+            Production,
+            LocalDev
         }
 
         public ServiceEnvironment Environment { get; set; } = ServiceEnvironment.Production;
@@ -44,6 +46,12 @@ namespace MibeRio.EaoRevit.Common.Xml
                 return "";
             }
         }
+
+        /// <summary>
+        /// Under LocalDev the service's base address on this machine, used in place of the hosted
+        /// addresses.
+        /// </summary>
+        public String LocalDevServiceURI { get; set; } = "http://localhost:5000/";
 
         [XmlIgnore]
         public String ServiceEaPrefix

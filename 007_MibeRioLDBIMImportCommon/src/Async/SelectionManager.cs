@@ -7,6 +7,14 @@ using System;
 
 namespace MibeRio.LDBIM.Import.Common.Async
 {
+    public enum SelectionType
+    {
+        Element,
+        Face,
+        Edge,
+        Point
+    }
+
     /// <summary>
     /// Picks elements and points in the active document.
     /// </summary>

@@ -23,7 +23,12 @@ namespace MibeRio.LDBIM.Import.Common.XML
         {
             User = 0,
             Developer = 1,
-            Automatize = 2
+            Automatize = 2,
+            Debug = 3,
+            RTU = 4,
+            Localman = 5,
+            ExtendedErrorLog = 6,
+            WebLive = 7
         }
 
         public enum WindowMode

@@ -70,6 +70,7 @@ namespace MibeRio.LDBIM.Import.XML
         public CADInsertedFile File { internal set; get; }
 
         public string TreeName { set; get; }
+        public string Type { set; get; }
     }
     public class InsertedFiles
     {

@@ -1,5 +1,3 @@
-using MibeRio.LDBIM.EAO;
-using MibeRio.LDBIM.Import.Common.Utilities;
 using Autodesk.Revit.DB;
 using System;
 using System.Collections.Generic;
@@ -445,6 +443,16 @@ namespace MibeRio.LDBIM.Import.XML
 		[System.Xml.Serialization.XmlIgnore()]
 		public object Family { get; set; }
 
+		[XmlIgnore()]
+		public string OriginalFileName => CopiedCadDocument?.EmbeddedFileContainer?.FileName;
+
+		[XmlIgnore()]
+		public string GeometryHash => CopiedCadDocument?.EmbeddedFileContainer?.GeometryHash;
+
+		// A file is the LDX project's own file when one of its instances is the document instance.
+		[XmlIgnore()]
+		public bool IsLdxProject => Instances.Items.Exists(instance => instance.IsLdxProject);
+
 		public void ClearParameters()
 		{
 			this.TypeParameters?.Clear();
@@ -799,6 +807,18 @@ namespace MibeRio.LDBIM.Import.XML
 
 		[XmlIgnore()]
 		public BimExchangeParameter Parameter { get; set; }
+
+		[XmlIgnore()]
+		public string CADInsertedFileID => (pCADInsertedFile ?? pCADInsertedFileInstances?.pCADInsertedFile)?.ObjectGUID.ToString();
+
+		// The files of an LDX project are the inserted files of its BIM information.
+		[XmlIgnore()]
+		public CADInsertedFiles LdxProjectFiles => pBimInformation?.CADInsertedFiles;
+
+		private PIMObjects m_PIMObjects;
+
+		[XmlIgnore()]
+		public PIMObjects PIMObjects => m_PIMObjects ??= new PIMObjects();
 
 		public string GetTreeName()
 		{

@@ -4,7 +4,6 @@ using MibeRio.EaoRevit.EaoModel;
 using MibeRio.EaoRevit.XML;
 using MibeRio.LDBIM.Import;
 using MibeRio.LDBIM.Import.Common.Async;
-using EAOperations.WorkerModels;
 using MivoLia;
 using System;
 using System.Collections.Generic;
@@ -17,6 +16,7 @@ using System.Text.Json.Serialization;
 using System.Threading.Tasks;
 using DB = Autodesk.Revit.DB;
 using FloorLevel = MibeRio.EaoRevit.Common.XML.FloorLevel;
+using Requirements = MivoLia.Requirements;
 
 namespace MibeRio.EaoRevit.XML
 {

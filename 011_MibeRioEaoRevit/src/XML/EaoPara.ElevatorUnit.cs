@@ -1,4 +1,3 @@
-using MibeRio.LDBIM.Common;
 using MibeRio.LDBIM.Import;
 
 using System;

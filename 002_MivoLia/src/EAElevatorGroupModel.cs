@@ -1,0 +1,47 @@
+using System.Runtime.Serialization;
+
+namespace MivoLia
+{
+    /// <summary>
+    /// An elevator group as the service returns it.
+    /// </summary>
+    [DataContract]
+    public class EAElevatorGroupModel
+    {
+        [DataMember(Name = "elevatorGroupId")]
+        public string ElevatorGroupId { get; set; }
+
+        [DataMember(Name = "parentSiteBuilding")]
+        public string ParentSiteBuilding { get; set; }
+
+        [DataMember(Name = "title")]
+        public string Title { get; set; }
+
+        [DataMember(Name = "hasErrorsFlags")]
+        public string HasErrorsFlags { get; set; }
+
+        [DataMember(Name = "x0")]
+        public double? X0 { get; set; }
+
+        [DataMember(Name = "y0")]
+        public double? Y0 { get; set; }
+
+        [DataMember(Name = "alpha")]
+        public double? Alpha { get; set; }
+
+        [DataMember(Name = "separatorBeamDX")]
+        public double? SeparatorBeamDX { get; set; }
+
+        [DataMember(Name = "separatorBeamDZ")]
+        public double? SeparatorBeamDZ { get; set; }
+
+        [DataMember(Name = "standardUsedId")]
+        public string StandardUsedId { get; set; }
+
+        [DataMember(Name = "supplierId")]
+        public string SupplierId { get; set; }
+
+        [DataMember(Name = "settings")]
+        public EAElevatorGroupSettings Settings { get; set; }
+    }
+}

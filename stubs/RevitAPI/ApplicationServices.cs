@@ -1,0 +1,181 @@
+// Stands in for Revit's API (the host program): the application, which creates and opens documents, holds the
+// shared-parameter file setting and raises the document events; plain and in memory.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Events;
+
+namespace Autodesk.Revit.ApplicationServices
+{
+    public enum LanguageType
+    {
+        Unknown = -1,
+        English_USA = 0,
+        German = 1,
+        Spanish = 2,
+        French = 3,
+        Italian = 4,
+        Dutch = 5,
+        Chinese_Simplified = 6,
+        Chinese_Traditional = 7,
+        Japanese = 8,
+        Korean = 9,
+        Russian = 10,
+        Czech = 11,
+        Polish = 12,
+        Hungarian = 13,
+        Brazilian_Portuguese = 14,
+        English_GB = 15,
+    }
+
+    public enum UnitSystem
+    {
+        Imperial = 0,
+        Metric = 1,
+    }
+
+    public class Application
+    {
+        readonly List<Document> m_documents = new List<Document>();
+        readonly Dictionary<string, Document> m_saved = new Dictionary<string, Document>(StringComparer.OrdinalIgnoreCase);
+        int m_familyCount;
+
+        // The host creates one application for its session.
+        public Application() : this(LanguageType.English_USA) { }
+
+        public Application(LanguageType language)
+        {
+            Language = language;
+            Create = new Autodesk.Revit.Creation.Application();
+        }
+
+        public string VersionNumber => "2025";
+        public string SubVersionNumber => "2025.0";
+        public string VersionBuild => "25.0.2.419";
+        public string VersionName => "Revit " + VersionNumber;
+        public LanguageType Language { get; }
+        public string SharedParametersFilename { get; set; } = "";
+        public Autodesk.Revit.Creation.Application Create { get; }
+        public bool IsValidObject => true;
+        public IList<Document> Documents => m_documents.ToList();
+
+        public event EventHandler<DocumentChangedEventArgs> DocumentChanged;
+        public event EventHandler<DocumentClosingEventArgs> DocumentClosing;
+        public event EventHandler<DocumentClosedEventArgs> DocumentClosed;
+        public event EventHandler<DocumentOpeningEventArgs> DocumentOpening;
+        public event EventHandler<DocumentOpenedEventArgs> DocumentOpened;
+        public event EventHandler<DocumentCreatingEventArgs> DocumentCreating;
+        public event EventHandler<DocumentCreatedEventArgs> DocumentCreated;
+        public event EventHandler<ApplicationInitializedEventArgs> ApplicationInitialized;
+
+        internal Document ActiveDocument { get; set; }
+        internal readonly Autodesk.Revit.UI.UIHost UiHost = new Autodesk.Revit.UI.UIHost();
+
+        // Reads the shared-parameter file named by SharedParametersFilename; null when none is set or it does not exist.
+        public DefinitionFile OpenSharedParameterFile()
+        {
+            if (string.IsNullOrEmpty(SharedParametersFilename) || !File.Exists(SharedParametersFilename)) return null;
+            return DefinitionFile.Read(SharedParametersFilename);
+        }
+
+        public Document NewProjectDocument(UnitSystem unitSystem)
+        {
+            var creating = new DocumentCreatingEventArgs("", DocumentType.Project);
+            DocumentCreating?.Invoke(this, creating);
+            if (creating.IsCancelled()) return null;
+            var document = new Document(this, false, "Project" + (m_documents.Count(d => !d.IsFamilyDocument) + 1), "", unitSystem);
+            DocumentCreated?.Invoke(this, new DocumentCreatedEventArgs(document));
+            return document;
+        }
+
+        public Document NewFamilyDocument(string templateFileName)
+        {
+            if (!File.Exists(templateFileName)) throw new Autodesk.Revit.Exceptions.FileNotFoundException("The family template " + templateFileName + " does not exist.");
+            var creating = new DocumentCreatingEventArgs(templateFileName, DocumentType.Family);
+            DocumentCreating?.Invoke(this, creating);
+            if (creating.IsCancelled()) return null;
+            var document = new Document(this, true, "Family" + (++m_familyCount), "");
+            document.FamilyManager.NewType(document.Title);
+            DocumentCreated?.Invoke(this, new DocumentCreatedEventArgs(document));
+            return document;
+        }
+
+        // Opens a file: a family saved in this session comes back with its parameters and types; any other
+        // family file opens as a family named after the file with one type; other files open as projects.
+        public Document OpenDocumentFile(string fileName)
+        {
+            if (!File.Exists(fileName)) throw new Autodesk.Revit.Exceptions.FileNotFoundException("The file " + fileName + " does not exist.");
+            bool isFamily = string.Equals(Path.GetExtension(fileName), ".rfa", StringComparison.OrdinalIgnoreCase);
+            var opening = new DocumentOpeningEventArgs(fileName, isFamily ? DocumentType.Family : DocumentType.Project);
+            DocumentOpening?.Invoke(this, opening);
+            if (opening.IsCancelled()) return null;
+            string title = Path.GetFileNameWithoutExtension(fileName);
+            var document = new Document(this, isFamily, title, Path.GetFullPath(fileName));
+            if (isFamily)
+            {
+                var saved = FindSavedFamily(fileName);
+                if (saved != null) FamilyContent.CopyOf(saved.FamilyManager).CopyTo(document.FamilyManager);
+                else document.FamilyManager.NewType(title);
+                if (saved != null)
+                {
+                    document.OwnerFamily.FamilyCategory = saved.OwnerFamily.FamilyCategory;
+                    document.OwnerFamily.FamilyPlacementType = saved.OwnerFamily.FamilyPlacementType;
+                }
+            }
+            document.IsModified = false;
+            DocumentOpened?.Invoke(this, new DocumentOpenedEventArgs(document));
+            return document;
+        }
+
+        internal void AddDocument(Document document)
+        {
+            m_documents.Add(document);
+            if (!document.IsFamilyDocument) ActiveDocument = document;
+        }
+
+        internal void RemoveDocument(Document document, int documentId)
+        {
+            m_documents.Remove(document);
+            if (ActiveDocument == document) ActiveDocument = m_documents.LastOrDefault(d => !d.IsFamilyDocument);
+            DocumentClosed?.Invoke(this, new DocumentClosedEventArgs(documentId));
+        }
+
+        internal void RaiseDocumentChanged(DocumentChangedEventArgs args) => DocumentChanged?.Invoke(this, args);
+        internal void RaiseDocumentClosing(Document document, DocumentClosingEventArgs args) => DocumentClosing?.Invoke(this, args);
+        internal void RaiseApplicationInitialized() => ApplicationInitialized?.Invoke(this, new ApplicationInitializedEventArgs());
+
+        internal void RememberSaved(Document document)
+        {
+            if (document.IsFamilyDocument) m_saved[document.PathName] = document;
+        }
+
+        internal Document FindSavedFamily(string fileName)
+        {
+            if (string.IsNullOrEmpty(fileName)) return null;
+            string full = Path.GetFullPath(fileName);
+            return m_saved.TryGetValue(full, out var d) && File.Exists(full) ? d : null;
+        }
+    }
+
+    // The application as an add-in sees it while starting: the same events as the application.
+    public class ControlledApplication
+    {
+        internal ControlledApplication(Application application) { Application = application; }
+
+        internal Application Application { get; }
+
+        public string VersionNumber => Application.VersionNumber;
+        public string VersionBuild => Application.VersionBuild;
+        public LanguageType Language => Application.Language;
+        public string SharedParametersFilename { get => Application.SharedParametersFilename; set => Application.SharedParametersFilename = value; }
+
+        public event EventHandler<ApplicationInitializedEventArgs> ApplicationInitialized { add => Application.ApplicationInitialized += value; remove => Application.ApplicationInitialized -= value; }
+        public event EventHandler<DocumentClosedEventArgs> DocumentClosed { add => Application.DocumentClosed += value; remove => Application.DocumentClosed -= value; }
+        public event EventHandler<DocumentClosingEventArgs> DocumentClosing { add => Application.DocumentClosing += value; remove => Application.DocumentClosing -= value; }
+        public event EventHandler<DocumentOpenedEventArgs> DocumentOpened { add => Application.DocumentOpened += value; remove => Application.DocumentOpened -= value; }
+        public event EventHandler<DocumentCreatedEventArgs> DocumentCreated { add => Application.DocumentCreated += value; remove => Application.DocumentCreated -= value; }
+        public event EventHandler<DocumentChangedEventArgs> DocumentChanged { add => Application.DocumentChanged += value; remove => Application.DocumentChanged -= value; }
+    }
+}

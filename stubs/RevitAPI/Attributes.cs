@@ -1,0 +1,19 @@
+// Stands in for Revit's API (the host program): the attributes an external command carries.
+using System;
+
+namespace Autodesk.Revit.Attributes
+{
+    public enum TransactionMode
+    {
+        Manual = 1,
+        ReadOnly = 2,
+    }
+
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+    public class TransactionAttribute : Attribute
+    {
+        public TransactionAttribute(TransactionMode mode) { Mode = mode; }
+
+        public TransactionMode Mode { get; }
+    }
+}

@@ -1,0 +1,101 @@
+// Stands in for Revit's API (the host program): the enumerations the add-in uses. Values are the stand-in's own.
+namespace Autodesk.Revit.DB
+{
+    public enum BuiltInParameter
+    {
+        INVALID = -1,
+        LEVEL_IS_BUILDING_STORY = -1000101,
+        FAMILY_LEVEL_PARAM = -1000201,
+        FAMILY_BASE_LEVEL_PARAM = -1000202,
+        FAMILY_TOP_LEVEL_PARAM = -1000203,
+        FAMILY_BASE_LEVEL_OFFSET_PARAM = -1000204,
+        FAMILY_TOP_LEVEL_OFFSET_PARAM = -1000205,
+        INSTANCE_ELEVATION_PARAM = -1000206,
+        INSTANCE_FREE_HOST_OFFSET_PARAM = -1000207,
+    }
+
+    public enum BuiltInCategory
+    {
+        INVALID = -1,
+        // 011's Helper tells these two categories apart by these id values.
+        OST_GenericModel = -2000151,
+        OST_SpecialityEquipment = -2001350,
+        OST_ProjectInformation = -2000103,
+        OST_Levels = -2000104,
+        OST_Views = -2000105,
+        OST_ImportObjectStyles = -2000106,
+    }
+
+    public enum StorageType
+    {
+        None = 0,
+        Integer = 1,
+        Double = 2,
+        String = 3,
+        ElementId = 4,
+    }
+
+    public enum ViewType
+    {
+        Undefined = 0,
+        FloorPlan = 1,
+        CeilingPlan = 2,
+        Elevation = 3,
+        ThreeD = 4,
+        Section = 5,
+    }
+
+    public enum FamilyPlacementType
+    {
+        Invalid = -1,
+        OneLevelBased = 0,
+        OneLevelBasedHosted = 1,
+        TwoLevelsBased = 2,
+        WorkPlaneBased = 3,
+    }
+
+    public enum ImportUnit
+    {
+        Default = 0,
+        Inch = 1,
+        Foot = 2,
+        Centimeter = 3,
+        Millimeter = 4,
+        Meter = 5,
+    }
+
+    public enum ImportColorMode
+    {
+        Inverted = 0,
+        Preserved = 1,
+        BlackAndWhite = 2,
+    }
+
+    public enum ImportPlacement
+    {
+        Origin = 0,
+        Centered = 1,
+        Shared = 2,
+    }
+
+    public enum CheckoutStatus
+    {
+        OwnedByOtherUser = 0,
+        OwnedByCurrentUser = 1,
+        NotOwned = 2,
+    }
+
+    public enum ModelUpdatesStatus
+    {
+        CurrentWithCentral = 0,
+        UpdatedInCentral = 1,
+        DeletedInCentral = 2,
+        NotYetInCentral = 3,
+    }
+
+    public enum FamilySource
+    {
+        Family = 0,
+        Project = 1,
+    }
+}

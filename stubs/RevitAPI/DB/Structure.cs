@@ -1,0 +1,13 @@
+// Stands in for Revit's API (the host program): the structural type given to a placed family instance.
+namespace Autodesk.Revit.DB.Structure
+{
+    public enum StructuralType
+    {
+        NonStructural = 0,
+        Beam = 1,
+        Brace = 2,
+        Column = 3,
+        Footing = 4,
+        UnknownFraming = 5,
+    }
+}

@@ -1,0 +1,37 @@
+// Stands in for Revit's API (the host program): the user-interface event arguments the add-in handles.
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Events;
+
+namespace Autodesk.Revit.UI.Events
+{
+    public class ViewActivatedEventArgs : RevitAPIPostEventArgs
+    {
+        internal ViewActivatedEventArgs(Document document, View currentActiveView, View previousActiveView)
+        {
+            Document = document;
+            CurrentActiveView = currentActiveView;
+            PreviousActiveView = previousActiveView;
+        }
+
+        public Document Document { get; }
+        public View CurrentActiveView { get; }
+        public View PreviousActiveView { get; }
+    }
+
+    public class SelectionChangedEventArgs : RevitAPIPostEventArgs
+    {
+        readonly Document m_document;
+        readonly List<ElementId> m_selected;
+
+        internal SelectionChangedEventArgs(Document document, IEnumerable<ElementId> selected)
+        {
+            m_document = document;
+            m_selected = selected.ToList();
+        }
+
+        public Document GetDocument() => m_document;
+        public ISet<ElementId> GetSelectedElements() => new HashSet<ElementId>(m_selected);
+    }
+}
