@@ -16,6 +16,8 @@ namespace Autodesk.Windows
 {
     public class InfoCenterConfiguration
     {
+        internal InfoCenterConfiguration() { }
+
         public int BalloonDisplayPeriod { get; set; } = 5;
         public int BalloonTransparency { get; set; }
     }

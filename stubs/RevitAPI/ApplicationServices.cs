@@ -11,21 +11,9 @@ namespace Autodesk.Revit.ApplicationServices
 {
     public enum LanguageType
     {
-        Unknown = -1,
         English_USA = 0,
         German = 1,
-        Spanish = 2,
         French = 3,
-        Italian = 4,
-        Dutch = 5,
-        Chinese_Simplified = 6,
-        Chinese_Traditional = 7,
-        Japanese = 8,
-        Korean = 9,
-        Russian = 10,
-        Czech = 11,
-        Polish = 12,
-        Hungarian = 13,
         Brazilian_Portuguese = 14,
         English_GB = 15,
     }
@@ -39,27 +27,22 @@ namespace Autodesk.Revit.ApplicationServices
     public class Application
     {
         readonly List<Document> m_documents = new List<Document>();
-        readonly Dictionary<string, Document> m_saved = new Dictionary<string, Document>(StringComparer.OrdinalIgnoreCase);
+        readonly Dictionary<string, SavedFamily> m_saved = new Dictionary<string, SavedFamily>(StringComparer.OrdinalIgnoreCase);
         int m_familyCount;
 
         // The host creates one application for its session.
-        public Application() : this(LanguageType.English_USA) { }
-
-        public Application(LanguageType language)
+        public Application()
         {
-            Language = language;
             Create = new Autodesk.Revit.Creation.Application();
         }
 
         public string VersionNumber => "2025";
         public string SubVersionNumber => "2025.0";
         public string VersionBuild => "25.0.2.419";
-        public string VersionName => "Revit " + VersionNumber;
-        public LanguageType Language { get; }
         public string SharedParametersFilename { get; set; } = "";
         public Autodesk.Revit.Creation.Application Create { get; }
         public bool IsValidObject => true;
-        public IList<Document> Documents => m_documents.ToList();
+        internal IList<Document> Documents => m_documents.ToList();
 
         public event EventHandler<DocumentChangedEventArgs> DocumentChanged;
         public event EventHandler<DocumentClosingEventArgs> DocumentClosing;
@@ -82,9 +65,7 @@ namespace Autodesk.Revit.ApplicationServices
 
         public Document NewProjectDocument(UnitSystem unitSystem)
         {
-            var creating = new DocumentCreatingEventArgs("", DocumentType.Project);
-            DocumentCreating?.Invoke(this, creating);
-            if (creating.IsCancelled()) return null;
+            DocumentCreating?.Invoke(this, new DocumentCreatingEventArgs(DocumentType.Project));
             var document = new Document(this, false, "Project" + (m_documents.Count(d => !d.IsFamilyDocument) + 1), "", unitSystem);
             DocumentCreated?.Invoke(this, new DocumentCreatedEventArgs(document));
             return document;
@@ -93,9 +74,7 @@ namespace Autodesk.Revit.ApplicationServices
         public Document NewFamilyDocument(string templateFileName)
         {
             if (!File.Exists(templateFileName)) throw new Autodesk.Revit.Exceptions.FileNotFoundException("The family template " + templateFileName + " does not exist.");
-            var creating = new DocumentCreatingEventArgs(templateFileName, DocumentType.Family);
-            DocumentCreating?.Invoke(this, creating);
-            if (creating.IsCancelled()) return null;
+            DocumentCreating?.Invoke(this, new DocumentCreatingEventArgs(DocumentType.Family));
             var document = new Document(this, true, "Family" + (++m_familyCount), "");
             document.FamilyManager.NewType(document.Title);
             DocumentCreated?.Invoke(this, new DocumentCreatedEventArgs(document));
@@ -108,21 +87,16 @@ namespace Autodesk.Revit.ApplicationServices
         {
             if (!File.Exists(fileName)) throw new Autodesk.Revit.Exceptions.FileNotFoundException("The file " + fileName + " does not exist.");
             bool isFamily = string.Equals(Path.GetExtension(fileName), ".rfa", StringComparison.OrdinalIgnoreCase);
-            var opening = new DocumentOpeningEventArgs(fileName, isFamily ? DocumentType.Family : DocumentType.Project);
-            DocumentOpening?.Invoke(this, opening);
-            if (opening.IsCancelled()) return null;
+            DocumentOpening?.Invoke(this, new DocumentOpeningEventArgs(fileName, isFamily ? DocumentType.Family : DocumentType.Project));
             string title = Path.GetFileNameWithoutExtension(fileName);
             var document = new Document(this, isFamily, title, Path.GetFullPath(fileName));
             if (isFamily)
             {
-                var saved = FindSavedFamily(fileName);
-                if (saved != null) FamilyContent.CopyOf(saved.FamilyManager).CopyTo(document.FamilyManager);
-                else document.FamilyManager.NewType(title);
-                if (saved != null)
-                {
-                    document.OwnerFamily.FamilyCategory = saved.OwnerFamily.FamilyCategory;
-                    document.OwnerFamily.FamilyPlacementType = saved.OwnerFamily.FamilyPlacementType;
-                }
+                var saved = FindSavedFamily(fileName) ?? SavedFamily.NamedAfter(title);
+                saved.Content.CopyTo(document.FamilyManager);
+                document.OwnerFamily.FamilyCategory = document.Settings.Categories.get_Item(saved.Category);
+                document.OwnerFamily.FamilyPlacementType = saved.PlacementType;
+                foreach (var kv in saved.Entities) document.OwnerFamily.m_entities[kv.Key] = kv.Value;
             }
             document.IsModified = false;
             DocumentOpened?.Invoke(this, new DocumentOpenedEventArgs(document));
@@ -135,23 +109,19 @@ namespace Autodesk.Revit.ApplicationServices
             if (!document.IsFamilyDocument) ActiveDocument = document;
         }
 
-        internal void RemoveDocument(Document document, int documentId)
+        internal void RemoveDocument(Document document)
         {
             m_documents.Remove(document);
             if (ActiveDocument == document) ActiveDocument = m_documents.LastOrDefault(d => !d.IsFamilyDocument);
-            DocumentClosed?.Invoke(this, new DocumentClosedEventArgs(documentId));
+            DocumentClosed?.Invoke(this, new DocumentClosedEventArgs());
         }
 
         internal void RaiseDocumentChanged(DocumentChangedEventArgs args) => DocumentChanged?.Invoke(this, args);
         internal void RaiseDocumentClosing(Document document, DocumentClosingEventArgs args) => DocumentClosing?.Invoke(this, args);
-        internal void RaiseApplicationInitialized() => ApplicationInitialized?.Invoke(this, new ApplicationInitializedEventArgs());
 
-        internal void RememberSaved(Document document)
-        {
-            if (document.IsFamilyDocument) m_saved[document.PathName] = document;
-        }
+        internal void RememberSaved(string pathName, SavedFamily family) => m_saved[pathName] = family;
 
-        internal Document FindSavedFamily(string fileName)
+        internal SavedFamily FindSavedFamily(string fileName)
         {
             if (string.IsNullOrEmpty(fileName)) return null;
             string full = Path.GetFullPath(fileName);
@@ -166,16 +136,7 @@ namespace Autodesk.Revit.ApplicationServices
 
         internal Application Application { get; }
 
-        public string VersionNumber => Application.VersionNumber;
-        public string VersionBuild => Application.VersionBuild;
-        public LanguageType Language => Application.Language;
-        public string SharedParametersFilename { get => Application.SharedParametersFilename; set => Application.SharedParametersFilename = value; }
-
         public event EventHandler<ApplicationInitializedEventArgs> ApplicationInitialized { add => Application.ApplicationInitialized += value; remove => Application.ApplicationInitialized -= value; }
         public event EventHandler<DocumentClosedEventArgs> DocumentClosed { add => Application.DocumentClosed += value; remove => Application.DocumentClosed -= value; }
-        public event EventHandler<DocumentClosingEventArgs> DocumentClosing { add => Application.DocumentClosing += value; remove => Application.DocumentClosing -= value; }
-        public event EventHandler<DocumentOpenedEventArgs> DocumentOpened { add => Application.DocumentOpened += value; remove => Application.DocumentOpened -= value; }
-        public event EventHandler<DocumentCreatedEventArgs> DocumentCreated { add => Application.DocumentCreated += value; remove => Application.DocumentCreated -= value; }
-        public event EventHandler<DocumentChangedEventArgs> DocumentChanged { add => Application.DocumentChanged += value; remove => Application.DocumentChanged -= value; }
     }
 }

@@ -6,7 +6,6 @@ namespace Autodesk.Revit.Attributes
     public enum TransactionMode
     {
         Manual = 1,
-        ReadOnly = 2,
     }
 
     [AttributeUsage(AttributeTargets.Class, Inherited = false)]

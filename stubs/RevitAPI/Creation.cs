@@ -18,9 +18,6 @@ namespace Autodesk.Revit.Creation
             if (level != null && level.Document != Owner) throw new Autodesk.Revit.Exceptions.ArgumentException("The level does not belong to this document.");
             return new FamilyInstance(Owner, symbol, location, level, structuralType);
         }
-
-        public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, StructuralType structuralType)
-            => NewFamilyInstance(location, symbol, null, structuralType);
     }
 
     public class Document : ItemFactoryBase

@@ -5,36 +5,31 @@ namespace Autodesk.Revit.Exceptions
 {
     public class ApplicationException : System.ApplicationException
     {
-        public ApplicationException() { }
-        public ApplicationException(string message) : base(message) { }
-        public ApplicationException(string message, Exception innerException) : base(message, innerException) { }
+        internal ApplicationException(string message) : base(message) { }
     }
 
     public class OperationCanceledException : ApplicationException
     {
-        public OperationCanceledException() : base("The user aborted the pick operation.") { }
-        public OperationCanceledException(string message) : base(message) { }
+        internal OperationCanceledException() : base("The user aborted the pick operation.") { }
     }
 
     public class InvalidOperationException : ApplicationException
     {
-        public InvalidOperationException(string message) : base(message) { }
+        internal InvalidOperationException(string message) : base(message) { }
     }
 
     public class ArgumentException : System.ArgumentException
     {
-        public ArgumentException() { }
-        public ArgumentException(string message) : base(message) { }
-        public ArgumentException(string message, string paramName) : base(message, paramName) { }
+        internal ArgumentException(string message) : base(message) { }
     }
 
     public class ArgumentNullException : ArgumentException
     {
-        public ArgumentNullException(string paramName) : base("The argument " + paramName + " is null.", paramName) { }
+        internal ArgumentNullException(string paramName) : base("The argument " + paramName + " is null.") { }
     }
 
     public class FileNotFoundException : ApplicationException
     {
-        public FileNotFoundException(string message) : base(message) { }
+        internal FileNotFoundException(string message) : base(message) { }
     }
 }

@@ -7,17 +7,15 @@ using System.Windows.Controls;
 
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.DB.Architecture;
 using Autodesk.Revit.UI;
 
 using CefSharp;
 
 using MibeRio.EaoRevit;
 using MibeRio.EaoRevit.Common.ModelInterfaces;
-using MibeRio.EaoRevit.Common.REST;
-using MibeRio.EaoRevit.Common.XML.Exceptions;
 using MibeRio.EaoRevit.EaoModel;
 using MibeRio.LDBIM.Import;
+using ExtensibleStorage = MibeRio.EaoRevit.ExtensibleStorage;
 using MibeRio.LDBIM.Import.Common.Async;
 using MibeRio.Revit.Plugin.UI.Global;
 using MibeRio.Revit.Plugin.UI.Views;
@@ -31,8 +29,8 @@ namespace MibeRio.Revit.Plugin.UI.ViewModels
         public delegate void OnUpdateEventHandler(object sender);
         public event OnUpdateEventHandler? OnUpdate;
 
-        private const string _EAOBaseURLCreate = "revit/building/{0}?AppInfo1={1}&AppInfo2{2}";
-        private const string _EAOBaseURLEdit = "revit/building/{0}?AppInfo1={1}&AppInfo2{2}";
+        private const string _EAOBaseURLCreate = "revit/building/{0}?AppInfo1={1}&AppInfo2={2}";
+        private const string _EAOBaseURLEdit = "revit/building/{0}?AppInfo1={1}&AppInfo2={2}";
 
         private readonly BIMFloors m_BIMFloors;
         private readonly FloorObserver m_FloorObserver;
@@ -305,6 +303,7 @@ namespace MibeRio.Revit.Plugin.UI.ViewModels
 
                 RaisePropertyChanged(nameof(BuildingTitle));
                 RaisePropertyChanged(nameof(BuildingId));
+                InvokeSuccess(evt);
             }
         }
 

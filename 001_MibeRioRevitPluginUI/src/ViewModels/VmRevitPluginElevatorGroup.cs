@@ -15,10 +15,9 @@ using MivoLia;
 using MibeRio.EaoRevit.Common.Xml;
 using MibeRio.EaoRevit.EaoModel;
 using MibeRio.Revit.Plugin.UI.Global;
-using MibeRio.Revit.Plugin.UI.Forms;
 using System.Linq;
-using FloorLevel = MivoLia.FloorLevel;
 using Requirements = MibeRio.LDBIM.Import.Requirements;
+using JsonHelper = MivoLia.JsonHelper;
 using System.Runtime.InteropServices;
 using System.Runtime.ExceptionServices;
 using MibeRio.Revit.Plugin.UI.Views;
@@ -1640,7 +1639,7 @@ namespace MibeRio.Revit.Plugin.UI.ViewModels
                             ParameterName = "MibeRio.IfcProjectName",
                             ParameterValueText = ElevatorGroupTitle,
                             IsTypeParameter = false,
-                            ParameterMode = CADInsertedFileParameter.CADInsertedFileInstanceParameterMode.StaticValue,
+                            ParameterMode = CADInsertedFileParameter.CADInsertedFileInstanceParameterMode.DefaultParameter,
                         };
                         extraParams.Add(param);
 
@@ -1650,7 +1649,7 @@ namespace MibeRio.Revit.Plugin.UI.ViewModels
                             ParameterName = "MibeRio.IfcSiteName",
                             ParameterValueText = Global.Global.Instance?.MainVM?.VmHome?.ActiveDocument?.Site?.SiteTitle,
                             IsTypeParameter = false,
-                            ParameterMode = CADInsertedFileParameter.CADInsertedFileInstanceParameterMode.StaticValue,
+                            ParameterMode = CADInsertedFileParameter.CADInsertedFileInstanceParameterMode.DefaultParameter,
                         };
                         extraParams.Add(param);
 
@@ -1660,14 +1659,14 @@ namespace MibeRio.Revit.Plugin.UI.ViewModels
                             ParameterName = "MibeRio.IfcBuildingName",
                             ParameterValueText = Global.Global.Instance?.MainVM?.VmHome?.ActiveDocument?.Building?.BuildingTitle,
                             IsTypeParameter = false,
-                            ParameterMode = CADInsertedFileParameter.CADInsertedFileInstanceParameterMode.StaticValue,
+                            ParameterMode = CADInsertedFileParameter.CADInsertedFileInstanceParameterMode.DefaultParameter,
                         };
                         extraParams.Add(param);
 
                         // Opens the family for editing so that the title, site and building names
                         // can be written as instance parameters on the imported family.
                         Document doc = m_RevitDocument.EditFamily(session.FamilyInstance.Symbol.Family);
-                        _ = await session.DocumentParameters.ApplyToFamilyAsync(m_TopAsyncContext, doc, session.FamilyInstance, extraParams);
+                        _ = await session.DocumentParameters.ApplyToFamilyAsync(m_TopAsyncContext, doc, session.FamilyInstance, extraParams, session.FamilyInstance.Symbol.Name);
 
                         SavedLdBimInsert = session.SavedLdBim;
                     }

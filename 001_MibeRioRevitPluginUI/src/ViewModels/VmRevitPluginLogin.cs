@@ -13,19 +13,16 @@ using MibeRio.EaoRevit.Common;
 using MibeRio.EaoRevit.Common.DataViews;
 using MibeRio.EaoRevit.Common.ModelInterfaces;
 using MibeRio.EaoRevit.Common.Xml;
-using MibeRio.EaoRevit.Common.Xml.Configuration;
+using static MibeRio.EaoRevit.Common.Xml.Configuration;
 using MibeRio.EaoRevit.EaoModel;
 using MibeRio.Revit.Plugin.UI.Global;
 using MibeRio.Revit.Plugin.UI.Helpers;
-using MibeRio.Revit.Plugin.UI.ViewModels.Dialogues;
-using MibeRio.Revit.Plugin.UI.ViewModels.HelperClasses;
 using MibeRio.Revit.Plugin.UI.Views;
 using MivoLia;
 using MivoLia.Models;
 using Newtonsoft.Json;
 using MibeRio.LDBIM.Import;
 using MibeRio.LDBIM.Import.Common.Async;
-using MibeRio.EaoRevit.Common.Extensions;
 
 
 namespace MibeRio.Revit.Plugin.UI.ViewModels

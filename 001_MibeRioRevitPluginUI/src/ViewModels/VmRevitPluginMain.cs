@@ -3,10 +3,10 @@ using Autodesk.Revit.UI;
 using MibeRio.EaoRevit;
 using MibeRio.EaoRevit.Common.DataViews;
 using MibeRio.EaoRevit.Common.ModelInterfaces;
-using MibeRio.EaoRevit.Common.Xml.Configuration;
+using static MibeRio.EaoRevit.Common.Xml.Configuration;
 using MibeRio.EaoRevit.EaoModel;
 using MibeRio.LDBIM.Import.Common.Async;
-using MibeRio.LDBIM.Import.Common.XML.Configuration;
+using static MibeRio.LDBIM.Import.Common.XML.Configuration;
 using MibeRio.Revit.Plugin.UI.Global;
 using MibeRio.Revit.Plugin.UI.Views;
 using MivoLia;
@@ -63,8 +63,8 @@ namespace MibeRio.Revit.Plugin.UI.ViewModels
             VmLogin = new VmRevitPluginLogin( m_EaoModel, m_TopAsyncContext);
             VmLogin.OnLogout += VmLogin_OnLogout;
 
-            MibeRio.EaoRevit.Common.Xml.Configuration.TheConfiguration.Environment = ServiceEnvironment.Product;
-            MibeRio.LDBIM.Import.Common.XML.Configuration.TheConfiguration.Mode = OperationMode.WebLive;
+            MibeRio.EaoRevit.Common.Xml.Configuration.TheConfiguration.Environment = ServiceEnvironment.Production;
+            MibeRio.LDBIM.Import.Common.XML.Configuration.TheConfiguration.Mode = MibeRio.LDBIM.Import.Common.XML.Configuration.OperationMode.WebLive;
         }
 
         /// <summary>

@@ -25,8 +25,8 @@ namespace MibeRio.Revit.Plugin.UI.ViewModels
         /// <summary>
         /// Format arguments are SiteId, host version and plugin version, in that order.
         /// </summary>
-        internal const string _EAOBaseURLCreate = "revit/site/{0}?AppInfo1={1}&AppInfo2{2}";
-        internal const string _EAOBaseURLEdit = "revit/site/{0}?AppInfo1={1}&AppInfo2{2}";
+        internal const string _EAOBaseURLCreate = "revit/site/{0}?AppInfo1={1}&AppInfo2={2}";
+        internal const string _EAOBaseURLEdit = "revit/site/{0}?AppInfo1={1}&AppInfo2={2}";
 
         #endregion Fields
 
@@ -250,6 +250,7 @@ namespace MibeRio.Revit.Plugin.UI.ViewModels
 
                 RaisePropertyChanged("SiteTitle");
                 RaisePropertyChanged("SiteId");
+                InvokeSuccess(evt);
             }
         }
 

@@ -36,9 +36,8 @@ namespace MibeRio.Revit.Plugin.UI.Views
 
         private void Page_Loaded(object sender, RoutedEventArgs e)
         {
-            // The sender of Loaded is the page, not its view model, so this check only passes if
-            // the two are the same object.
-            if (sender as VmRevitPluginMain is not null and VmRevitPluginMain vm)
+            // The sender of Loaded is the page; its view model is the DataContext.
+            if (DataContext is VmRevitPluginMain vm)
             {
                 if (vm.VmLogin is not null)
                 {

@@ -27,6 +27,7 @@ namespace MibeRio.Revit.Plugin.UI.Views
         #region 數值輸入
         private void PreviewTextInput_OnlyNumbers(object sender, TextCompositionEventArgs e)
         {
+            e.Handled = !IsTextAllowed(e.Text);
         }
         private static bool IsTextAllowed(string text)
         {

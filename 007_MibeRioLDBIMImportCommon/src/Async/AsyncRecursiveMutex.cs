@@ -148,7 +148,7 @@ namespace MibeRio.LDBIM.Import.Common.Async
                 if (realLock != null)
                     realLock.Dispose();
 
-                if( m_currentExclusiveLock != null)
+                if( m_currentExclusiveLock != null && m_currentExclusiveLock.AsyncContext == asyncContext)
                 {
                     m_currentExclusiveLock.Release();
                 }

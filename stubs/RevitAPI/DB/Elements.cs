@@ -106,7 +106,7 @@ namespace Autodesk.Revit.DB
         // Adds a parameter that the host gives this element (built-in, family or shared).
         internal Parameter AddParameter(Definition definition, StorageType storageType, bool isReadOnly = false)
         {
-            var existing = definition is ExternalDefinition ? get_Parameter(definition) : null;
+            var existing = get_Parameter(definition);
             if (existing != null) return existing;
             var p = new Parameter(this, definition, storageType, isReadOnly);
             m_parameters.Add(p);
@@ -263,7 +263,6 @@ namespace Autodesk.Revit.DB
         {
             ViewType = viewType;
             SetNameInternal(name);
-            Category = document?.Settings.Categories.get_Item(BuiltInCategory.OST_Views);
         }
 
         public ViewType ViewType { get; }
@@ -272,11 +271,13 @@ namespace Autodesk.Revit.DB
         internal Level GenLevel { get; set; }
     }
 
-    public class ViewPlan : View
+    internal class ViewPlan : View
     {
+        // A plan is drawn on its level's plane.
         internal ViewPlan(Document document, Level level, string name) : base(document, ViewType.FloorPlan, name)
         {
             GenLevel = level;
+            SketchPlane = new SketchPlane(document);
         }
     }
 
@@ -302,13 +303,12 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class ImportInstance : Element
+    internal class ImportInstance : Element
     {
         internal ImportInstance(Document document, string path) : base(document)
         {
             SetNameInternal(System.IO.Path.GetFileName(path));
             Location = new LocationPoint { Point = XYZ.Zero };
-            Category = document?.Settings.Categories.get_Item(BuiltInCategory.OST_ImportObjectStyles);
         }
     }
 
@@ -316,11 +316,9 @@ namespace Autodesk.Revit.DB
     {
         readonly List<Element> m_items = new List<Element>();
 
+        internal ElementSet() { }
+
         public int Size => m_items.Count;
-        public bool IsEmpty => m_items.Count == 0;
-        public bool Insert(Element element) { if (m_items.Contains(element)) return false; m_items.Add(element); return true; }
-        public bool Contains(Element element) => m_items.Contains(element);
-        public void Clear() => m_items.Clear();
         public IEnumerator<Element> GetEnumerator() => m_items.GetEnumerator();
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }
@@ -336,10 +334,10 @@ namespace Autodesk.Revit.DB
 
         public ElementId Id { get; }
         public string Name { get; }
-        public BuiltInCategory BuiltInCategory { get; }
+        internal BuiltInCategory BuiltInCategory { get; }
     }
 
-    public class Categories : IEnumerable<Category>
+    public class Categories
     {
         readonly Dictionary<BuiltInCategory, Category> m_items = new Dictionary<BuiltInCategory, Category>();
 
@@ -349,8 +347,6 @@ namespace Autodesk.Revit.DB
             Add(BuiltInCategory.OST_SpecialityEquipment, "Specialty Equipment");
             Add(BuiltInCategory.OST_ProjectInformation, "Project Information");
             Add(BuiltInCategory.OST_Levels, "Levels");
-            Add(BuiltInCategory.OST_Views, "Views");
-            Add(BuiltInCategory.OST_ImportObjectStyles, "Imports in Families");
         }
 
         void Add(BuiltInCategory bic, string name) => m_items[bic] = new Category(new ElementId(bic), name, bic);
@@ -359,12 +355,6 @@ namespace Autodesk.Revit.DB
         public Category this[BuiltInCategory categoryId] => get_Item(categoryId);
 
         public Category get_Item(BuiltInCategory categoryId) => m_items.TryGetValue(categoryId, out var c) ? c : null;
-
-        public Category get_Item(string name) => m_items.Values.FirstOrDefault(c => c.Name == name);
-
-        public int Size => m_items.Count;
-        public IEnumerator<Category> GetEnumerator() => m_items.Values.GetEnumerator();
-        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public class Settings

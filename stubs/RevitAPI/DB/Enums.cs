@@ -22,8 +22,6 @@ namespace Autodesk.Revit.DB
         OST_SpecialityEquipment = -2001350,
         OST_ProjectInformation = -2000103,
         OST_Levels = -2000104,
-        OST_Views = -2000105,
-        OST_ImportObjectStyles = -2000106,
     }
 
     public enum StorageType
@@ -37,45 +35,32 @@ namespace Autodesk.Revit.DB
 
     public enum ViewType
     {
-        Undefined = 0,
         FloorPlan = 1,
-        CeilingPlan = 2,
         Elevation = 3,
-        ThreeD = 4,
-        Section = 5,
     }
 
     public enum FamilyPlacementType
     {
-        Invalid = -1,
         OneLevelBased = 0,
-        OneLevelBasedHosted = 1,
         TwoLevelsBased = 2,
-        WorkPlaneBased = 3,
     }
 
     public enum ImportUnit
     {
         Default = 0,
-        Inch = 1,
-        Foot = 2,
-        Centimeter = 3,
         Millimeter = 4,
-        Meter = 5,
     }
 
     public enum ImportColorMode
     {
         Inverted = 0,
         Preserved = 1,
-        BlackAndWhite = 2,
     }
 
     public enum ImportPlacement
     {
         Origin = 0,
         Centered = 1,
-        Shared = 2,
     }
 
     public enum CheckoutStatus
@@ -90,7 +75,6 @@ namespace Autodesk.Revit.DB
         CurrentWithCentral = 0,
         UpdatedInCentral = 1,
         DeletedInCentral = 2,
-        NotYetInCentral = 3,
     }
 
     public enum FamilySource

@@ -9,11 +9,9 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
     public enum AccessLevel
     {
         Public = 1,
-        Vendor = 2,
-        Application = 3,
     }
 
-    public enum ContainerType
+    internal enum ContainerType
     {
         Simple = 0,
         Array = 1,
@@ -22,20 +20,18 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
 
     public class Field
     {
-        internal Field(Schema schema, string name, Type valueType, ContainerType containerType, string documentation)
+        internal Field(Schema schema, string name, Type valueType, ContainerType containerType)
         {
             Schema = schema;
             FieldName = name;
             ValueType = valueType;
             ContainerType = containerType;
-            Documentation = documentation;
         }
 
-        public Schema Schema { get; }
-        public string FieldName { get; }
-        public Type ValueType { get; }
-        public ContainerType ContainerType { get; }
-        public string Documentation { get; }
+        internal Schema Schema { get; }
+        internal string FieldName { get; }
+        internal Type ValueType { get; }
+        internal ContainerType ContainerType { get; }
     }
 
     public class Schema
@@ -47,31 +43,18 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
         {
             GUID = builder.Guid;
             SchemaName = builder.Name;
-            VendorId = builder.VendorId;
-            ReadAccessLevel = builder.ReadAccess;
-            WriteAccessLevel = builder.WriteAccess;
-            foreach (var f in builder.Fields) m_fields.Add(new Field(this, f.Name, f.ValueType, f.ContainerType, f.Documentation));
+            foreach (var f in builder.Fields) m_fields.Add(new Field(this, f.Name, f.ValueType, f.ContainerType));
         }
 
-        public Guid GUID { get; }
-        public string SchemaName { get; }
-        public string VendorId { get; }
-        public AccessLevel ReadAccessLevel { get; }
-        public AccessLevel WriteAccessLevel { get; }
-        public bool IsValidObject => true;
+        internal Guid GUID { get; }
+        internal string SchemaName { get; }
 
         public static Schema Lookup(Guid guid)
         {
             lock (s_schemas) return s_schemas.TryGetValue(guid, out var s) ? s : null;
         }
 
-        public static IList<Schema> ListSchemas()
-        {
-            lock (s_schemas) return s_schemas.Values.ToList();
-        }
-
         public Field GetField(string fieldName) => m_fields.FirstOrDefault(f => f.FieldName == fieldName);
-        public IList<Field> ListFields() => m_fields.ToList();
 
         // A schema GUID stands for one definition: building it again gives the registered schema back.
         internal static Schema Register(SchemaBuilder builder)
@@ -152,25 +135,20 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
     {
         readonly Dictionary<string, object> m_values = new Dictionary<string, object>();
 
-        public Entity() { }
+        internal Entity() { }
 
         public Entity(Schema schema)
         {
             Schema = schema ?? throw new Autodesk.Revit.Exceptions.ArgumentNullException(nameof(schema));
         }
 
-        public Entity(Guid schemaGuid) : this(Schema.Lookup(schemaGuid)) { }
-
-        public Entity(Entity other)
+        internal Entity(Entity other)
         {
             Schema = other.Schema;
             foreach (var kv in other.m_values) m_values[kv.Key] = CopyValue(kv.Value);
         }
 
         public Schema Schema { get; }
-        public Guid SchemaGUID => Schema?.GUID ?? Guid.Empty;
-        public bool IsValid() => Schema != null;
-        public bool IsValidObject => true;
 
         static object CopyValue(object value) => value is IList<string> list ? new List<string>(list) : value;
 
@@ -191,16 +169,10 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
             return default(FieldType);
         }
 
-        public FieldType Get<FieldType>(string fieldName) => Get<FieldType>(Schema?.GetField(fieldName));
-
         public void Set<FieldType>(Field field, FieldType value)
         {
             Check(field);
             m_values[field.FieldName] = CopyValue(value);
         }
-
-        public void Set<FieldType>(string fieldName, FieldType value) => Set(Schema?.GetField(fieldName), value);
-
-        public void Clear(string fieldName) => m_values.Remove(fieldName);
     }
 }

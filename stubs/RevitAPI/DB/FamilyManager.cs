@@ -42,7 +42,6 @@ namespace Autodesk.Revit.DB
 
         public string Name { get; internal set; }
 
-        public bool HasValue(FamilyParameter familyParameter) => m_values.ContainsKey(familyParameter);
         public string AsString(FamilyParameter familyParameter) => m_values.TryGetValue(familyParameter, out var v) ? v as string : null;
         public int? AsInteger(FamilyParameter familyParameter) => m_values.TryGetValue(familyParameter, out var v) && v is int i ? i : (int?)null;
         public double? AsDouble(FamilyParameter familyParameter) => m_values.TryGetValue(familyParameter, out var v) && v is double d ? d : (double?)null;
@@ -65,20 +64,7 @@ namespace Autodesk.Revit.DB
         internal FamilyTypeSet(IEnumerable<FamilyType> items) { m_items = items.ToList(); }
 
         public int Size => m_items.Count;
-        public bool IsEmpty => m_items.Count == 0;
         public IEnumerator<FamilyType> GetEnumerator() => m_items.GetEnumerator();
-        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
-    }
-
-    public class FamilyParameterSet : IEnumerable<FamilyParameter>
-    {
-        readonly List<FamilyParameter> m_items;
-
-        internal FamilyParameterSet(IEnumerable<FamilyParameter> items) { m_items = items.ToList(); }
-
-        public int Size => m_items.Count;
-        public bool IsEmpty => m_items.Count == 0;
-        public IEnumerator<FamilyParameter> GetEnumerator() => m_items.GetEnumerator();
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
@@ -90,7 +76,8 @@ namespace Autodesk.Revit.DB
 
         internal FamilyManager(Document document) { m_document = document; }
 
-        public FamilyParameterSet Parameters => new FamilyParameterSet(m_parameters);
+        internal Document Document => m_document;
+
         public FamilyTypeSet Types => new FamilyTypeSet(m_types);
         public FamilyType CurrentType { get; set; }
 
@@ -165,7 +152,6 @@ namespace Autodesk.Revit.DB
         public void Set(FamilyParameter familyParameter, int value) => SetValue(familyParameter, familyParameter.StorageType == StorageType.Double ? StorageType.Double : StorageType.Integer,
             familyParameter.StorageType == StorageType.Double ? (object)(double)value : value);
         public void Set(FamilyParameter familyParameter, string value) => SetValue(familyParameter, StorageType.String, value);
-        public void Set(FamilyParameter familyParameter, ElementId value) => SetValue(familyParameter, StorageType.ElementId, value);
 
         public void SetValueString(FamilyParameter familyParameter, string value)
         {
@@ -206,7 +192,7 @@ namespace Autodesk.Revit.DB
             var map = new Dictionary<FamilyParameter, FamilyParameter>();
             foreach (var p in parameters)
             {
-                var c = new FamilyParameter(p.Definition, p.IsInstance, p.Id) { Description = p.Description };
+                var c = new FamilyParameter(p.Definition, p.IsInstance, target?.Document.GetParameterElementId(p.Definition) ?? p.Id) { Description = p.Description };
                 map[p] = c;
                 content.Parameters.Add(c);
             }

@@ -3,26 +3,24 @@ using System;
 
 namespace Autodesk.Revit.DB
 {
-    public class ElementId : IEquatable<ElementId>
+    public class ElementId
     {
         public ElementId(long id) { Value = id; }
-        public ElementId(BuiltInParameter parameterId) { Value = (long)parameterId; }
-        public ElementId(BuiltInCategory categoryId) { Value = (long)categoryId; }
+        internal ElementId(BuiltInParameter parameterId) { Value = (long)parameterId; }
+        internal ElementId(BuiltInCategory categoryId) { Value = (long)categoryId; }
 
         public static ElementId InvalidElementId { get; } = new ElementId(-1L);
         public long Value { get; }
 
-        public bool Equals(ElementId other) => !(other is null) && other.Value == Value;
-        public override bool Equals(object obj) => Equals(obj as ElementId);
+        public override bool Equals(object obj) => obj is ElementId other && other.Value == Value;
         public override int GetHashCode() => Value.GetHashCode();
         public override string ToString() => Value.ToString(System.Globalization.CultureInfo.InvariantCulture);
-        public static bool operator ==(ElementId a, ElementId b) => a is null ? b is null : a.Equals(b);
+        public static bool operator ==(ElementId a, ElementId b) => a is null ? b is null : a.Equals((object)b);
         public static bool operator !=(ElementId a, ElementId b) => !(a == b);
     }
 
     public class XYZ
     {
-        public XYZ() { }
         public XYZ(double x, double y, double z) { X = x; Y = y; Z = z; }
 
         public static XYZ Zero => new XYZ(0, 0, 0);
@@ -32,9 +30,8 @@ namespace Autodesk.Revit.DB
         public double Y { get; }
         public double Z { get; }
 
-        public XYZ Add(XYZ source) => new XYZ(X + source.X, Y + source.Y, Z + source.Z);
-        public double GetLength() => Math.Sqrt(X * X + Y * Y + Z * Z);
-        public XYZ Normalize() { double l = GetLength(); return l == 0 ? new XYZ(0, 0, 0) : new XYZ(X / l, Y / l, Z / l); }
+        internal double GetLength() => Math.Sqrt(X * X + Y * Y + Z * Z);
+        internal XYZ Normalize() { double l = GetLength(); return l == 0 ? new XYZ(0, 0, 0) : new XYZ(X / l, Y / l, Z / l); }
 
         public double AngleTo(XYZ source)
         {
@@ -43,9 +40,7 @@ namespace Autodesk.Revit.DB
             return Math.Acos(Math.Max(-1, Math.Min(1, (X * source.X + Y * source.Y + Z * source.Z) / l)));
         }
 
-        public static XYZ operator +(XYZ a, XYZ b) => a.Add(b);
-        public static XYZ operator -(XYZ a, XYZ b) => new XYZ(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
-        public static XYZ operator *(XYZ a, double v) => new XYZ(a.X * v, a.Y * v, a.Z * v);
+        internal XYZ Minus(XYZ b) => new XYZ(X - b.X, Y - b.Y, Z - b.Z);
 
         public override string ToString() => string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0}, {1}, {2})", X, Y, Z);
     }
@@ -59,13 +54,13 @@ namespace Autodesk.Revit.DB
         }
 
         public XYZ Origin { get; }
-        public XYZ Direction { get; }
+        internal XYZ Direction { get; }
 
         public static Line CreateBound(XYZ endpoint1, XYZ endpoint2)
         {
-            if ((endpoint2 - endpoint1).GetLength() < 1e-9)
+            if (endpoint2.Minus(endpoint1).GetLength() < 1e-9)
                 throw new Autodesk.Revit.Exceptions.ArgumentException("The points are too close to each other.");
-            return new Line(endpoint1, endpoint2 - endpoint1);
+            return new Line(endpoint1, endpoint2.Minus(endpoint1));
         }
 
         public static Line CreateUnbound(XYZ origin, XYZ direction) => new Line(origin, direction);
@@ -77,12 +72,10 @@ namespace Autodesk.Revit.DB
         {
             Origin = origin;
             BasisX = new XYZ(Math.Cos(rotation), Math.Sin(rotation), 0);
-            BasisY = new XYZ(-Math.Sin(rotation), Math.Cos(rotation), 0);
         }
 
         public XYZ Origin { get; }
         public XYZ BasisX { get; }
-        public XYZ BasisY { get; }
     }
 
     public abstract class Location
@@ -95,6 +88,8 @@ namespace Autodesk.Revit.DB
     public class LocationPoint : Location
     {
         XYZ m_point = XYZ.Zero;
+
+        internal LocationPoint() { }
 
         public XYZ Point
         {
@@ -122,12 +117,6 @@ namespace Autodesk.Revit.DB
 
     public class Reference
     {
-        public Reference(Element element)
-        {
-            ElementId = element.Id;
-            GlobalPoint = (element.Location as LocationPoint)?.Point;
-        }
-
         internal Reference(ElementId id, XYZ globalPoint)
         {
             ElementId = id;
@@ -143,7 +132,7 @@ namespace Autodesk.Revit.DB
 {
     public class Rectangle
     {
-        public Rectangle(int left, int top, int right, int bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
+        internal Rectangle(int left, int top, int right, int bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
 
         public int Left { get; }
         public int Top { get; }
@@ -154,8 +143,6 @@ namespace Autodesk.Revit.DB
     public enum DocumentType
     {
         Project = 0,
-        Template = 1,
         Family = 2,
-        Other = 3,
     }
 }

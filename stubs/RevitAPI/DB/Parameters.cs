@@ -6,19 +6,18 @@ using System.Linq;
 
 namespace Autodesk.Revit.DB
 {
-    public class ForgeTypeId : IEquatable<ForgeTypeId>
+    public class ForgeTypeId
     {
         public ForgeTypeId() { TypeId = ""; }
-        public ForgeTypeId(string typeId) { TypeId = typeId ?? ""; }
+        internal ForgeTypeId(string typeId) { TypeId = typeId ?? ""; }
 
         public string TypeId { get; }
-        public bool Empty() => TypeId.Length == 0;
+        internal bool Empty() => TypeId.Length == 0;
 
-        public bool Equals(ForgeTypeId other) => !(other is null) && other.TypeId == TypeId;
-        public override bool Equals(object obj) => Equals(obj as ForgeTypeId);
+        public override bool Equals(object obj) => obj is ForgeTypeId other && other.TypeId == TypeId;
         public override int GetHashCode() => TypeId.GetHashCode();
         public override string ToString() => TypeId;
-        public static bool operator ==(ForgeTypeId a, ForgeTypeId b) => a is null ? b is null : a.Equals(b);
+        public static bool operator ==(ForgeTypeId a, ForgeTypeId b) => a is null ? b is null : a.Equals((object)b);
         public static bool operator !=(ForgeTypeId a, ForgeTypeId b) => !(a == b);
     }
 
@@ -140,7 +139,7 @@ namespace Autodesk.Revit.DB
         }
 
         public string Name { get; set; }
-        public ForgeTypeId Type { get; set; }
+        internal ForgeTypeId Type { get; }
         public Guid GUID { get; set; }
         public bool Visible { get; set; } = true;
         public string Description { get; set; } = "";
@@ -164,7 +163,6 @@ namespace Autodesk.Revit.DB
         public StorageType StorageType { get; }
         public bool IsReadOnly { get; }
         public bool IsShared => Definition is ExternalDefinition;
-        public bool HasValue => m_value != null;
 
         public Guid GUID
         {
@@ -263,10 +261,10 @@ namespace Autodesk.Revit.DB
     {
         readonly List<Parameter> m_items = new List<Parameter>();
 
+        internal ParameterSet() { }
+
         public int Size => m_items.Count;
-        public bool IsEmpty => m_items.Count == 0;
-        public bool Insert(Parameter item) { if (m_items.Contains(item)) return false; m_items.Add(item); return true; }
-        public bool Contains(Parameter item) => m_items.Contains(item);
+        internal void Insert(Parameter item) => m_items.Add(item);
         public IEnumerator<Parameter> GetEnumerator() => m_items.GetEnumerator();
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }
@@ -275,10 +273,11 @@ namespace Autodesk.Revit.DB
     {
         readonly List<Category> m_items = new List<Category>();
 
+        internal CategorySet() { }
+
         public int Size => m_items.Count;
-        public bool IsEmpty => m_items.Count == 0;
-        public bool Insert(Category item) { if (item == null || m_items.Any(c => c.Id == item.Id)) return false; m_items.Add(item); return true; }
-        public bool Contains(Category item) => item != null && m_items.Any(c => c.Id == item.Id);
+        public bool Insert(Category item) { if (item == null || Contains(item)) return false; m_items.Add(item); return true; }
+        internal bool Contains(Category item) => item != null && m_items.Any(c => c.Id == item.Id);
         public IEnumerator<Category> GetEnumerator() => m_items.GetEnumerator();
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }
@@ -289,7 +288,7 @@ namespace Autodesk.Revit.DB
 
     public class InstanceBinding : Binding
     {
-        public InstanceBinding(CategorySet categorySet) { Categories = categorySet ?? new CategorySet(); }
+        internal InstanceBinding(CategorySet categorySet) { Categories = categorySet ?? new CategorySet(); }
 
         public CategorySet Categories { get; set; }
     }
@@ -303,7 +302,6 @@ namespace Autodesk.Revit.DB
         internal BindingMap(Document document) { m_document = document; }
 
         public int Size => m_items.Count;
-        public bool IsEmpty => m_items.Count == 0;
 
         int IndexOf(Definition key) => m_items.FindIndex(kv => Same(kv.Key, key));
 
@@ -313,13 +311,7 @@ namespace Autodesk.Revit.DB
             return ReferenceEquals(a, b) || (!(a is ExternalDefinition) && !(b is ExternalDefinition) && a.Name == b.Name);
         }
 
-        public bool Contains(Definition key) => IndexOf(key) >= 0;
-
-        public Binding get_Item(Definition key)
-        {
-            int i = IndexOf(key);
-            return i < 0 ? null : m_items[i].Value;
-        }
+        internal bool Contains(Definition key) => IndexOf(key) >= 0;
 
         public bool Insert(Definition key, Binding item)
         {

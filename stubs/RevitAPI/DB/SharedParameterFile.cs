@@ -16,7 +16,7 @@ namespace Autodesk.Revit.DB
             Groups = new DefinitionGroups(this);
         }
 
-        public string Filename { get; }
+        internal string Filename { get; }
         public DefinitionGroups Groups { get; }
 
         internal static DefinitionFile Read(string filename)
@@ -78,14 +78,11 @@ namespace Autodesk.Revit.DB
         internal DefinitionGroups(DefinitionFile file) { m_file = file; }
 
         public int Size => m_items.Count;
-        public bool IsEmpty => m_items.Count == 0;
 
         [System.Runtime.CompilerServices.IndexerName("Items")]
         public DefinitionGroup this[string name] => get_Item(name);
 
         public DefinitionGroup get_Item(string name) => m_items.FirstOrDefault(g => g.Name == name);
-
-        public bool Contains(DefinitionGroup group) => m_items.Contains(group);
 
         public DefinitionGroup Create(string name)
         {
@@ -131,14 +128,11 @@ namespace Autodesk.Revit.DB
         }
 
         public int Size => m_items.Count;
-        public bool IsEmpty => m_items.Count == 0;
 
         [System.Runtime.CompilerServices.IndexerName("Items")]
         public Definition this[string name] => get_Item(name);
 
         public Definition get_Item(string name) => m_items.FirstOrDefault(d => d.Name == name);
-
-        public bool Contains(Definition definition) => m_items.Contains(definition);
 
         public Definition Create(ExternalDefinitionCreationOptions option)
         {

@@ -13,25 +13,18 @@ namespace Autodesk.Revit.DB
         Started = 1,
         RolledBack = 2,
         Committed = 3,
-        Pending = 4,
-        Error = 5,
-        Proceed = 6,
+
     }
 
     public enum FailureSeverity
     {
-        None = 0,
         Warning = 1,
-        Error = 2,
-        DocumentCorruption = 3,
     }
 
     public enum FailureProcessingResult
     {
         Continue = 0,
         ProceedWithRollBack = 1,
-        ProceedWithCommit = 2,
-        WaitForUserInput = 3,
     }
 
     public interface IFailuresPreprocessor
@@ -43,14 +36,15 @@ namespace Autodesk.Revit.DB
     {
         readonly string m_description;
         readonly FailureSeverity m_severity;
-        readonly ICollection<ElementId> m_failingElementIds;
 
         internal FailureMessageAccessor(string description, FailureSeverity severity, ICollection<ElementId> failingElementIds)
         {
             m_description = description;
             m_severity = severity;
-            m_failingElementIds = failingElementIds ?? new List<ElementId>();
+            FailingElementIds = failingElementIds;
         }
+
+        internal ICollection<ElementId> FailingElementIds { get; }
 
         public string GetDescriptionText() => m_description;
         public FailureSeverity GetSeverity() => m_severity;
@@ -68,8 +62,6 @@ namespace Autodesk.Revit.DB
         }
 
         public IList<FailureMessageAccessor> GetFailureMessages() => m_messages.ToList();
-
-        internal FailureSeverity GetSeverity() => m_messages.Count == 0 ? FailureSeverity.None : m_messages.Max(m => m.GetSeverity());
 
         public void DeleteWarning(FailureMessageAccessor failure)
         {
@@ -137,23 +129,22 @@ namespace Autodesk.Revit.DB
             if (Document.OpenTransaction != null) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The document has another open transaction: " + Document.OpenTransaction.GetName());
             Document.OpenTransaction = this;
             Document.m_added.Clear();
-            Document.m_modified.Clear();
-            Document.m_deleted.Clear();
+            Document.Changed = false;
             m_status = TransactionStatus.Started;
             return m_status;
         }
 
-        // Commits: the failure preprocessor sees the failures first and may turn the commit into a rollback;
-        // an unresolved error rolls back too. A committed change is reported through DocumentChanged.
+        // Commits: the failure preprocessor sees the failures first and may turn the commit into a rollback.
+        // A committed change is reported through DocumentChanged.
         public TransactionStatus Commit()
         {
             if (m_status != TransactionStatus.Started) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The transaction " + m_name + " is not started.");
+            FindDuplicateInstances();
             var result = FailureProcessingResult.Continue;
             var preprocessor = m_options.GetFailuresPreprocessor();
             var accessor = new FailuresAccessor(this, m_failures);
             if (preprocessor != null && m_failures.Count > 0) result = preprocessor.PreprocessFailures(accessor);
-            bool rollBack = result == FailureProcessingResult.ProceedWithRollBack || accessor.GetSeverity() >= FailureSeverity.Error;
-            End(rollBack ? TransactionStatus.RolledBack : TransactionStatus.Committed);
+            End(result == FailureProcessingResult.ProceedWithRollBack ? TransactionStatus.RolledBack : TransactionStatus.Committed);
             return m_status;
         }
 
@@ -168,12 +159,26 @@ namespace Autodesk.Revit.DB
         {
             m_status = status;
             Document.OpenTransaction = null;
-            if (status == TransactionStatus.Committed && (Document.m_added.Count + Document.m_modified.Count + Document.m_deleted.Count) > 0)
-                Document.Application?.RaiseDocumentChanged(new DocumentChangedEventArgs(Document, m_name, Document.m_added.ToList(), Document.m_modified.ToList(), Document.m_deleted.ToList()));
+            if (status == TransactionStatus.Committed && Document.Changed)
+                Document.Application?.RaiseDocumentChanged(new DocumentChangedEventArgs());
             Document.m_added.Clear();
-            Document.m_modified.Clear();
-            Document.m_deleted.Clear();
+            Document.Changed = false;
             m_failures.Clear();
+        }
+
+        // The host warns when an instance placed in this transaction stands exactly where another instance of the
+        // same type stands.
+        void FindDuplicateInstances()
+        {
+            var instances = Document.Elements.OfType<FamilyInstance>().ToList();
+            foreach (var added in Document.m_added.OfType<FamilyInstance>())
+            {
+                var p = ((LocationPoint)added.Location).Point;
+                var twin = instances.FirstOrDefault(i => i != added && i.Symbol == added.Symbol && ((LocationPoint)i.Location).Point.Minus(p).GetLength() < 1e-6
+                    && Math.Abs(((LocationPoint)i.Location).Rotation - ((LocationPoint)added.Location).Rotation) < 1e-9);
+                if (twin != null)
+                    m_failures.Add(new FailureMessageAccessor("There are identical instances in the same place.", FailureSeverity.Warning, new List<ElementId> { added.Id, twin.Id }));
+            }
         }
 
         public void Dispose()

@@ -10,14 +10,14 @@ namespace Autodesk.Revit.DB
         public static ForgeTypeId Centimeters => new ForgeTypeId("autodesk.unit.unit:centimeters-1.0.1");
         public static ForgeTypeId Meters => new ForgeTypeId("autodesk.unit.unit:meters-1.0.1");
         public static ForgeTypeId MetersCentimeters => new ForgeTypeId("autodesk.unit.unit:metersCentimeters-1.0.1");
-        public static ForgeTypeId FeetFractionalInches => new ForgeTypeId("autodesk.unit.unit:feetFractionalInches-1.0.0");
+        internal static ForgeTypeId FeetFractionalInches => new ForgeTypeId("autodesk.unit.unit:feetFractionalInches-1.0.0");
     }
 
     public class FormatOptions
     {
         readonly ForgeTypeId m_unitTypeId;
 
-        public FormatOptions(ForgeTypeId unitTypeId) { m_unitTypeId = unitTypeId; }
+        internal FormatOptions(ForgeTypeId unitTypeId) { m_unitTypeId = unitTypeId; }
 
         public ForgeTypeId GetUnitTypeId() => m_unitTypeId;
     }
@@ -27,22 +27,13 @@ namespace Autodesk.Revit.DB
         readonly Dictionary<ForgeTypeId, FormatOptions> m_options = new Dictionary<ForgeTypeId, FormatOptions>();
         readonly UnitSystem m_unitSystem;
 
-        public Units(UnitSystem unitSystem)
+        internal Units(UnitSystem unitSystem)
         {
             m_unitSystem = unitSystem;
             m_options[SpecTypeId.Length] = new FormatOptions(unitSystem == UnitSystem.Metric ? UnitTypeId.Millimeters : UnitTypeId.FeetFractionalInches);
         }
 
-        internal Units(Units other) : this(other.m_unitSystem) { CopyFrom(other); }
-
-        internal void CopyFrom(Units other)
-        {
-            foreach (var kv in other.m_options) m_options[kv.Key] = kv.Value;
-        }
-
         public FormatOptions GetFormatOptions(ForgeTypeId specTypeId)
             => m_options.TryGetValue(specTypeId, out var options) ? options : new FormatOptions(new ForgeTypeId());
-
-        public void SetFormatOptions(ForgeTypeId specTypeId, FormatOptions options) => m_options[specTypeId] = options;
     }
 }

@@ -13,7 +13,6 @@ namespace Autodesk.Revit.UI
     {
         Failed = -1,
         Succeeded = 0,
-        Cancelled = 1,
     }
 
     public interface IExternalApplication
@@ -34,9 +33,9 @@ namespace Autodesk.Revit.UI
 
     public class ExternalCommandData
     {
-        public UIApplication Application { get; set; }
-        public IDictionary<string, string> JournalData { get; set; } = new Dictionary<string, string>();
-        public View View => Application?.ActiveUIDocument?.ActiveView;
+        internal ExternalCommandData(UIApplication application) { Application = application; }
+
+        public UIApplication Application { get; }
     }
 
     // What the host's user interface holds per application: panes, ribbon panels, selection and view events.
@@ -108,7 +107,7 @@ namespace Autodesk.Revit.UI
     public class UIControlledApplication
     {
         // The host creates it when it starts an add-in.
-        public UIControlledApplication(Autodesk.Revit.ApplicationServices.Application application)
+        internal UIControlledApplication(Autodesk.Revit.ApplicationServices.Application application)
         {
             ControlledApplication = new ControlledApplication(application);
         }
@@ -119,8 +118,6 @@ namespace Autodesk.Revit.UI
         public event EventHandler<ViewActivatedEventArgs> ViewActivated { add => Host.ViewActivated += value; remove => Host.ViewActivated -= value; }
 
         public RibbonPanel CreateRibbonPanel(string panelName) => RibbonPanel.Create(Host, "", panelName);
-        public RibbonPanel CreateRibbonPanel(string tabName, string panelName) => RibbonPanel.Create(Host, tabName, panelName);
-        public List<RibbonPanel> GetRibbonPanels() => Host.RibbonPanels.ToList();
 
         public void RegisterDockablePane(DockablePaneId id, string title, IDockablePaneProvider provider) => DockablePane.Register(Host, id, title, provider);
 
@@ -156,14 +153,10 @@ namespace Autodesk.Revit.UI
         public void Dispose() { }
 
         // Brings the elements into view; the stand-in remembers what it was asked to show.
-        public void ShowElements(Element element) => ShowElements(new List<ElementId> { element.Id });
-
-        public void ShowElements(ElementId elementId) => ShowElements(new List<ElementId> { elementId });
-
-        public void ShowElements(ICollection<ElementId> elementIds)
+        public void ShowElements(Element element)
         {
-            if (elementIds.Any(id => Document.GetElement(id) == null)) throw new Autodesk.Revit.Exceptions.ArgumentException("An element to show is not in the document.");
-            Host.Shown[Document] = elementIds.ToList();
+            if (Document.GetElement(element.Id) != element) throw new Autodesk.Revit.Exceptions.ArgumentException("The element to show is not in the document.");
+            Host.Shown[Document] = new List<ElementId> { element.Id };
         }
 
         // Places an instance where the user points (see Selection.PickPoint); cancelling throws.
@@ -181,7 +174,6 @@ namespace Autodesk.Revit.UI
         Accepted = 0,
         Pending = 1,
         Denied = 2,
-        TimedOut = 3,
     }
 
     public interface IExternalEventHandler
@@ -190,8 +182,8 @@ namespace Autodesk.Revit.UI
         string GetName();
     }
 
-    // Raising calls the handler at once with the host's UI application; the host runs one handler at a time,
-    // and a raise from inside the running handler runs it again right after.
+    // Raising calls the handler at once with the host's UI application (denied while there is none); the host
+    // runs one handler at a time, and a raise from inside the running handler runs it again right after.
     public class ExternalEvent : IDisposable
     {
         static readonly object s_hostLock = new object();
@@ -208,11 +200,9 @@ namespace Autodesk.Revit.UI
             return new ExternalEvent(handler);
         }
 
-        public bool IsPending => m_raisedAgain;
-
         public ExternalEventRequest Raise()
         {
-            if (m_disposed) return ExternalEventRequest.Denied;
+            if (m_disposed || UIApplication.Current == null) return ExternalEventRequest.Denied;
             lock (s_hostLock)
             {
                 if (m_running)
@@ -244,40 +234,25 @@ namespace Autodesk.Revit.UI
     [Flags]
     public enum TaskDialogCommonButtons
     {
-        None = 0,
         Ok = 1,
-        Yes = 2,
-        No = 4,
-        Cancel = 8,
-        Retry = 16,
-        Close = 32,
     }
 
     public enum TaskDialogResult
     {
-        None = 0,
+        Close = 0,
         Ok = 1,
-        Cancel = 2,
-        Retry = 4,
-        Yes = 6,
-        No = 7,
-        Close = 8,
     }
 
-    // The stand-in has no user: a dialog is written to the trace and answered with its first button.
-    public class TaskDialog
+    // The stand-in has no user: a dialog is written to the trace and answered with its Ok button when it has
+    // one, else closed.
+    public static class TaskDialog
     {
-        public static TaskDialogResult Show(string title, string mainInstruction) => Show(title, mainInstruction, TaskDialogCommonButtons.Close);
+        public static TaskDialogResult Show(string title, string mainInstruction) => Show(title, mainInstruction, 0);
 
         public static TaskDialogResult Show(string title, string mainInstruction, TaskDialogCommonButtons buttons)
         {
             System.Diagnostics.Trace.WriteLine(title + ": " + mainInstruction);
-            if (buttons.HasFlag(TaskDialogCommonButtons.Ok)) return TaskDialogResult.Ok;
-            if (buttons.HasFlag(TaskDialogCommonButtons.Yes)) return TaskDialogResult.Yes;
-            if (buttons.HasFlag(TaskDialogCommonButtons.No)) return TaskDialogResult.No;
-            if (buttons.HasFlag(TaskDialogCommonButtons.Cancel)) return TaskDialogResult.Cancel;
-            if (buttons.HasFlag(TaskDialogCommonButtons.Retry)) return TaskDialogResult.Retry;
-            return TaskDialogResult.Close;
+            return buttons.HasFlag(TaskDialogCommonButtons.Ok) ? TaskDialogResult.Ok : TaskDialogResult.Close;
         }
     }
 

@@ -6,7 +6,7 @@ using Autodesk.Revit.DB.Events;
 
 namespace Autodesk.Revit.UI.Events
 {
-    public class ViewActivatedEventArgs : RevitAPIPostEventArgs
+    public class ViewActivatedEventArgs : System.EventArgs
     {
         internal ViewActivatedEventArgs(Document document, View currentActiveView, View previousActiveView)
         {
@@ -15,12 +15,12 @@ namespace Autodesk.Revit.UI.Events
             PreviousActiveView = previousActiveView;
         }
 
-        public Document Document { get; }
-        public View CurrentActiveView { get; }
-        public View PreviousActiveView { get; }
+        internal Document Document { get; }
+        internal View CurrentActiveView { get; }
+        internal View PreviousActiveView { get; }
     }
 
-    public class SelectionChangedEventArgs : RevitAPIPostEventArgs
+    public class SelectionChangedEventArgs : System.EventArgs
     {
         readonly Document m_document;
         readonly List<ElementId> m_selected;
@@ -31,7 +31,6 @@ namespace Autodesk.Revit.UI.Events
             m_selected = selected.ToList();
         }
 
-        public Document GetDocument() => m_document;
         public ISet<ElementId> GetSelectedElements() => new HashSet<ElementId>(m_selected);
     }
 }

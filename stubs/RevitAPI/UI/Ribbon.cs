@@ -15,7 +15,6 @@ namespace Autodesk.Revit.UI
         public string Name { get; }
         public string Text { get; set; }
         public string ToolTip { get; set; }
-        public string LongDescription { get; set; }
     }
 
     public abstract class ButtonData : RibbonItemData
@@ -24,7 +23,6 @@ namespace Autodesk.Revit.UI
 
         public ImageSource Image { get; set; }
         public ImageSource LargeImage { get; set; }
-        public ImageSource ToolTipImage { get; set; }
     }
 
     public class PushButtonData : ButtonData
@@ -35,8 +33,8 @@ namespace Autodesk.Revit.UI
             ClassName = className;
         }
 
-        public string AssemblyName { get; set; }
-        public string ClassName { get; set; }
+        internal string AssemblyName { get; }
+        internal string ClassName { get; }
         public string AvailabilityClassName { get; set; }
     }
 
@@ -57,13 +55,11 @@ namespace Autodesk.Revit.UI
             Name = data.Name;
             ItemText = data.Text;
             ToolTip = data.ToolTip;
-            LongDescription = data.LongDescription;
         }
 
         public string Name { get; }
-        public string ItemText { get; set; }
+        internal string ItemText { get; }
         public string ToolTip { get; set; }
-        public string LongDescription { get; set; }
         public bool Enabled { get; set; } = true;
         public bool Visible { get; set; } = true;
     }
@@ -74,12 +70,10 @@ namespace Autodesk.Revit.UI
         {
             Image = data.Image;
             LargeImage = data.LargeImage;
-            ToolTipImage = data.ToolTipImage;
         }
 
         public ImageSource Image { get; set; }
         public ImageSource LargeImage { get; set; }
-        public ImageSource ToolTipImage { get; set; }
     }
 
     public class PushButton : RibbonButton
@@ -91,8 +85,8 @@ namespace Autodesk.Revit.UI
             AvailabilityClassName = data.AvailabilityClassName;
         }
 
-        public string AssemblyName { get; set; }
-        public string ClassName { get; set; }
+        internal string AssemblyName { get; }
+        internal string ClassName { get; }
         public string AvailabilityClassName { get; set; }
     }
 
@@ -116,8 +110,6 @@ namespace Autodesk.Revit.UI
             if (m_current == null) m_current = button;
             return button;
         }
-
-        public IList<ToggleButton> GetItems() => m_items.ToList();
 
         public ToggleButton Current
         {
@@ -174,38 +166,26 @@ namespace Autodesk.Revit.UI
 
         public void AddSeparator() => SeparatorCount++;
 
-        public IList<RibbonItem> GetItems() => m_items.ToList();
     }
 
     public enum DockPosition
     {
-        Top = 0,
-        Left = 1,
-        Right = 2,
-        Bottom = 3,
         Floating = 4,
         Tabbed = 5,
     }
 
-    public class DockablePaneId : IEquatable<DockablePaneId>
+    public class DockablePaneId
     {
         public DockablePaneId(Guid value) { Guid = value; }
 
-        public Guid Guid { get; }
-
-        public bool Equals(DockablePaneId other) => !(other is null) && other.Guid == Guid;
-        public override bool Equals(object obj) => Equals(obj as DockablePaneId);
-        public override int GetHashCode() => Guid.GetHashCode();
-        public static bool operator ==(DockablePaneId a, DockablePaneId b) => a is null ? b is null : a.Equals(b);
-        public static bool operator !=(DockablePaneId a, DockablePaneId b) => !(a == b);
+        internal Guid Guid { get; }
     }
 
-    public class DockablePanes
+    public static class DockablePanes
     {
         public static class BuiltInDockablePanes
         {
             public static DockablePaneId ProjectBrowser { get; } = new DockablePaneId(new Guid("b1f3a9c2-0d5e-4e4b-9f0b-1c2a3d4e5f60"));
-            public static DockablePaneId PropertiesPalette { get; } = new DockablePaneId(new Guid("b1f3a9c2-0d5e-4e4b-9f0b-1c2a3d4e5f61"));
         }
     }
 
@@ -213,7 +193,6 @@ namespace Autodesk.Revit.UI
     {
         public DockPosition DockPosition { get; set; } = DockPosition.Floating;
         public DockablePaneId TabBehind { get; set; }
-        public Rect FloatingRectangle { get; set; }
     }
 
     public class DockablePaneProviderData
@@ -262,8 +241,8 @@ namespace Autodesk.Revit.UI
         internal DockablePaneProviderData Data { get; }
         public bool IsValidObject => true;
 
-        public string GetTitle() => m_title;
-        public bool IsShown() => m_shown;
+        internal string Title => m_title;
+        internal bool IsShown => m_shown;
         public void Show() => m_shown = true;
         public void Hide() => m_shown = false;
     }

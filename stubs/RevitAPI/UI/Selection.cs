@@ -10,13 +10,7 @@ namespace Autodesk.Revit.UI.Selection
 {
     public enum ObjectType
     {
-        Nothing = 0,
         Element = 1,
-        PointOnElement = 2,
-        Edge = 3,
-        Face = 4,
-        LinkedElement = 5,
-        Subelement = 6,
     }
 
     public class Selection
@@ -53,15 +47,11 @@ namespace Autodesk.Revit.UI.Selection
             return element;
         }
 
-        public Reference PickObject(ObjectType objectType) => PickObject(objectType, "");
-
         public Reference PickObject(ObjectType objectType, string statusPrompt)
         {
             var element = PickedElement();
             return new Reference(element.Id, (element.Location as LocationPoint)?.Point ?? XYZ.Zero);
         }
-
-        public XYZ PickPoint() => PickPoint("");
 
         public XYZ PickPoint(string statusPrompt)
         {
