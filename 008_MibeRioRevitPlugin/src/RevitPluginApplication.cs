@@ -43,8 +43,7 @@ namespace MibeRio.Revit.Plugin
 
         public Result OnShutdown(UIControlledApplication application)
         {
-            // Unhooks everything added at startup; DocumentClosed is never subscribed in the shown
-            // code, so removing it has no effect.
+            // Unhooks everything added at startup.
             AppDomain.CurrentDomain.AssemblyResolve -= CurrentDomain_AssemblyResolve;
             application.ControlledApplication.DocumentClosed -= ControlledApplication_DocumentClosed;
             ExitCefSharp();
@@ -126,6 +125,9 @@ namespace MibeRio.Revit.Plugin
             // The pane is registered only after Revit has finished initialising rather than during
             // OnStartup.
             application.ControlledApplication.ApplicationInitialized += ControlledApplication_ApplicationInitialized;
+
+            // Frees the task serializers of closed documents.
+            application.ControlledApplication.DocumentClosed += ControlledApplication_DocumentClosed;
 
             // for DockablePane close when activate other view
             application.ViewActivated += HideDockablePanel;

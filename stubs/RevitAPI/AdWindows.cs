@@ -8,7 +8,6 @@ namespace Autodesk.Internal.InfoCenter
     public class ResultItem
     {
         public string Title { get; set; }
-        public string Category { get; set; }
     }
 }
 

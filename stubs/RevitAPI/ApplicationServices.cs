@@ -51,10 +51,13 @@ namespace Autodesk.Revit.ApplicationServices
         public event EventHandler<DocumentOpenedEventArgs> DocumentOpened;
         public event EventHandler<DocumentCreatingEventArgs> DocumentCreating;
         public event EventHandler<DocumentCreatedEventArgs> DocumentCreated;
-        public event EventHandler<ApplicationInitializedEventArgs> ApplicationInitialized;
+        internal event EventHandler<ApplicationInitializedEventArgs> ApplicationInitialized;
 
         internal Document ActiveDocument { get; set; }
         internal readonly Autodesk.Revit.UI.UIHost UiHost = new Autodesk.Revit.UI.UIHost();
+
+        // The host raises it once it has started and loaded its add-ins.
+        public void RaiseApplicationInitialized() => ApplicationInitialized?.Invoke(this, new ApplicationInitializedEventArgs());
 
         // Reads the shared-parameter file named by SharedParametersFilename; null when none is set or it does not exist.
         public DefinitionFile OpenSharedParameterFile()

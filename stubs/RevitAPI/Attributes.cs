@@ -13,6 +13,6 @@ namespace Autodesk.Revit.Attributes
     {
         public TransactionAttribute(TransactionMode mode) { Mode = mode; }
 
-        public TransactionMode Mode { get; }
+        internal TransactionMode Mode { get; }
     }
 }

@@ -86,6 +86,22 @@ namespace MibeRio.Tests.EaoModel
         }
 
         [Fact]
+        public async Task ARestoreWithoutContractLooksItUp_TheSameTokensAgainWithinFiveMinutesSendNothing()
+        {
+            m_Service.On("/api/Contract/GetAll", Reply.Json("[{\"contractId\":\"c2\",\"contactRoles\":\"Owner\"}]"));
+            await m_Model.Credentials.Login(m_Context, new User { Email = "ana@example.org", Token = "t1", RefreshToken = "r1" }, true);
+
+            Assert.Equal(new[] { "/api/Token/Refresh", "/api/Contract/GetAll" }, Paths);
+            Assert.Equal(("t2", "r1", "c2"), (m_Model.Credentials.Credentials.Token, m_Model.Credentials.Credentials.RefreshToken, m_Model.Credentials.Credentials.ContractId));
+
+            // A second Home click restores what the first one left.
+            await m_Model.Credentials.Login(m_Context, new User { Email = "ana@example.org", Token = "t2", RefreshToken = "r1", ContractId = "c2" }, true);
+
+            Assert.Equal(2, m_Service.Requests.Count);
+            Assert.True(m_Model.Credentials.LoginIsValid);
+        }
+
+        [Fact]
         public async Task LogoutRevokesTheTokenAndStaysLoggedOutAfterARefresh()
         {
             m_Service.On("/api/Token/Revoke", Reply.Json("{}"));

@@ -8,7 +8,7 @@ namespace MibeRio.Tests.PluginUI
     public class EAOUIConsolEventTests
     {
         private static EAOUIConsolEvent Parse(string message) =>
-            EAOUIConsolEvent.Parse(new ConsoleMessageEventArgs(LogSeverity.Info, message, "page", 1));
+            EAOUIConsolEvent.Parse(new ConsoleMessageEventArgs(message));
 
         [Theory]
         [InlineData("dpeaorvtevt|site|S1|create|true", EventTarget.Site, "S1", EventAction.Create, true)]

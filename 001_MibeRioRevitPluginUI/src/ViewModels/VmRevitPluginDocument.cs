@@ -374,7 +374,8 @@ namespace MibeRio.Revit.Plugin.UI.ViewModels
 
         /// <summary>
         /// Groups are deleted on the service first and disposed afterwards. The finally block
-        /// clears the lists even when a delete throws, and the exception still propagates.
+        /// clears the lists and marks the document unloaded (so the next Home reads it again) even
+        /// when a delete throws, and the exception still propagates.
         /// </summary>
         public async Task UnloadEAODataFromRevit()
         {
@@ -405,6 +406,7 @@ namespace MibeRio.Revit.Plugin.UI.ViewModels
                 ElevatorGroups.Clear();
                 Building = null;
                 Site = null;
+                Loaded = false;
             }
         }
 
@@ -1185,7 +1187,7 @@ namespace MibeRio.Revit.Plugin.UI.ViewModels
             {
                 RemoveSelection();
                 // SingleOrDefault throws if two groups list the same family id.
-                var eg = ElevatorGroups.SingleOrDefault(eg => eg.SavedLdBimInsert.Familys.Any(f => f.Id == uid));
+                var eg = ElevatorGroups.SingleOrDefault(eg => eg.SavedLdBimInsert?.Familys.Any(f => f.Id == uid) == true);
                 if (eg != null)
                 {
                     eg.Selected = true;

@@ -7,7 +7,6 @@ namespace CefSharp
     [Flags]
     public enum CefEventFlags
     {
-        None = 0,
         LeftMouseButton = 1 << 4,
         MiddleMouseButton = 1 << 5,
         RightMouseButton = 1 << 6
@@ -16,7 +15,6 @@ namespace CefSharp
     public enum MouseButtonType
     {
         Left,
-        Middle,
         Right
     }
 
@@ -29,9 +27,9 @@ namespace CefSharp
             Modifiers = modifiers;
         }
 
-        public int X { get; }
-        public int Y { get; }
-        public CefEventFlags Modifiers { get; }
+        internal int X { get; }
+        internal int Y { get; }
+        internal CefEventFlags Modifiers { get; }
     }
 
     public interface IBrowserHost
@@ -74,14 +72,6 @@ namespace CefSharp.Structs
 {
     public struct Rect
     {
-        public Rect(int x, int y, int width, int height)
-        {
-            X = x;
-            Y = y;
-            Width = width;
-            Height = height;
-        }
-
         public int X { get; }
         public int Y { get; }
         public int Width { get; }

@@ -6,7 +6,7 @@ namespace CefSharp
     {
         public static bool? IsInitialized { get; private set; }
 
-        public static CefSettings Settings { get; private set; }
+        internal static CefSettings Settings { get; private set; }
 
         public static bool Initialize(CefSettings settings)
         {
@@ -42,11 +42,6 @@ namespace CefSharp
     public enum LogSeverity
     {
         Default,
-        Verbose,
-        Info,
-        Warning,
-        Error,
-        Fatal,
-        Disable
+        Error
     }
 }

@@ -1,6 +1,6 @@
 // Stands in for the embedded browser (CefSharp): the WPF browser control. The stand-in renders no
-// page: it shows the address it holds, gives each loaded address a new main frame, and passes on
-// the console messages it is handed.
+// page: it shows the address it holds and gives each loaded address a new main frame; with no page,
+// it writes no console messages.
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -19,7 +19,7 @@ namespace CefSharp.Wpf
                 new FrameworkPropertyMetadata(0d));
 
         private readonly BrowserHost m_Host = new BrowserHost();
-        private Frame m_MainFrame = new Frame(null);
+        private Frame m_MainFrame = new Frame();
         private bool m_PopupOpen;
         private Structs.Rect m_PopupRect;
 
@@ -51,10 +51,7 @@ namespace CefSharp.Wpf
         public IBrowserHost GetBrowserHost() => m_Host;
 
         /// <summary>Loads the current address again: a new main frame replaces the old one.</summary>
-        public void Reload() => m_MainFrame = new Frame(Address);
-
-        /// <summary>Hands a message the page wrote to its console to the ConsoleMessage handlers.</summary>
-        public void OnConsoleMessage(ConsoleMessageEventArgs args) => ConsoleMessage?.Invoke(this, args);
+        public void Reload() => m_MainFrame = new Frame();
 
         protected virtual void OnPopupShow(bool isOpen) => m_PopupOpen = isOpen;
 
@@ -63,7 +60,7 @@ namespace CefSharp.Wpf
         private static void OnAddressChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var browser = (ChromiumWebBrowser)d;
-            browser.m_MainFrame = new Frame((string)e.NewValue);
+            browser.m_MainFrame = new Frame();
             browser.AddressChanged?.Invoke(browser, e);
         }
 

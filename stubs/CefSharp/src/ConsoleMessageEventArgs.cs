@@ -5,17 +5,11 @@ namespace CefSharp
 {
     public class ConsoleMessageEventArgs : EventArgs
     {
-        public ConsoleMessageEventArgs(LogSeverity level, string message, string source, int line)
+        public ConsoleMessageEventArgs(string message)
         {
-            Level = level;
             Message = message;
-            Source = source;
-            Line = line;
         }
 
-        public LogSeverity Level { get; }
         public string Message { get; }
-        public string Source { get; }
-        public int Line { get; }
     }
 }

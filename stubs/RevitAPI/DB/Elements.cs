@@ -8,7 +8,7 @@ using Autodesk.Revit.DB.Structure;
 
 namespace Autodesk.Revit.DB
 {
-    public class Element : IDisposable
+    public class Element
     {
         string m_name = "";
         Location m_location;
@@ -120,8 +120,6 @@ namespace Autodesk.Revit.DB
 
         internal void RemoveParameter(Parameter p) => m_parameters.Remove(p);
 
-        public void Dispose() { }
-
         public override string ToString() => GetType().Name + " " + Id;
     }
 
@@ -139,7 +137,7 @@ namespace Autodesk.Revit.DB
         internal Level(Document document) : base(document)
         {
             Category = document?.Settings.Categories.get_Item(BuiltInCategory.OST_Levels);
-            AddBuiltInParameter(BuiltInParameter.LEVEL_IS_BUILDING_STORY, "Building Story", StorageType.Integer).Set(1);
+            AddParameter(new InternalDefinition("Building Story", BuiltInParameter.LEVEL_IS_BUILDING_STORY, SpecTypeId.Boolean.YesNo), StorageType.Integer).Set(1);
         }
 
         public static Level Create(Document document, double elevation)
@@ -164,6 +162,18 @@ namespace Autodesk.Revit.DB
         internal Family(Document document) : base(document) { }
 
         internal FamilyContent Content { get; set; } = new FamilyContent();
+
+        // A family's name is unique in its document (case ignored): taking another family's name throws.
+        public override string Name
+        {
+            get => base.Name;
+            set
+            {
+                if (Document != null && Document.Elements.OfType<Family>().Any(f => f != this && string.Equals(f.Name, value, StringComparison.OrdinalIgnoreCase)))
+                    throw new Autodesk.Revit.Exceptions.ArgumentException("The name " + value + " is already in use.");
+                base.Name = value;
+            }
+        }
 
         Category m_familyCategory;
 
@@ -281,6 +291,14 @@ namespace Autodesk.Revit.DB
         }
     }
 
+    // An elevation: a view looking at the model from one side.
+    public class ViewSection : View
+    {
+        ViewSection(Document document, string name) : base(document, ViewType.Elevation, name) { }
+
+        public static ViewSection CreateElevation(Document document, string name) => new ViewSection(document, name);
+    }
+
     public class SketchPlane : Element
     {
         internal SketchPlane(Document document) : base(document) { }
@@ -312,15 +330,8 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class ElementSet : IEnumerable<Element>
+    public class ElementSet
     {
-        readonly List<Element> m_items = new List<Element>();
-
-        internal ElementSet() { }
-
-        public int Size => m_items.Count;
-        public IEnumerator<Element> GetEnumerator() => m_items.GetEnumerator();
-        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public class Category

@@ -16,7 +16,6 @@ namespace Autodesk.Revit.DB
 
     public enum BuiltInCategory
     {
-        INVALID = -1,
         // 011's Helper tells these two categories apart by these id values.
         OST_GenericModel = -2000151,
         OST_SpecialityEquipment = -2001350,
@@ -59,7 +58,6 @@ namespace Autodesk.Revit.DB
 
     public enum ImportPlacement
     {
-        Origin = 0,
         Centered = 1,
     }
 
@@ -80,6 +78,5 @@ namespace Autodesk.Revit.DB
     public enum FamilySource
     {
         Family = 0,
-        Project = 1,
     }
 }

@@ -16,7 +16,7 @@ namespace Autodesk.Revit.DB
         }
 
         public Definition Definition { get; }
-        public ElementId Id { get; }
+        internal ElementId Id { get; }
         internal bool IsInstance { get; }
         public bool IsReadOnly => false;
         public bool IsDeterminedByFormula => false;

@@ -24,7 +24,6 @@ namespace Autodesk.Revit.DB
         public XYZ(double x, double y, double z) { X = x; Y = y; Z = z; }
 
         public static XYZ Zero => new XYZ(0, 0, 0);
-        public static XYZ BasisX => new XYZ(1, 0, 0);
 
         public double X { get; }
         public double Y { get; }
@@ -53,7 +52,7 @@ namespace Autodesk.Revit.DB
             Direction = direction.Normalize();
         }
 
-        public XYZ Origin { get; }
+        internal XYZ Origin { get; }
         internal XYZ Direction { get; }
 
         public static Line CreateBound(XYZ endpoint1, XYZ endpoint2)

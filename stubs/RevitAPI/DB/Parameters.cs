@@ -111,8 +111,13 @@ namespace Autodesk.Revit.DB
             BuiltInParameter = BuiltInParameter.INVALID;
         }
 
+        internal InternalDefinition(string name, BuiltInParameter builtInParameter, ForgeTypeId dataType)
+            : base(name, dataType, new ForgeTypeId())
+        {
+            BuiltInParameter = builtInParameter;
+        }
+
         public BuiltInParameter BuiltInParameter { get; }
-        public bool Visible => true;
     }
 
     public class ExternalDefinition : Definition
@@ -126,8 +131,8 @@ namespace Autodesk.Revit.DB
         }
 
         public Guid GUID { get; }
-        public bool Visible { get; }
-        public string Description { get; }
+        internal bool Visible { get; }
+        internal string Description { get; }
     }
 
     public class ExternalDefinitionCreationOptions
@@ -138,7 +143,7 @@ namespace Autodesk.Revit.DB
             Type = dataType;
         }
 
-        public string Name { get; set; }
+        internal string Name { get; }
         internal ForgeTypeId Type { get; }
         public Guid GUID { get; set; }
         public bool Visible { get; set; } = true;
@@ -263,23 +268,19 @@ namespace Autodesk.Revit.DB
 
         internal ParameterSet() { }
 
-        public int Size => m_items.Count;
         internal void Insert(Parameter item) => m_items.Add(item);
         public IEnumerator<Parameter> GetEnumerator() => m_items.GetEnumerator();
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public class CategorySet : IEnumerable<Category>
+    public class CategorySet
     {
         readonly List<Category> m_items = new List<Category>();
 
-        internal CategorySet() { }
+        public CategorySet() { }
 
-        public int Size => m_items.Count;
         public bool Insert(Category item) { if (item == null || Contains(item)) return false; m_items.Add(item); return true; }
         internal bool Contains(Category item) => item != null && m_items.Any(c => c.Id == item.Id);
-        public IEnumerator<Category> GetEnumerator() => m_items.GetEnumerator();
-        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public abstract class Binding
@@ -290,18 +291,16 @@ namespace Autodesk.Revit.DB
     {
         internal InstanceBinding(CategorySet categorySet) { Categories = categorySet ?? new CategorySet(); }
 
-        public CategorySet Categories { get; set; }
+        internal CategorySet Categories { get; }
     }
 
     // Parameter bindings of a document: a bound definition becomes a parameter of every element in its categories.
-    public class BindingMap : IEnumerable<Binding>
+    public class BindingMap
     {
         readonly Document m_document;
         readonly List<KeyValuePair<Definition, InstanceBinding>> m_items = new List<KeyValuePair<Definition, InstanceBinding>>();
 
         internal BindingMap(Document document) { m_document = document; }
-
-        public int Size => m_items.Count;
 
         int IndexOf(Definition key) => m_items.FindIndex(kv => Same(kv.Key, key));
 
@@ -334,9 +333,6 @@ namespace Autodesk.Revit.DB
             }
             return true;
         }
-
-        public IEnumerator<Binding> GetEnumerator() => m_items.Select(kv => (Binding)kv.Value).GetEnumerator();
-        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
 
         // Gives a new element the parameters bound to its category.
         internal void ApplyTo(Element element)

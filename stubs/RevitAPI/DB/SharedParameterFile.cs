@@ -77,8 +77,6 @@ namespace Autodesk.Revit.DB
 
         internal DefinitionGroups(DefinitionFile file) { m_file = file; }
 
-        public int Size => m_items.Count;
-
         [System.Runtime.CompilerServices.IndexerName("Items")]
         public DefinitionGroup this[string name] => get_Item(name);
 
@@ -111,7 +109,7 @@ namespace Autodesk.Revit.DB
             Definitions = new Definitions(file, this);
         }
 
-        public string Name { get; }
+        internal string Name { get; }
         public Definitions Definitions { get; }
     }
 
@@ -126,8 +124,6 @@ namespace Autodesk.Revit.DB
             m_file = file;
             m_group = group;
         }
-
-        public int Size => m_items.Count;
 
         [System.Runtime.CompilerServices.IndexerName("Items")]
         public Definition this[string name] => get_Item(name);

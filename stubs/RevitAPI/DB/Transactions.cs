@@ -106,7 +106,6 @@ namespace Autodesk.Revit.DB
         }
 
         internal Document Document { get; }
-        public bool IsValidObject => Document.IsValidObject;
 
         public string GetName() => m_name;
         public TransactionStatus GetStatus() => m_status;

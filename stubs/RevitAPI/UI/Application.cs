@@ -33,7 +33,7 @@ namespace Autodesk.Revit.UI
 
     public class ExternalCommandData
     {
-        internal ExternalCommandData(UIApplication application) { Application = application; }
+        public ExternalCommandData(UIApplication application) { Application = application; }
 
         public UIApplication Application { get; }
     }
@@ -60,9 +60,8 @@ namespace Autodesk.Revit.UI
             Current = this;
         }
 
-        public Autodesk.Revit.ApplicationServices.Application Application { get; }
+        internal Autodesk.Revit.ApplicationServices.Application Application { get; }
         internal UIHost Host => Application.UiHost;
-        public bool IsValidObject => true;
 
         public UIDocument ActiveUIDocument
         {
@@ -83,12 +82,13 @@ namespace Autodesk.Revit.UI
         public UIDocument OpenAndActivateDocument(string fileName)
         {
             var open = Application.Documents.FirstOrDefault(d => string.Equals(d.PathName, System.IO.Path.GetFullPath(fileName), StringComparison.OrdinalIgnoreCase));
+            var active = Application.ActiveDocument;
             var document = open ?? Application.OpenDocumentFile(fileName);
             if (document == null) return null;
             var uiDocument = new UIDocument(document);
-            if (!document.IsFamilyDocument && Application.ActiveDocument != document)
+            if (!document.IsFamilyDocument && active != document)
             {
-                var previous = Application.ActiveDocument?.ActiveView;
+                var previous = active?.ActiveView;
                 Application.ActiveDocument = document;
                 Host.ViewActivated?.Invoke(this, new ViewActivatedEventArgs(document, document.ActiveView, previous));
             }
@@ -99,15 +99,13 @@ namespace Autodesk.Revit.UI
 
         public DockablePane GetDockablePane(DockablePaneId id) => DockablePane.Get(Host, id);
 
-        public RibbonPanel CreateRibbonPanel(string panelName) => RibbonPanel.Create(Host, "", panelName);
-
         public void Dispose() { }
     }
 
     public class UIControlledApplication
     {
         // The host creates it when it starts an add-in.
-        internal UIControlledApplication(Autodesk.Revit.ApplicationServices.Application application)
+        public UIControlledApplication(Autodesk.Revit.ApplicationServices.Application application)
         {
             ControlledApplication = new ControlledApplication(application);
         }
@@ -118,8 +116,6 @@ namespace Autodesk.Revit.UI
         public event EventHandler<ViewActivatedEventArgs> ViewActivated { add => Host.ViewActivated += value; remove => Host.ViewActivated -= value; }
 
         public RibbonPanel CreateRibbonPanel(string panelName) => RibbonPanel.Create(Host, "", panelName);
-
-        public void RegisterDockablePane(DockablePaneId id, string title, IDockablePaneProvider provider) => DockablePane.Register(Host, id, title, provider);
 
         public DockablePane GetDockablePane(DockablePaneId id) => DockablePane.Get(Host, id);
     }
@@ -184,13 +180,12 @@ namespace Autodesk.Revit.UI
 
     // Raising calls the handler at once with the host's UI application (denied while there is none); the host
     // runs one handler at a time, and a raise from inside the running handler runs it again right after.
-    public class ExternalEvent : IDisposable
+    public class ExternalEvent
     {
         static readonly object s_hostLock = new object();
         readonly IExternalEventHandler m_handler;
         bool m_running;
         bool m_raisedAgain;
-        bool m_disposed;
 
         ExternalEvent(IExternalEventHandler handler) { m_handler = handler; }
 
@@ -202,7 +197,7 @@ namespace Autodesk.Revit.UI
 
         public ExternalEventRequest Raise()
         {
-            if (m_disposed || UIApplication.Current == null) return ExternalEventRequest.Denied;
+            if (UIApplication.Current == null) return ExternalEventRequest.Denied;
             lock (s_hostLock)
             {
                 if (m_running)
@@ -227,8 +222,6 @@ namespace Autodesk.Revit.UI
             }
             return ExternalEventRequest.Accepted;
         }
-
-        public void Dispose() => m_disposed = true;
     }
 
     [Flags]

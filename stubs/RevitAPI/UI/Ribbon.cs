@@ -12,8 +12,8 @@ namespace Autodesk.Revit.UI
     {
         internal RibbonItemData(string name) { Name = name; }
 
-        public string Name { get; }
-        public string Text { get; set; }
+        internal string Name { get; }
+        internal string Text { get; set; }
         public string ToolTip { get; set; }
     }
 
@@ -35,7 +35,6 @@ namespace Autodesk.Revit.UI
 
         internal string AssemblyName { get; }
         internal string ClassName { get; }
-        public string AvailabilityClassName { get; set; }
     }
 
     public class ToggleButtonData : PushButtonData
@@ -57,11 +56,10 @@ namespace Autodesk.Revit.UI
             ToolTip = data.ToolTip;
         }
 
-        public string Name { get; }
+        internal string Name { get; }
         internal string ItemText { get; }
-        public string ToolTip { get; set; }
+        internal string ToolTip { get; }
         public bool Enabled { get; set; } = true;
-        public bool Visible { get; set; } = true;
     }
 
     public class RibbonButton : RibbonItem
@@ -72,8 +70,8 @@ namespace Autodesk.Revit.UI
             LargeImage = data.LargeImage;
         }
 
-        public ImageSource Image { get; set; }
-        public ImageSource LargeImage { get; set; }
+        internal ImageSource Image { get; }
+        internal ImageSource LargeImage { get; }
     }
 
     public class PushButton : RibbonButton
@@ -82,7 +80,6 @@ namespace Autodesk.Revit.UI
         {
             AssemblyName = data.AssemblyName;
             ClassName = data.ClassName;
-            AvailabilityClassName = data.AvailabilityClassName;
         }
 
         internal string AssemblyName { get; }
@@ -130,7 +127,6 @@ namespace Autodesk.Revit.UI
         {
             TabName = tabName;
             Name = name;
-            Title = name;
         }
 
         internal static RibbonPanel Create(UIHost host, string tabName, string panelName)
@@ -143,10 +139,7 @@ namespace Autodesk.Revit.UI
         }
 
         internal string TabName { get; }
-        public string Name { get; }
-        public string Title { get; set; }
-        public bool Enabled { get; set; } = true;
-        public bool Visible { get; set; } = true;
+        internal string Name { get; }
         internal int SeparatorCount { get; private set; }
 
         public RibbonItem AddItem(RibbonItemData itemData)
@@ -212,9 +205,8 @@ namespace Autodesk.Revit.UI
         readonly string m_title;
         bool m_shown;
 
-        DockablePane(DockablePaneId id, string title, DockablePaneProviderData data)
+        DockablePane(string title, DockablePaneProviderData data)
         {
-            Id = id;
             m_title = title;
             Data = data;
             m_shown = data.VisibleByDefault;
@@ -227,7 +219,7 @@ namespace Autodesk.Revit.UI
             if (host.DockablePanes.ContainsKey(id.Guid)) throw new Autodesk.Revit.Exceptions.ArgumentException("A dockable pane with this id is registered already.");
             var data = new DockablePaneProviderData();
             provider.SetupDockablePane(data);
-            host.DockablePanes[id.Guid] = new DockablePane(id, title, data);
+            host.DockablePanes[id.Guid] = new DockablePane(title, data);
         }
 
         internal static DockablePane Get(UIHost host, DockablePaneId id)
@@ -237,9 +229,7 @@ namespace Autodesk.Revit.UI
             return pane;
         }
 
-        public DockablePaneId Id { get; }
         internal DockablePaneProviderData Data { get; }
-        public bool IsValidObject => true;
 
         internal string Title => m_title;
         internal bool IsShown => m_shown;
