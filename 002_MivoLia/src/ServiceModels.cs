@@ -255,6 +255,10 @@ namespace MivoLia
     {
     }
 
+    public class GeoData
+    {
+    }
+
     public class NewDescriptionModel
     {
     }
@@ -292,6 +296,10 @@ namespace MivoLia
     }
 
     public class SheetGroupParameters
+    {
+    }
+
+    public class State
     {
     }
 

@@ -716,7 +716,7 @@ namespace MibeRio.LDBIM.Import
         {
             foreach (CADInsertedFile imported in CADInsertedFiles.Items.ToList())
             {
-                if (imported.RevitFamilyID != "-1" && documentFamilies.GetFamily(imported.RevitFamilyID) == null)
+                if (imported.RevitFamilyID != "-1" && documentFamilies.GetFamily(imported) == null)
                     imported.RevitFamilyID = "-1";
                 if (imported.Instances.Items.Count == 0 && imported.RevitFamilyID == "-1")
                     CADInsertedFiles.Remove(imported);

@@ -28,15 +28,9 @@ namespace MibeRio.LDBIM.Import
         private Document RevitDocument => m_Session.RevitDocument;
 
         /// <summary>
-        /// The family with the given id, stored either as a numeric ElementId or as a UniqueId.
+        /// The family the file is linked to, or null.
         /// </summary>
-        internal Family GetFamily(string revitFamilyID)
-        {
-            if (string.IsNullOrWhiteSpace(revitFamilyID) || revitFamilyID == "-1") return null;
-            if (long.TryParse(revitFamilyID, out long id))
-                return RevitDocument?.GetElement(new ElementId(id)) as Family;
-            return RevitDocument?.GetElement(revitFamilyID) as Family;
-        }
+        internal Family GetFamily(CADInsertedFile file) => m_Session.GetFamilyElement(file) as Family;
 
         /// <summary>
         /// Opens the embedded family file as a family document. A DWG file is imported into a new
@@ -208,32 +202,19 @@ namespace MibeRio.LDBIM.Import
         {
             await BimRevitContext.SwitchToAsync();
             if (file.Family is Family linked && linked.IsValidObject) return linked;
-            Family family = GetFamily(file.RevitFamilyID);
+            Family family = GetFamily(file);
             if (family == null)
             {
                 FilesEmbed embed = file.CopiedCadDocument.EmbeddedFileContainer;
                 string fileName = embed.FileName;
-                string familyFile = file.CadFullFilename;
-                if (string.IsNullOrWhiteSpace(familyFile))
-                {
-                    asyncContext.LogError(TR.Format("Family file {0} not found.", fileName));
-                    return null;
-                }
                 string baseName = string.IsNullOrWhiteSpace(embed.RevitTargetName) ? Path.GetFileNameWithoutExtension(fileName) : embed.RevitTargetName;
                 string familyName = renamedFamilyNames != null && renamedFamilyNames.TryGetValue(fileName, out string renamed)
                     ? renamed
-                    : GetUnusedFamilyName(Helper.GetValidRevitName((prefix ?? "") + baseName));
-                if (Path.GetExtension(familyFile).ToUpperInvariant() == ".DWG")
-                {
-                    Document familyDocument = await LoadDwgToRevit(asyncContext, familyFile, embed.RevitFamilyMinimumVersion, file.CopiedCadDocument.SavedRevitVersion,
-                        embed.RevitFamilyTemplateName, prefix, embed.RevitTargetName, fileName);
-                    if (familyDocument == null) return null;
-                    family = await m_Session.InsertFamilyAsync(asyncContext, familyDocument, familyName);
-                }
-                else
-                {
-                    family = await LoadFamilyFileAsync(asyncContext, familyFile, familyName);
-                }
+                    : m_Session.GetNewFamilyName(Helper.GetValidRevitName((prefix ?? "") + baseName));
+                Document familyDocument = await LoadDwgToRevit(asyncContext, file.CadFullFilename, embed.RevitFamilyMinimumVersion, file.CopiedCadDocument.SavedRevitVersion,
+                    embed.RevitFamilyTemplateName, prefix, embed.RevitTargetName, fileName);
+                if (familyDocument == null) return null;
+                family = await m_Session.InsertFamilyAsync(asyncContext, familyDocument, familyName);
                 if (family == null)
                 {
                     asyncContext.LogError(TR.Format("Family {0} not found.", fileName));
@@ -256,48 +237,6 @@ namespace MibeRio.LDBIM.Import
             return family;
         }
 
-        /// <summary>
-        /// Loads the family file under the given name; Revit names a loaded family after its
-        /// file, so a copy with that name is loaded.
-        /// </summary>
-        private async Task<Family> LoadFamilyFileAsync(AsyncContext asyncContext, string familyFile, string familyName)
-        {
-            string tempFolder = Path.Combine(Path.GetTempPath(), $"LDBIM_{Guid.NewGuid()}");
-            Directory.CreateDirectory(tempFolder);
-            string loadFile = Path.Combine(tempFolder, familyName + Path.GetExtension(familyFile));
-            try
-            {
-                File.Copy(familyFile, loadFile);
-                using (RevitTransactionWrapper transaction = await BimRevitContext.GetTransactionAsync(asyncContext, RevitDocument, "familyLoad"))
-                {
-                    FailureHandlingOptions failOpt = transaction.GetFailureHandlingOptions();
-                    failOpt.SetFailuresPreprocessor(new ErrorSwallower(asyncContext, m_Session.FailureMode));
-                    transaction.SetFailureHandlingOptions(failOpt);
-                    transaction.Start();
-                    FamilyLoadOptions familyLoadOptions = new FamilyLoadOptions();
-                    familyLoadOptions.Overwrite = true;
-                    RevitDocument.LoadFamily(loadFile, familyLoadOptions, out Family family);
-                    transaction.Commit();
-                    return family;
-                }
-            }
-            catch (RevitTransactionWrapper.TransactionException exc)
-            {
-                asyncContext.LogCritical(exc.Message);
-                return null;
-            }
-            finally
-            {
-                try
-                {
-                    Directory.Delete(tempFolder, true);
-                }
-                catch (Exception)
-                {
-                }
-            }
-        }
-
         private async Task RenameAsync(AsyncContext asyncContext, Element element, string newName)
         {
             using (RevitTransactionWrapper transaction = await BimRevitContext.GetTransactionAsync(asyncContext, element.Document, "typeRename"))
@@ -314,18 +253,6 @@ namespace MibeRio.LDBIM.Import
                     asyncContext.LogWarning(exc.Message);
                 }
             }
-        }
-
-        /// <summary>
-        /// Appends _1, _2 and so on while a family of the document has the name (ignoring case).
-        /// </summary>
-        private string GetUnusedFamilyName(string familyName)
-        {
-            HashSet<string> used = new HashSet<string>(new FilteredElementCollector(RevitDocument).OfClass(typeof(Family)).Select(f => f.Name), StringComparer.InvariantCultureIgnoreCase);
-            string name = familyName;
-            for (int count = 1; used.Contains(name); count++)
-                name = $"{familyName}_{count}";
-            return name;
         }
 
         /// <summary>

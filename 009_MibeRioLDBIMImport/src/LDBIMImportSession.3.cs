@@ -159,7 +159,7 @@ namespace MibeRio.LDBIM.Import
         /// </summary>
         /// <param name="managedCADFile"></param>
         /// <returns></returns>
-        private Element GetFamilyElement(CADInsertedFile managedCADFile)
+        internal Element GetFamilyElement(CADInsertedFile managedCADFile)
         {
             if (managedCADFile == null) return null;
             Element elem = null;
@@ -258,7 +258,7 @@ namespace MibeRio.LDBIM.Import
         /// "Lift_1" exist, the result is "Lift_2". It returns null for blank input or after 10000
         /// attempts.
         /// </summary>
-        private string GetNewFamilyName(string familyName)
+        internal string GetNewFamilyName(string familyName)
         {
             if (string.IsNullOrWhiteSpace(familyName)) return null;
 

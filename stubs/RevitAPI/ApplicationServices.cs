@@ -93,14 +93,7 @@ namespace Autodesk.Revit.ApplicationServices
             DocumentOpening?.Invoke(this, new DocumentOpeningEventArgs(fileName, isFamily ? DocumentType.Family : DocumentType.Project));
             string title = Path.GetFileNameWithoutExtension(fileName);
             var document = new Document(this, isFamily, title, Path.GetFullPath(fileName));
-            if (isFamily)
-            {
-                var saved = FindSavedFamily(fileName) ?? SavedFamily.NamedAfter(title);
-                saved.Content.CopyTo(document.FamilyManager);
-                document.OwnerFamily.FamilyCategory = document.Settings.Categories.get_Item(saved.Category);
-                document.OwnerFamily.FamilyPlacementType = saved.PlacementType;
-                foreach (var kv in saved.Entities) document.OwnerFamily.m_entities[kv.Key] = kv.Value;
-            }
+            if (isFamily) ReadFamilyFile(fileName).OpenIn(document);
             document.IsModified = false;
             DocumentOpened?.Invoke(this, new DocumentOpenedEventArgs(document));
             return document;
@@ -124,11 +117,11 @@ namespace Autodesk.Revit.ApplicationServices
 
         internal void RememberSaved(string pathName, SavedFamily family) => m_saved[pathName] = family;
 
-        internal SavedFamily FindSavedFamily(string fileName)
+        // A family file saved in this session gives back what it held; any other is a family named after the file, with one type.
+        internal SavedFamily ReadFamilyFile(string fileName)
         {
-            if (string.IsNullOrEmpty(fileName)) return null;
             string full = Path.GetFullPath(fileName);
-            return m_saved.TryGetValue(full, out var d) && File.Exists(full) ? d : null;
+            return m_saved.TryGetValue(full, out var d) && File.Exists(full) ? d : SavedFamily.NamedAfter(Path.GetFileNameWithoutExtension(fileName));
         }
     }
 

@@ -2,6 +2,9 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.DB;
+using MibeRio.EaoRevit;
 using MibeRio.EaoRevit.Common.DataViews;
 using MibeRio.EaoRevit.Common.ModelInterfaces;
 using MibeRio.EaoRevit.Common.XML;
@@ -16,10 +19,8 @@ using Reply = MibeRio.Tests.Support.LocalResponder.Reply;
 namespace MibeRio.Tests.EaoModel
 {
     /// <summary>
-    /// The EAO model as the add-in builds it, pointed by LocalDev at a local responder. The
-    /// configuration is process-wide, so these tests share one collection.
+    /// The EAO model as the add-in builds it, pointed by LocalDev at a local responder.
     /// </summary>
-    [Collection("EAO configuration")]
     public class EaoModelTests : IDisposable
     {
         private readonly LocalResponder m_Service = new();
@@ -37,11 +38,11 @@ namespace MibeRio.Tests.EaoModel
 
         private string[] Paths => m_Service.Requests.Select(r => r.PathAndQuery.Split('?')[0]).ToArray();
 
-        /// <summary>The JSON of the multipart "data" part.</summary>
-        private static JObject DataPart(LocalResponder.Request request)
+        /// <summary>The JSON of the multipart part <paramref name="name"/>.</summary>
+        private static JObject DataPart(LocalResponder.Request request, string name = "data")
         {
             var text = request.BodyText;
-            Assert.Contains("name=data", text);
+            Assert.Contains("name=" + name, text);
             return JObject.Parse(text.Substring(text.IndexOf('{'), text.LastIndexOf('}') - text.IndexOf('{') + 1));
         }
 
@@ -152,6 +153,31 @@ namespace MibeRio.Tests.EaoModel
             var sent = data["floorLevels"].Select(f => ((string)f["DESC"], (double)f["Z_POT"], (double)f["DZ"], (int)f["IX"])).ToArray();
             Assert.Equal(new[] { ("L0", 0.0, 1067.0, 0), ("L1", 1067.0, 1981.0, 1), ("L2", 3048.0, 4000.0, 2) }, sent);
             Assert.All(data["floorLevels"], f => Assert.Equal(1, (int)f["Flags"].Single()));
+        }
+
+        [Fact]
+        public async Task ImperialBuildingIsUpdatedWithTheDocumentLevelsInInchesAndReadBack()
+        {
+            Document document = new Application().NewProjectDocument(UnitSystem.Imperial);
+            Level top = Level.Create(document, 10.0);
+            Level.Create(document, 3.5);
+            m_Service.On("/api/SiteBuilding/Update", Reply.Json("{}"));
+            m_Service.On("/api/SiteBuilding/CalculateChanges", Reply.Json("{}"));
+            m_Service.On("/api/SiteBuilding/Get", Reply.Json("{\"siteBuildingId\":\"b-1\",\"parentSiteId\":\"site-7\",\"title\":\"Tower\",\"buildingType\":2}"));
+            await LogIn();
+
+            await m_Model.Buildings.ChangeBuilding(m_Context, "b-1", "Tower", new FloorObserver(document).GetFloorLevels(), 2, true);
+            await m_Model.Buildings.CalculateChangesSiteBuilding(m_Context, "b-1");
+            var building = await m_Model.Buildings.GetBuilding(m_Context, "b-1");
+
+            var update = m_Service.Requests[1];
+            Assert.Equal(("PUT", "/api/SiteBuilding/Update"), (update.Method, update.PathAndQuery));
+            var body = DataPart(update, "siteBuilding");
+            var floors = body["floorLevels"].Select(f => ((double)f["Z_POT"], (double)f["DZ"], (int)f["IX"], f["Flags"] == null)).ToArray();
+            Assert.Equal(new[] { (0.0, 42.0, 0, true), (42.0, 78.0, 1, true), (120.0, 4000.0, 2, true) }, floors);
+            Assert.Equal(top.GetIfcGuid(), (Guid)body["floorLevels"][2]["Id"]);
+            Assert.EndsWith("/api/SiteBuilding/CalculateChanges?siteBuildingId=b-1", m_Service.Requests[2].PathAndQuery);
+            Assert.Equal(("site-7", "Tower"), (building.ParentSiteId, building.Title));
         }
 
         [Fact]

@@ -19,6 +19,18 @@ namespace MibeRio.Tests.EaoRevit
             Assert.Equal(Guid.Empty, GlobalId.Parse(new string('0', 22)));
             Assert.Equal(new Guid("00000000-0000-0000-0000-000000000001"), GlobalId.Parse(new string('0', 21) + "1"));
             Assert.Equal(new Guid("40000000-0000-0000-0000-000000000000"), GlobalId.Parse("1" + new string('0', 21)));
+        }
+
+        [Fact]
+        public void GetIfcGuidIsStablePerLevelAndDistinctBetweenLevels()
+        {
+            Document document = NewProject();
+            Level first = new FilteredElementCollector(document).OfClass(typeof(Level)).OfType<Level>().Single();
+            Level second = Level.Create(document, 10.0);
+
+            Guid id = first.GetIfcGuid();
+            Assert.Equal(id, first.GetIfcGuid());
+            Assert.NotEqual(id, second.GetIfcGuid());
             Assert.Equal(Guid.Empty, ((Level)null).GetIfcGuid());
         }
 

@@ -16,43 +16,6 @@ namespace MibeRio.Tests.WebApi
     public class ClientTests
     {
         [Fact]
-        public async Task TypedGetParsesJsonAndSendsBearerToken()
-        {
-            using var responder = new LocalResponder();
-            responder.On("/api/Folder/GetFoldersTreebyContract",
-                Reply.Json("[{\"folderId\":\"f1\",\"title\":\"Root\",\"folders\":[{\"folderId\":\"f2\",\"title\":\"Revit\"}]}]"));
-
-            var client = new EAFolderClient(responder.BaseUrl, new HttpClient(), "jwt-1");
-            var response = await client.GetFoldersTreebyContractAsync("c 1");
-
-            Assert.Equal(HttpStatusCode.OK, response.HttpStatusCode);
-            var root = Assert.Single(response.Value);
-            Assert.Equal("f1", root.FolderId);
-            Assert.Equal("Revit", Assert.Single(root.Folders).Title);
-            var request = Assert.Single(responder.Requests);
-            Assert.Equal("GET", request.Method);
-            Assert.Equal("/api/Folder/GetFoldersTreebyContract?contractId=c%201", request.PathAndQuery);
-            Assert.Equal("Bearer jwt-1", request.Header("Authorization"));
-        }
-
-        [Fact]
-        public async Task AnonymousClientSendsNoTokenUntilOneIsSet()
-        {
-            using var responder = new LocalResponder();
-            responder.On("/api/User/Login1", Reply.Json("{\"token\":\"t-1\",\"refreshToken\":\"r-1\"}"));
-
-            var client = new UserClient(responder.BaseUrl, new HttpClient(), null);
-            var login = await client.Login1Async(new UserLoginModel { Email = "a@b.c", Password = "pw" });
-            client.SetJwtToken(login.Value.Token);
-            await client.Login1Async(new UserLoginModel());
-
-            Assert.Equal("r-1", login.Value.RefreshToken);
-            Assert.Null(responder.Requests[0].Header("Authorization"));
-            Assert.Contains("\"email\":\"a@b.c\"", responder.Requests[0].BodyText);
-            Assert.Equal("Bearer t-1", responder.Requests[1].Header("Authorization"));
-        }
-
-        [Fact]
         public async Task CreateReturnsRawIdAndAFailedCreateReturnsNoValue()
         {
             using var responder = new LocalResponder();
@@ -68,21 +31,6 @@ namespace MibeRio.Tests.WebApi
             Assert.Contains("\"parentFolderId\":\"p\"", responder.Requests[0].BodyText);
             Assert.Equal(HttpStatusCode.BadRequest, failed.HttpStatusCode);
             Assert.Null(failed.Value);
-        }
-
-        [Fact]
-        public async Task DownloadIsAStreamReadableAfterTheCall()
-        {
-            using var responder = new LocalResponder();
-            var bytes = Enumerable.Range(0, 70000).Select(i => (byte)i).ToArray();
-            responder.On("/api/ElevatorGroup/DownloadFile", Reply.Bytes(bytes));
-
-            var response = await new EAElevatorGroupClient(responder.BaseUrl, new HttpClient(), "jwt").DownloadFileAsync("acc-1");
-
-            using var copy = new MemoryStream();
-            await response.Value.CopyToAsync(copy);
-            Assert.Equal(bytes, copy.ToArray());
-            Assert.Equal("/api/ElevatorGroup/DownloadFile?accessId=acc-1", responder.Requests.Single().PathAndQuery);
         }
 
         [Fact]

@@ -10,7 +10,6 @@ namespace MibeRio.Tests.RevitPlugin
 {
     // Job 2, ribbon availability, asked as Revit asks it. Past the document, login and LOD rules the commands read
     // the home view model, whose class holds a WPF field (WindowState), so those branches are not reached here.
-    [Collection("Global")]
     public class RibbonAvailabilityTests
     {
         [Fact]

@@ -14,14 +14,11 @@ namespace MivoLia.Models
         {
             StatusCode = statusCode;
             Response = response;
-            Headers = headers;
         }
 
         public int StatusCode { get; }
 
         public string Response { get; }
-
-        public IReadOnlyDictionary<string, IEnumerable<string>> Headers { get; }
     }
 
     /// <summary>

@@ -234,7 +234,7 @@ namespace Autodesk.Revit.DB
             }
             Symbol = symbol;
             SetNameInternal(symbol.Name);
-            document?.Bindings.ApplyTo(this);
+            document?.ParameterBindings.ApplyTo(this);
         }
 
         public FamilySymbol Symbol

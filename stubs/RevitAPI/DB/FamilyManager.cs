@@ -52,7 +52,7 @@ namespace Autodesk.Revit.DB
             if (!m_values.TryGetValue(familyParameter, out var v) || v == null) return null;
             var spec = familyParameter.Definition.GetDataType();
             if (v is double d) return UnitFormat.Format(spec, d);
-            if (v is int i) return spec == SpecTypeId.Boolean.YesNo ? (i != 0 ? "Yes" : "No") : i.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            if (v is int i) return UnitFormat.Format(spec, i);
             return v.ToString();
         }
     }
@@ -149,20 +149,18 @@ namespace Autodesk.Revit.DB
         }
 
         public void Set(FamilyParameter familyParameter, double value) => SetValue(familyParameter, StorageType.Double, value);
-        public void Set(FamilyParameter familyParameter, int value) => SetValue(familyParameter, familyParameter.StorageType == StorageType.Double ? StorageType.Double : StorageType.Integer,
-            familyParameter.StorageType == StorageType.Double ? (object)(double)value : value);
+        public void Set(FamilyParameter familyParameter, int value)
+        {
+            if (familyParameter.StorageType == StorageType.Double) Set(familyParameter, (double)value);
+            else SetValue(familyParameter, StorageType.Integer, value);
+        }
         public void Set(FamilyParameter familyParameter, string value) => SetValue(familyParameter, StorageType.String, value);
 
         public void SetValueString(FamilyParameter familyParameter, string value)
         {
-            var spec = familyParameter.Definition.GetDataType();
-            if (familyParameter.StorageType == StorageType.Double && UnitFormat.TryParse(spec, value, out double d)) { Set(familyParameter, d); return; }
-            if (familyParameter.StorageType == StorageType.Integer)
-            {
-                if (spec == SpecTypeId.Boolean.YesNo && (value == "Yes" || value == "No")) { Set(familyParameter, value == "Yes" ? 1 : 0); return; }
-                if (int.TryParse(value, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out int i)) { Set(familyParameter, i); return; }
-            }
-            throw new Autodesk.Revit.Exceptions.ArgumentException("The text " + value + " is no value of " + familyParameter.Definition.Name + ".");
+            if (!UnitFormat.TryParse(familyParameter.Definition.GetDataType(), familyParameter.StorageType, value, out var parsed))
+                throw new Autodesk.Revit.Exceptions.ArgumentException("The text " + value + " is no value of " + familyParameter.Definition.Name + ".");
+            SetValue(familyParameter, familyParameter.StorageType, parsed);
         }
 
         public void SetDescription(FamilyParameter familyParameter, string description) => familyParameter.Description = description ?? "";

@@ -125,10 +125,7 @@ namespace Autodesk.Revit.DB
         public ElementId ElementId { get; }
         public XYZ GlobalPoint { get; }
     }
-}
 
-namespace Autodesk.Revit.DB
-{
     public class Rectangle
     {
         internal Rectangle(int left, int top, int right, int bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }

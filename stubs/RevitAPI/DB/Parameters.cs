@@ -122,7 +122,7 @@ namespace Autodesk.Revit.DB
 
     public class ExternalDefinition : Definition
     {
-        internal ExternalDefinition(ExternalDefinitionCreationOptions options, DefinitionGroup owner)
+        internal ExternalDefinition(ExternalDefinitionCreationOptions options)
             : base(options.Name, options.Type, new ForgeTypeId())
         {
             GUID = options.GUID == Guid.Empty ? Guid.NewGuid() : options.GUID;
@@ -199,9 +199,7 @@ namespace Autodesk.Revit.DB
                 case StorageType.Double:
                     return m_value == null ? null : UnitFormat.Format(Definition.GetDataType(), AsDouble());
                 case StorageType.Integer:
-                    if (m_value == null) return null;
-                    if (Definition.GetDataType() == SpecTypeId.Boolean.YesNo) return AsInteger() != 0 ? "Yes" : "No";
-                    return AsInteger().ToString(CultureInfo.InvariantCulture);
+                    return m_value == null ? null : UnitFormat.Format(Definition.GetDataType(), AsInteger());
                 case StorageType.ElementId:
                     var e = Element?.Document?.GetElement(AsElementId());
                     return e?.Name ?? "";
@@ -216,16 +214,7 @@ namespace Autodesk.Revit.DB
         public bool Set(string value) => StorageType == StorageType.String && Assign(value);
         public bool Set(ElementId value) => StorageType == StorageType.ElementId && Assign(value ?? ElementId.InvalidElementId);
 
-        public bool SetValueString(string valueString)
-        {
-            if (StorageType == StorageType.Double && UnitFormat.TryParse(Definition.GetDataType(), valueString, out double d)) return Assign(d);
-            if (StorageType == StorageType.Integer)
-            {
-                if (Definition.GetDataType() == SpecTypeId.Boolean.YesNo && (valueString == "Yes" || valueString == "No")) return Assign(valueString == "Yes" ? 1 : 0);
-                if (int.TryParse(valueString, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i)) return Assign(i);
-            }
-            return false;
-        }
+        public bool SetValueString(string valueString) => UnitFormat.TryParse(Definition.GetDataType(), StorageType, valueString, out var value) && Assign(value);
 
         bool Assign(object value)
         {
@@ -237,10 +226,10 @@ namespace Autodesk.Revit.DB
 
         // The host writes read-only values (and values copied from a family) through here.
         internal void SetInternal(object value) => m_value = value;
-        internal object RawValue => m_value;
     }
 
-    // Value strings as the stand-in shows them: lengths in millimetres, angles in degrees, other numbers plain.
+    // Value strings as the stand-in shows them: lengths in millimetres, angles in degrees, yes/no values as Yes or No,
+    // other numbers plain.
     internal static class UnitFormat
     {
         internal const double FeetToMillimetres = 304.8;
@@ -250,6 +239,19 @@ namespace Autodesk.Revit.DB
             if (spec == SpecTypeId.Length) return Math.Round(value * FeetToMillimetres, 2).ToString("0.##", CultureInfo.InvariantCulture);
             if (spec == SpecTypeId.Angle) return Math.Round(value * 180.0 / Math.PI, 2).ToString("0.##", CultureInfo.InvariantCulture) + "°";
             return Math.Round(value, 6).ToString("0.######", CultureInfo.InvariantCulture);
+        }
+
+        internal static string Format(ForgeTypeId spec, int value)
+            => spec == SpecTypeId.Boolean.YesNo ? (value != 0 ? "Yes" : "No") : value.ToString(CultureInfo.InvariantCulture);
+
+        // Reads a value string as a value of the storage type: a double or an int; false when it is none.
+        internal static bool TryParse(ForgeTypeId spec, StorageType storageType, string text, out object value)
+        {
+            value = null;
+            if (storageType == StorageType.Double && TryParse(spec, text, out double d)) value = d;
+            else if (storageType == StorageType.Integer && spec == SpecTypeId.Boolean.YesNo && (text == "Yes" || text == "No")) value = text == "Yes" ? 1 : 0;
+            else if (storageType == StorageType.Integer && int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i)) value = i;
+            return value != null;
         }
 
         internal static bool TryParse(ForgeTypeId spec, string text, out double value)
@@ -329,7 +331,7 @@ namespace Autodesk.Revit.DB
             foreach (var e in m_document.Elements.ToList())
             {
                 var p = e.get_Parameter(key);
-                if (p != null && p.IsShared == key is ExternalDefinition) e.RemoveParameter(p);
+                if (p != null) e.RemoveParameter(p);
             }
             return true;
         }

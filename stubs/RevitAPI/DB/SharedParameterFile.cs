@@ -41,7 +41,7 @@ namespace Autodesk.Revit.DB
                         Description = cells.Length > 7 ? cells[7] : "",
                     };
                     var group = file.Groups.get_Item(groupName);
-                    group.Definitions.AddInternal(new ExternalDefinition(options, group));
+                    group.Definitions.AddInternal(new ExternalDefinition(options));
                 }
             }
             return file;
@@ -106,7 +106,7 @@ namespace Autodesk.Revit.DB
         internal DefinitionGroup(DefinitionFile file, string name)
         {
             Name = name;
-            Definitions = new Definitions(file, this);
+            Definitions = new Definitions(file);
         }
 
         internal string Name { get; }
@@ -116,14 +116,9 @@ namespace Autodesk.Revit.DB
     public class Definitions : IEnumerable<Definition>
     {
         readonly DefinitionFile m_file;
-        readonly DefinitionGroup m_group;
         readonly List<Definition> m_items = new List<Definition>();
 
-        internal Definitions(DefinitionFile file, DefinitionGroup group)
-        {
-            m_file = file;
-            m_group = group;
-        }
+        internal Definitions(DefinitionFile file) { m_file = file; }
 
         [System.Runtime.CompilerServices.IndexerName("Items")]
         public Definition this[string name] => get_Item(name);
@@ -133,7 +128,7 @@ namespace Autodesk.Revit.DB
         public Definition Create(ExternalDefinitionCreationOptions option)
         {
             if (get_Item(option.Name) != null) throw new Autodesk.Revit.Exceptions.ArgumentException("A parameter named " + option.Name + " exists already in the group.");
-            var definition = new ExternalDefinition(option, m_group);
+            var definition = new ExternalDefinition(option);
             m_items.Add(definition);
             m_file.Write();
             return definition;

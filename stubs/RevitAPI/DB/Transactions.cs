@@ -13,7 +13,6 @@ namespace Autodesk.Revit.DB
         Started = 1,
         RolledBack = 2,
         Committed = 3,
-
     }
 
     public enum FailureSeverity
@@ -37,14 +36,11 @@ namespace Autodesk.Revit.DB
         readonly string m_description;
         readonly FailureSeverity m_severity;
 
-        internal FailureMessageAccessor(string description, FailureSeverity severity, ICollection<ElementId> failingElementIds)
+        internal FailureMessageAccessor(string description, FailureSeverity severity)
         {
             m_description = description;
             m_severity = severity;
-            FailingElementIds = failingElementIds;
         }
-
-        internal ICollection<ElementId> FailingElementIds { get; }
 
         public string GetDescriptionText() => m_description;
         public FailureSeverity GetSeverity() => m_severity;
@@ -52,14 +48,9 @@ namespace Autodesk.Revit.DB
 
     public class FailuresAccessor
     {
-        readonly Transaction m_transaction;
-        internal readonly List<FailureMessageAccessor> m_messages;
+        readonly List<FailureMessageAccessor> m_messages;
 
-        internal FailuresAccessor(Transaction transaction, List<FailureMessageAccessor> messages)
-        {
-            m_transaction = transaction;
-            m_messages = messages;
-        }
+        internal FailuresAccessor(List<FailureMessageAccessor> messages) { m_messages = messages; }
 
         public IList<FailureMessageAccessor> GetFailureMessages() => m_messages.ToList();
 
@@ -68,7 +59,6 @@ namespace Autodesk.Revit.DB
             if (failure.GetSeverity() != FailureSeverity.Warning) throw new Autodesk.Revit.Exceptions.ArgumentException("Only a warning can be deleted.");
             m_messages.Remove(failure);
         }
-
     }
 
     public class FailureHandlingOptions
@@ -141,8 +131,7 @@ namespace Autodesk.Revit.DB
             FindDuplicateInstances();
             var result = FailureProcessingResult.Continue;
             var preprocessor = m_options.GetFailuresPreprocessor();
-            var accessor = new FailuresAccessor(this, m_failures);
-            if (preprocessor != null && m_failures.Count > 0) result = preprocessor.PreprocessFailures(accessor);
+            if (preprocessor != null && m_failures.Count > 0) result = preprocessor.PreprocessFailures(new FailuresAccessor(m_failures));
             End(result == FailureProcessingResult.ProceedWithRollBack ? TransactionStatus.RolledBack : TransactionStatus.Committed);
             return m_status;
         }
@@ -176,7 +165,7 @@ namespace Autodesk.Revit.DB
                 var twin = instances.FirstOrDefault(i => i != added && i.Symbol == added.Symbol && ((LocationPoint)i.Location).Point.Minus(p).GetLength() < 1e-6
                     && Math.Abs(((LocationPoint)i.Location).Rotation - ((LocationPoint)added.Location).Rotation) < 1e-9);
                 if (twin != null)
-                    m_failures.Add(new FailureMessageAccessor("There are identical instances in the same place.", FailureSeverity.Warning, new List<ElementId> { added.Id, twin.Id }));
+                    m_failures.Add(new FailureMessageAccessor("There are identical instances in the same place.", FailureSeverity.Warning));
             }
         }
 
@@ -202,10 +191,10 @@ namespace Autodesk.Revit.DB
             return this;
         }
 
-        IEnumerable<Element> Matches() => m_document.Elements.Where(e => m_filters.All(f => f(e))).ToList();
+        List<Element> Matches() => m_document.Elements.Where(e => m_filters.All(f => f(e))).ToList();
 
-        public IList<Element> ToElements() => Matches().ToList();
-        public FilteredElementIterator GetElementIterator() => new FilteredElementIterator(Matches().ToList());
+        public IList<Element> ToElements() => Matches();
+        public FilteredElementIterator GetElementIterator() => new FilteredElementIterator(Matches());
 
         public IEnumerator<Element> GetEnumerator() => Matches().GetEnumerator();
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();

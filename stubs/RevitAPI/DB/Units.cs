@@ -25,11 +25,9 @@ namespace Autodesk.Revit.DB
     public class Units
     {
         readonly Dictionary<ForgeTypeId, FormatOptions> m_options = new Dictionary<ForgeTypeId, FormatOptions>();
-        readonly UnitSystem m_unitSystem;
 
         internal Units(UnitSystem unitSystem)
         {
-            m_unitSystem = unitSystem;
             m_options[SpecTypeId.Length] = new FormatOptions(unitSystem == UnitSystem.Metric ? UnitTypeId.Millimeters : UnitTypeId.FeetFractionalInches);
         }
 

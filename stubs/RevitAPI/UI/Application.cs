@@ -84,13 +84,11 @@ namespace Autodesk.Revit.UI
             var open = Application.Documents.FirstOrDefault(d => string.Equals(d.PathName, System.IO.Path.GetFullPath(fileName), StringComparison.OrdinalIgnoreCase));
             var active = Application.ActiveDocument;
             var document = open ?? Application.OpenDocumentFile(fileName);
-            if (document == null) return null;
             var uiDocument = new UIDocument(document);
             if (!document.IsFamilyDocument && active != document)
             {
-                var previous = active?.ActiveView;
                 Application.ActiveDocument = document;
-                Host.ViewActivated?.Invoke(this, new ViewActivatedEventArgs(document, document.ActiveView, previous));
+                Host.ViewActivated?.Invoke(this, new ViewActivatedEventArgs());
             }
             return uiDocument;
         }
@@ -128,7 +126,7 @@ namespace Autodesk.Revit.UI
         }
 
         public Document Document { get; }
-        internal UIHost Host => Document.Application?.UiHost ?? new UIHost();
+        internal UIHost Host => Document.Application.UiHost;
         public Autodesk.Revit.UI.Selection.Selection Selection => new Autodesk.Revit.UI.Selection.Selection(this);
         public bool IsValidObject => Document.IsValidObject;
 
@@ -140,7 +138,7 @@ namespace Autodesk.Revit.UI
                 if (value == null || value.Document != Document) throw new Autodesk.Revit.Exceptions.ArgumentException("The view does not belong to this document.");
                 var previous = Document.ActiveView;
                 Document.ActiveView = value;
-                if (previous != value) Host.ViewActivated?.Invoke(Document.Application, new ViewActivatedEventArgs(Document, value, previous));
+                if (previous != value) Host.ViewActivated?.Invoke(Document.Application, new ViewActivatedEventArgs());
             }
         }
 

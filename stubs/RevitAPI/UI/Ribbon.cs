@@ -158,7 +158,6 @@ namespace Autodesk.Revit.UI
         }
 
         public void AddSeparator() => SeparatorCount++;
-
     }
 
     public enum DockPosition
@@ -202,14 +201,11 @@ namespace Autodesk.Revit.UI
 
     public class DockablePane
     {
-        readonly string m_title;
-        bool m_shown;
-
         DockablePane(string title, DockablePaneProviderData data)
         {
-            m_title = title;
+            Title = title;
             Data = data;
-            m_shown = data.VisibleByDefault;
+            IsShown = data.VisibleByDefault;
         }
 
         // Registering asks the provider for its contents and initial state; one registration per id.
@@ -231,9 +227,9 @@ namespace Autodesk.Revit.UI
 
         internal DockablePaneProviderData Data { get; }
 
-        internal string Title => m_title;
-        internal bool IsShown => m_shown;
-        public void Show() => m_shown = true;
-        public void Hide() => m_shown = false;
+        internal string Title { get; }
+        internal bool IsShown { get; private set; }
+        public void Show() => IsShown = true;
+        public void Hide() => IsShown = false;
     }
 }

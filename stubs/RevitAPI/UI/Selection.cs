@@ -37,7 +37,7 @@ namespace Autodesk.Revit.UI.Selection
         {
             var ids = elementIds.Where(id => Document.GetElement(id) != null).Distinct().ToList();
             m_uiDocument.Host.Selections[Document] = ids;
-            m_uiDocument.Host.SelectionChanged?.Invoke(Document.Application, new SelectionChangedEventArgs(Document, ids));
+            m_uiDocument.Host.SelectionChanged?.Invoke(Document.Application, new SelectionChangedEventArgs(ids));
         }
 
         Element PickedElement()
