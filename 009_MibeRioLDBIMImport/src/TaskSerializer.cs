@@ -52,14 +52,13 @@ public class TaskSerializer
         foreach (KeyValuePair<string, TaskSerializer> kvp in m_serializers)
         {
             TaskSerializer serializer = kvp.Value;
-            // Document-keyed entries have a null FamilyInstance and instance-keyed ones a null
-            // RevitDocument, so as written every entry is added for removal; a key can be added
-            // twice, and Remove ignores the duplicate.
-            if (serializer.FamilyInstance == null || !serializer.FamilyInstance.IsValidObject)
+            // Only entries whose instance or document is no longer valid are removed; the
+            // others keep their locks.
+            if (serializer.FamilyInstance != null && !serializer.FamilyInstance.IsValidObject)
             {
                 removeMe.Add(kvp.Key);
             }
-            if (serializer.RevitDocument == null || !serializer.RevitDocument.IsValidObject)
+            if (serializer.RevitDocument != null && !serializer.RevitDocument.IsValidObject)
             {
                 removeMe.Add(kvp.Key);
             }

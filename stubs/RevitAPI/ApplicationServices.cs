@@ -90,7 +90,7 @@ namespace Autodesk.Revit.ApplicationServices
         {
             if (!File.Exists(fileName)) throw new Autodesk.Revit.Exceptions.FileNotFoundException("The file " + fileName + " does not exist.");
             bool isFamily = string.Equals(Path.GetExtension(fileName), ".rfa", StringComparison.OrdinalIgnoreCase);
-            DocumentOpening?.Invoke(this, new DocumentOpeningEventArgs(fileName, isFamily ? DocumentType.Family : DocumentType.Project));
+            DocumentOpening?.Invoke(this, new DocumentOpeningEventArgs(Path.GetFullPath(fileName), isFamily ? DocumentType.Family : DocumentType.Project));
             string title = Path.GetFileNameWithoutExtension(fileName);
             var document = new Document(this, isFamily, title, Path.GetFullPath(fileName));
             if (isFamily) ReadFamilyFile(fileName).OpenIn(document);
@@ -108,7 +108,12 @@ namespace Autodesk.Revit.ApplicationServices
         internal void RemoveDocument(Document document)
         {
             m_documents.Remove(document);
-            if (ActiveDocument == document) ActiveDocument = m_documents.LastOrDefault(d => !d.IsFamilyDocument);
+            if (ActiveDocument == document)
+            {
+                // The last project still open comes to the front, and its view is activated.
+                ActiveDocument = m_documents.LastOrDefault(d => !d.IsFamilyDocument);
+                if (ActiveDocument != null) UiHost.ViewActivated?.Invoke(this, new Autodesk.Revit.UI.Events.ViewActivatedEventArgs());
+            }
             DocumentClosed?.Invoke(this, new DocumentClosedEventArgs());
         }
 

@@ -148,5 +148,19 @@ namespace MibeRio.Tests.LDBIMImport
             Assert.True(component.R0.IsSame(new HideVec(950, 2000, 500)));
             Assert.True(component.GetXAxis().IsSame(new HideVec(0, 1, 0)));
         }
+
+        [Fact]
+        public void CleanupKeepsTheLocksOfOpenDocuments()
+        {
+            Document open = new Application().NewProjectDocument(UnitSystem.Metric);
+            Document closed = new Application().NewProjectDocument(UnitSystem.Metric);
+            TaskSerializer kept = TaskSerializer.GetTaskSerializer(open, null);
+            TaskSerializer.GetTaskSerializer(closed, null);
+            closed.Close(false);
+
+            TaskSerializer.Cleanup();
+
+            Assert.Same(kept, TaskSerializer.GetTaskSerializer(open, null));
+        }
     }
 }

@@ -159,7 +159,7 @@ namespace MibeRio.Revit.Plugin.UI.ViewModels
             }
         }
 
-        public LODSettings DocumentLOD { get; private set; }
+        public LODSettings DocumentLOD { get; private set; } = Global.Global.DefaultLOD;
 
         public string EnviromentDifferenzText => ProjectText + " " + Enviroment.ToString() + " | " + EnviromentText + " " + TheConfiguration.Environment.ToString();
 
