@@ -70,6 +70,7 @@ namespace MibeRio.Revit.Plugin
                 ToolTip = ToolTip,
                 Image = Image,
                 LargeImage = Image,
+                AvailabilityClassName = typeof(TCmd).FullName,
             };
             return result;
         }

@@ -671,6 +671,7 @@ namespace MibeRio.Revit.Plugin.UI.ViewModels
                 // password is empty.
                 if (LoginAsync().Result)
                 {
+                    m_Logout = false;
                     RefreshToken = m_EaoModel?.Credentials?.Credentials?.RefreshToken;
                     Token = m_EaoModel?.Credentials?.Credentials?.Token;
                     m_EaoModel?.Credentials.InitialzeUserName(m_TopAsyncContext);
@@ -689,8 +690,6 @@ namespace MibeRio.Revit.Plugin.UI.ViewModels
                     
                     if(Global.Global.Instance.MainVM != null)
                         await Global.Global.Instance.MainVM.HandleHomeClick();
-
-                    m_Logout = false;
                 }
             }
             catch (AggregateException exc)

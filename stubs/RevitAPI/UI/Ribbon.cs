@@ -35,6 +35,7 @@ namespace Autodesk.Revit.UI
 
         internal string AssemblyName { get; }
         internal string ClassName { get; }
+        public string AvailabilityClassName { get; set; }
     }
 
     public class ToggleButtonData : PushButtonData
@@ -80,6 +81,7 @@ namespace Autodesk.Revit.UI
         {
             AssemblyName = data.AssemblyName;
             ClassName = data.ClassName;
+            AvailabilityClassName = data.AvailabilityClassName;
         }
 
         internal string AssemblyName { get; }
