@@ -769,7 +769,7 @@ namespace MibeRio.LDBIM.Import
                     CADInsertedFileParameter cadInsertedFileParameter = new CADInsertedFileParameter();
                     cadInsertedFileParameter.ParameterType = CADInsertedFileParameter.CADInsertedFileInstanceParameterType.Unknown;
                     cadInsertedFileParameter.ParameterName = parameterInRevitFile.Definition.Name;
-                    cadInsertedFileParameter.ParameterValueText = floors.TopFloor.RevitLevelID;
+                    cadInsertedFileParameter.ParameterValueText = (builtInParameter == BuiltInParameter.FAMILY_TOP_LEVEL_PARAM ? floors.TopFloor : floors.BaseFloor).RevitLevelID;
                     cadInsertedFileParameter.IsTypeParameter = false;
                     cadInsertedFileParameter.ParameterMode = CADInsertedFileParameter.CADInsertedFileInstanceParameterMode.DefaultParameter;
 

@@ -193,6 +193,7 @@ namespace MibeRio.LDBIM.Import
         GeometryHash = string.IsNullOrWhiteSpace(i.CopiedCadDocument.EmbeddedFileContainer.GeometryHash) ? Guid.NewGuid().ToString() : i.CopiedCadDocument.EmbeddedFileContainer.GeometryHash,
         FileName = i.CopiedCadDocument.EmbeddedFileContainer.FileName,
         TreeName = GetInstanceIdentifier(inst),
+        Type = "参照配置",
         Original = inst,
         File = i
       })).SelectMany(x => x).Where(f => !string.IsNullOrWhiteSpace(f.FileName)).ToList();

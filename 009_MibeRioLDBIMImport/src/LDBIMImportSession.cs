@@ -136,7 +136,8 @@ namespace MibeRio.LDBIM.Import
                             Position = new EaoXYZ(inst.GetRelativeXYZ()),
                             GeometryHash = embed.GeometryHash,
                             FileName = embed.FileName,
-                            TreeName = GetInstanceIdentifier(inst)
+                            TreeName = GetInstanceIdentifier(inst),
+                            Type = "参照配置"
                         });
                     }
                 }

@@ -1664,9 +1664,12 @@ namespace MibeRio.Revit.Plugin.UI.ViewModels
                         extraParams.Add(param);
 
                         // Opens the family for editing so that the title, site and building names
-                        // can be written as instance parameters on the imported family.
+                        // can be written as instance parameters on the imported family, then loads
+                        // it back with overwrite and closes it without saving.
                         Document doc = m_RevitDocument.EditFamily(session.FamilyInstance.Symbol.Family);
                         _ = await session.DocumentParameters.ApplyToFamilyAsync(m_TopAsyncContext, doc, session.FamilyInstance, extraParams, session.FamilyInstance.Symbol.Name);
+                        doc.LoadFamily(m_RevitDocument, new FamilyLoadOptions { Overwrite = true });
+                        doc.Close(false);
 
                         SavedLdBimInsert = session.SavedLdBim;
                     }

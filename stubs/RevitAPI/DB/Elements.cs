@@ -201,6 +201,18 @@ namespace Autodesk.Revit.DB
 
         public Family Family { get; }
         public override string FamilyName => Family?.Name ?? "";
+
+        // Renaming a symbol renames that type of its family.
+        public override string Name
+        {
+            get => base.Name;
+            set
+            {
+                var type = Family?.Content.Types.FirstOrDefault(t => t.Name == base.Name);
+                base.Name = value;
+                if (type != null) type.Name = value;
+            }
+        }
         public bool IsActive { get; private set; }
 
         public void Activate()
