@@ -179,11 +179,12 @@ namespace MibeRio.Revit.Plugin.UI.Global
         #region Public Methods
 
         /// <summary>
-        /// m_Executing blocks a second click while one is running. The finally block also resets it
-        /// when the click was skipped, which frees the flag for the next call.
+        /// m_Executing blocks a second click while one is running. A skipped click returns before
+        /// the try, so the finally block resets the flag only for the call that set it.
         /// </summary>
         public async Task BuildingClick()
         {
+            if (m_Executing) return;
             try
             {
                 if (!m_Executing)
@@ -256,6 +257,7 @@ namespace MibeRio.Revit.Plugin.UI.Global
 
         public async Task HomeClickAsync()
         {
+            if (m_Executing) return;
             try
             {
                 if (!m_Executing)
@@ -275,6 +277,7 @@ namespace MibeRio.Revit.Plugin.UI.Global
 
         public async Task LOD100Click()
         {
+            if (m_Executing) return;
             try
             {
                 if (!m_Executing)
@@ -291,6 +294,7 @@ namespace MibeRio.Revit.Plugin.UI.Global
 
         public async Task LOD200Click()
         {
+            if (m_Executing) return;
             try
             {
                 if (!m_Executing)
@@ -307,6 +311,7 @@ namespace MibeRio.Revit.Plugin.UI.Global
 
         public async Task LOD300Click()
         {
+            if (m_Executing) return;
             try
             {
                 if (!m_Executing)
@@ -323,6 +328,7 @@ namespace MibeRio.Revit.Plugin.UI.Global
 
         public async Task<bool> SiteClick()
         {
+            if (m_Executing) return true;
             try
             {
                 if (!m_Executing)
