@@ -51,8 +51,7 @@ namespace MibeRio.Revit.Plugin.UI.ViewModels
             // Null or empty input raises no event at all.
             if (!collection.Any()) return;
 
-            // A copy is taken so the single Add event lists exactly the items, even if the source
-            // is lazily evaluated.
+            // A copy of the items is taken, even if the source is lazily evaluated.
             var list = new List<T>();
             try
             {
@@ -69,9 +68,9 @@ namespace MibeRio.Revit.Plugin.UI.ViewModels
             }
             finally
             {
-                // Runs even if adding fails midway; the event then lists the full copy, not only
-                // the items actually added.
-                var e = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, list);
+                // Runs even if adding fails midway; a Reset event makes listeners reread the
+                // whole collection.
+                var e = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset);
                 OnCollectionChanged(e);
 
                 // The flag is cleared only after the batch event, since OnCollectionChanged would
