@@ -514,7 +514,7 @@ namespace MibeRio.Revit.Plugin.UI.ViewModels
                         await Building.UpdateInEAO(true);
                     }
                     await CreateElevator(m_TmpPoint);
-                    var result = await ActiveElevatorGroup.HandleElevatorClick();
+                    var result = ActiveElevatorGroup == null || await ActiveElevatorGroup.HandleElevatorClick();
                     if (!result)
                     {
                         ActiveElevatorGroup.Dispose();
@@ -712,9 +712,13 @@ namespace MibeRio.Revit.Plugin.UI.ViewModels
                     VmRevitPluginElevatorGroup elGrp = CreateElevatorViewModel(null, Building.FloorLevels[0]);
                     ActiveElevatorGroup = elGrp;
                 }
+                else
+                {
+                    ActiveElevatorGroup = null;
+                    return;
+                }
 
-                // Reached with ActiveElevatorGroup possibly left from an earlier click when the
-                // building has no id.
+                // Reached only with the group just created above.
                 if (string.IsNullOrWhiteSpace(ActiveElevatorGroup?.ElevatorGroupId))
                 {
                     await ActiveElevatorGroup.CreateInEAO();
