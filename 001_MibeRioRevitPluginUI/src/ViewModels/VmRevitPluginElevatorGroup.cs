@@ -1064,8 +1064,8 @@ namespace MibeRio.Revit.Plugin.UI.ViewModels
         {
             try
             {
-                // Holds the lock during selection. UnSelect checks !LockClose, so a call with
-                // highlight false returns without removing the highlight.
+                // Holds the lock during selection. UnSelect checks !LockClose, so the lock is
+                // released around that call.
                 LockClose = true;
                 if (highlight)
                 {
@@ -1075,7 +1075,15 @@ namespace MibeRio.Revit.Plugin.UI.ViewModels
                 }
                 else
                 {
-                    await UnSelect();
+                    LockClose = false;
+                    try
+                    {
+                        await UnSelect();
+                    }
+                    finally
+                    {
+                        LockClose = true;
+                    }
                     Selected = false;
                 }
             }
@@ -1584,6 +1592,8 @@ namespace MibeRio.Revit.Plugin.UI.ViewModels
 
                 await BimRevitContext.SwitchToAsync();
                 LDBIMImportSession session = new LDBIMImportSession(m_Family);
+                try
+                {
                 await session.FinishInitAsync(UpdateContext);
 
                 // Convert to a LdBim Requirements, for the session to import it as an IfcProduct
@@ -1689,10 +1699,14 @@ namespace MibeRio.Revit.Plugin.UI.ViewModels
                     }
                 }
 
+                }
+                finally
+                {
                 // Finish (whether we were cancelled or not, we need to alert revit  to end the declarations).
                 session.Abandon();
                 session.Dispose();
                 await session.WaitDisposeAsync();
+                }
 
                 timeMeasure.Stop();
 
