@@ -177,6 +177,8 @@ namespace MivoLia
             public override DutyFilterBase ReadJson(JsonReader reader, Type? objectType, DutyFilterBase? existingValue, bool hasExistingValue, Newtonsoft.Json.JsonSerializer serializer)
             {
                 var jObject = serializer.Deserialize<JObject>(reader);
+                if (jObject == null)
+                    return null;
                 // Any floor-level key picks FloorLevelsDutyFilter. This check runs before the
                 // column check, so an object carrying both kinds of key is read as a floor filter.
                 if (jObject["FloorLevels"] != null ||
