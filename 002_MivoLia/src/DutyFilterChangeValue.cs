@@ -51,9 +51,9 @@ namespace MivoLia
             if (object.ReferenceEquals(this, other))
                 return true;
 
-            // Value is compared as object with ==, which is reference equality. Two separately
-            // boxed equal numbers, for example 5 and 5, therefore do not match.
-            if (Value == other.Value && ColumnName == other.ColumnName)
+            // Value is compared with object.Equals, which is value equality. Two separately
+            // boxed equal numbers, for example 5 and 5, therefore match.
+            if (object.Equals(Value, other.Value) && ColumnName == other.ColumnName)
                 return true;
 
             return false;
