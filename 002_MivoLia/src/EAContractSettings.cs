@@ -163,7 +163,7 @@ namespace MivoLia
                             NullValueHandling = NullValueHandling.Ignore,
                             MissingMemberHandling = MissingMemberHandling.Ignore
                         };
-                        var result = new EAContractSettings();
+                        var result = settings.Deserialize<EAContractSettings>(reader);
 
                         // Binding reports success whenever a non-blank value was supplied.
                         bindingContext.Result = ModelBindingResult.Success(result);
