@@ -114,7 +114,8 @@ namespace MivoLia
                 if (this.ElevatorGroupId != null)
                     hashCode = hashCode * 59 + this.ElevatorGroupId.GetHashCode();
                 if (this.SheetNames != null)
-                    hashCode = hashCode * 59 + this.SheetNames.GetHashCode();
+                    foreach (var name in this.SheetNames)
+                        hashCode = hashCode * 59 + (name != null ? name.GetHashCode() : 0);
                 return hashCode;
             }
         }
