@@ -136,10 +136,12 @@ namespace MivoLia
         /// <returns>An integer that indicates the relative order of the objects being compared.</returns>
         public int CompareTo(EAPossibleValueModel other)
         {
-            // Null or DBNull values sort before real values. When both values are null, each side
-            // returns 1 against the other.
+            // Null or DBNull values sort before real values. When both values are null, the two
+            // compare as equal.
             if (other is null)
                 return 1;
+            if ((Value == null || Value is DBNull) && (other.Value == null || other.Value is DBNull))
+                return 0;
             if (other.Value == null || other.Value is DBNull)
                 return 1;
             if (Value == null || Value is DBNull)
