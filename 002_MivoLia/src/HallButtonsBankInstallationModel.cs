@@ -74,9 +74,8 @@ namespace MivoLia
             if (input == null)
                 return false;
 
-            // HallButtonsOptions compares by reference through object Equals unless the concrete
-            // type overrides it. So two separately built lists with the same options are not
-            // equal, unlike the SequenceEqual used by the other models.
+            // HallButtonsOptions compares element by element with SequenceEqual, like the other
+            // models.
             return
                 (
                     BankIndex == input.BankIndex ||
@@ -85,8 +84,8 @@ namespace MivoLia
                 ) &&
                 (
                     HallButtonsOptions == input.HallButtonsOptions ||
-                    (HallButtonsOptions != null &&
-                        HallButtonsOptions.Equals(input.HallButtonsOptions))
+                    (HallButtonsOptions != null && input.HallButtonsOptions != null &&
+                        HallButtonsOptions.SequenceEqual(input.HallButtonsOptions))
                 );
         }
 
@@ -104,7 +103,7 @@ namespace MivoLia
                 if (BankIndex != null)
                     hashCode = hashCode * 59 + BankIndex.GetHashCode();
                 if (HallButtonsOptions != null)
-                    hashCode = hashCode * 59 + HallButtonsOptions.GetHashCode();
+                    hashCode = hashCode * 59 + HallButtonsOptions.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
                 return hashCode;
             }
         }
