@@ -29,11 +29,11 @@ namespace MivoLia
 
         public static string SerializeToString<T>(T t)
         {
-            // This changes the shared settings on every call, which also affects Serialize and
-            // Deserialize from then on. With Serialize, reference loops are written out instead of
-            // throwing.
-            m_SerializerSettings.ReferenceLoopHandling = ReferenceLoopHandling.Serialize;
-            return JsonConvert.SerializeObject(t, m_SerializerSettings);
+            // This uses its own copy of the settings, so Serialize and Deserialize are not affected.
+            // With Ignore, reference loops are skipped instead of throwing.
+            var settings = CreateJsonSerializerSettings();
+            settings.ReferenceLoopHandling = ReferenceLoopHandling.Ignore;
+            return JsonConvert.SerializeObject(t, settings);
         }
 
         public static StringContent Serialize<T>(T t)
