@@ -159,24 +159,34 @@ namespace MivoLia {
             // throwing, even in a checked build.
             unchecked // Overflow is fine, just wrap
             {
-                // The seed is 41, and each non-null list folds in as hash * 59 + its hash code.
-                // With only the first list set to hash code 7, the result is 41 * 59 + 7 = 2426.
+                // The seed is 41, and each non-null list folds in as hash * 59 + its element hash.
+                // With only the first list set, element hash 7, the result is 41 * 59 + 7 = 2426.
                 int hashCode = 41;
                 // A null list is skipped, not folded in as zero. Field order still matters,
                 // because every step multiplies the running value by 59.
                 if (this.PossibleShaftDoor1Widths != null)
-                    hashCode = hashCode * 59 + this.PossibleShaftDoor1Widths.GetHashCode();
+                    hashCode = hashCode * 59 + ListHash(this.PossibleShaftDoor1Widths);
                 if (this.PossibleShaftDoor1Panels != null)
-                    hashCode = hashCode * 59 + this.PossibleShaftDoor1Panels.GetHashCode();
+                    hashCode = hashCode * 59 + ListHash(this.PossibleShaftDoor1Panels);
                 if (this.PossibleShaftDoor1Types != null)
-                    hashCode = hashCode * 59 + this.PossibleShaftDoor1Types.GetHashCode();
+                    hashCode = hashCode * 59 + ListHash(this.PossibleShaftDoor1Types);
                 if (this.PossibleShaftDoor1Models != null)
-                    hashCode = hashCode * 59 + this.PossibleShaftDoor1Models.GetHashCode();
+                    hashCode = hashCode * 59 + ListHash(this.PossibleShaftDoor1Models);
                 if (this.PossibleShaftDoor1Pockets != null)
-                    hashCode = hashCode * 59 + this.PossibleShaftDoor1Pockets.GetHashCode();
+                    hashCode = hashCode * 59 + ListHash(this.PossibleShaftDoor1Pockets);
                 if (this.PossibleDoorHeights != null)
-                    hashCode = hashCode * 59 + this.PossibleDoorHeights.GetHashCode();
+                    hashCode = hashCode * 59 + ListHash(this.PossibleDoorHeights);
                 return hashCode;
+            }
+        }
+
+        private static int ListHash(List<EAPossibleValueModel> list) {
+            unchecked
+            {
+                int hash = 0;
+                foreach (var item in list)
+                    hash = hash * 31 + (item == null ? 0 : item.GetHashCode());
+                return hash;
             }
         }
 
