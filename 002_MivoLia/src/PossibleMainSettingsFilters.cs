@@ -115,16 +115,26 @@ namespace MivoLia {
             // Wrapping on overflow is intended here, so no OverflowException is raised.
             unchecked // Overflow is fine, just wrap
             {
-                // Start at 41 and fold each non-null list in as hash * 59 + its hash code. If only
-                // PossibleSpeeds is set, with hash code 3, the result is 2419 + 3 = 2422.
+                // Start at 41 and fold each non-null list in as hash * 59 + the hash of its entries. If only
+                // PossibleSpeeds is set, with entry hash 3, the result is 2419 + 3 = 2422.
                 int hashCode = 41;
                 if (this.PossibleNoOfPassengers != null)
-                    hashCode = hashCode * 59 + this.PossibleNoOfPassengers.GetHashCode();
+                    hashCode = hashCode * 59 + ListHash(this.PossibleNoOfPassengers);
                 if (this.PossiblePayLoads != null)
-                    hashCode = hashCode * 59 + this.PossiblePayLoads.GetHashCode();
+                    hashCode = hashCode * 59 + ListHash(this.PossiblePayLoads);
                 if (this.PossibleSpeeds != null)
-                    hashCode = hashCode * 59 + this.PossibleSpeeds.GetHashCode();
+                    hashCode = hashCode * 59 + ListHash(this.PossibleSpeeds);
                 return hashCode;
+            }
+        }
+
+        private static int ListHash(List<EAPossibleValueModel> list) {
+            unchecked
+            {
+                int hash = 17;
+                foreach (var item in list)
+                    hash = hash * 31 + (item == null ? 0 : item.GetHashCode());
+                return hash;
             }
         }
 
