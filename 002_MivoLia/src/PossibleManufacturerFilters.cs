@@ -87,11 +87,11 @@ namespace MivoLia {
         public override int GetHashCode() {
             unchecked // Overflow is fine, just wrap
             {
-                // With the single list present, the result is 41 * 59 + its hash code, that is
-                // 2419 + hash. With it null, the result stays 41.
+                // With the single list present, the result is 41 * 59 + the combined hash of its
+                // entries, that is 2419 + hash. With it null, the result stays 41.
                 int hashCode = 41;
                 if (this.PossibleIsStandardCarSizes != null)
-                    hashCode = hashCode * 59 + this.PossibleIsStandardCarSizes.GetHashCode();
+                    hashCode = hashCode * 59 + this.PossibleIsStandardCarSizes.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
                 return hashCode;
             }
         }
