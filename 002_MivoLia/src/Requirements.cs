@@ -118,9 +118,9 @@ namespace MivoLia
         /// </summary>
         public void Sort()
         {
-            // List.Sort uses the default comparer, and DutyFilterBase does not implement
-            // IComparable. With two or more items this throws InvalidOperationException.
-            m_DutyFilters.Sort();
+            // DutyFilterBase does not implement IComparable, so items are ordered by column name,
+            // ignoring case; filters without a column name come first.
+            m_DutyFilters.Sort((a, b) => string.Compare((a as DutyFilter)?.ColumnName, (b as DutyFilter)?.ColumnName, StringComparison.OrdinalIgnoreCase));
         }
 
         /// <summary>
