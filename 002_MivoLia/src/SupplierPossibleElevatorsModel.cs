@@ -106,7 +106,8 @@ namespace MivoLia {
                 if (this.SupplierId != null)
                     hashCode = hashCode * 59 + this.SupplierId.GetHashCode();
                 if (this.Requirements != null)
-                    hashCode = hashCode * 59 + this.Requirements.GetHashCode();
+                    foreach (var requirement in this.Requirements)
+                        hashCode = hashCode * 59 + (requirement == null ? 0 : requirement.GetHashCode());
                 return hashCode;
             }
         }
