@@ -29,6 +29,13 @@ public class TranslationClient : Client
 
     #endregion
 
+    private static string DecodeJsonString(string value)
+    {
+        if (value.Length >= 2 && value[0] == '\"' && value[^1] == '\"')
+            return System.Text.Json.JsonSerializer.Deserialize<string>(value) ?? value;
+        return value;
+    }
+
     /// <summary>
     /// Gets a translation result
     /// </summary>
@@ -67,11 +74,11 @@ public class TranslationClient : Client
             // The extra true argument asks SendAsync for special handling of the plain string
             // response, as opposed to the typed JSON models used elsewhere.
             var returnedModel = await SendAsync<string>(request, cancellationToken, true).ConfigureAwait(false);
-            // A JSON string arrives wrapped in double quotes, so they are trimmed from both ends.
-            // For example "\"Door open\"" becomes "Door open". Trim also removes quotes that
-            // belong to the text itself at either end.
+            // A JSON string arrives wrapped in double quotes, so it is decoded as a JSON string.
+            // For example "\"Door open\"" becomes "Door open". Quotes that belong to the text
+            // itself and escaped characters are kept and decoded.
             if(returnedModel.Value != null)
-                returnedModel.Value = returnedModel.Value.Trim('\"');
+                returnedModel.Value = DecodeJsonString(returnedModel.Value);
 
             return returnedModel;
         }
@@ -154,7 +161,7 @@ public class TranslationClient : Client
 
             var returnedModel = await SendAsync<string>(request, cancellationToken, true).ConfigureAwait(false);
             if(returnedModel.Value != null)
-                returnedModel.Value = returnedModel.Value.Trim('\"');
+                returnedModel.Value = DecodeJsonString(returnedModel.Value);
 
             return returnedModel;
         }
