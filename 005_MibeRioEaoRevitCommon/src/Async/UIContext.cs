@@ -217,6 +217,7 @@ namespace MibeRio.EaoRevit.Common.Async
 
         protected virtual void Dispose(bool disposing)
         {
+            var shouldShutdown = false;
             lock (this)
                 if (!disposedValue)
                 {
@@ -226,12 +227,17 @@ namespace MibeRio.EaoRevit.Common.Async
                         // awaited first in case it is not published yet.
                         if (m_thread != null)
                         {
-                            var dispatcher = m_dispatcher.Task.Result;
-                            dispatcher.BeginInvokeShutdown(DispatcherPriority.Send);
+                            shouldShutdown = true;
                         }
                     }
                     disposedValue = true;
                 }
+            // wait outside of lock, the UI thread takes it to publish the dispatcher
+            if (shouldShutdown)
+            {
+                var dispatcher = m_dispatcher.Task.Result;
+                dispatcher.BeginInvokeShutdown(DispatcherPriority.Send);
+            }
         }
 
         public void Dispose()
