@@ -125,9 +125,9 @@ namespace MibeRio.EaoRevit.EaoModel
                     if (index < floorLevels.Count - 1)
                         nextFloor = floorLevels[index + 1];
 
-                    // The top floor has no floor above, so it gets a fixed 4000 in the chosen
-                    // unit; in inch mode this is still 4000.
-                    var dz = 4000.0;
+                    // The top floor has no floor above, so it gets a fixed 4000 mm, converted to
+                    // inches in inch mode.
+                    var dz = isImperial ? Math.Round(4000.0 / 25.4, 1) : 4000.0;
                     if (nextFloor != null)
                         dz = Math.Round(nextFloor.Z_POT.GetValueOrDefault() - floor.Z_POT.GetValueOrDefault(), 1);
 
@@ -193,8 +193,8 @@ namespace MibeRio.EaoRevit.EaoModel
                     if (index < floorLevels.Count - 1)
                         nextFloor = floorLevels[index + 1];
 
-                    // Topmost floor gets the fixed 4000 height in the chosen unit.
-                    var dz = 4000.0;
+                    // Topmost floor gets the fixed 4000 mm height, converted to inches in inch mode.
+                    var dz = isImperial ? Math.Round(4000.0 / 25.4, 1) : 4000.0;
                     if (nextFloor != null)
                         dz = Math.Round(nextFloor.Z_POT.GetValueOrDefault() - floor.Z_POT.GetValueOrDefault(), 1);
 

@@ -174,7 +174,7 @@ namespace MibeRio.Tests.EaoModel
             Assert.Equal(("PUT", "/api/SiteBuilding/Update"), (update.Method, update.PathAndQuery));
             var body = DataPart(update, "siteBuilding");
             var floors = body["floorLevels"].Select(f => ((double)f["Z_POT"], (double)f["DZ"], (int)f["IX"], f["Flags"] == null)).ToArray();
-            Assert.Equal(new[] { (0.0, 42.0, 0, true), (42.0, 78.0, 1, true), (120.0, 4000.0, 2, true) }, floors);
+            Assert.Equal(new[] { (0.0, 42.0, 0, true), (42.0, 78.0, 1, true), (120.0, 157.5, 2, true) }, floors);
             Assert.Equal(top.GetIfcGuid(), (Guid)body["floorLevels"][2]["Id"]);
             Assert.EndsWith("/api/SiteBuilding/CalculateChanges?siteBuildingId=b-1", m_Service.Requests[2].PathAndQuery);
             Assert.Equal(("site-7", "Tower"), (building.ParentSiteId, building.Title));
