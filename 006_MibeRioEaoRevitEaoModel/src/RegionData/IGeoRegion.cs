@@ -118,7 +118,7 @@ namespace MibeRio.EaoRevit.EaoModel.RegionData
                 return null;
 
             var trimmedCode = stateName.Trim().ToLowerInvariant();
-            return Array.Find(States, s => s.Name?.Trim().ToLowerInvariant() == trimmedCode);
+            return Array.Find(States, s => s.ShortCode?.Trim().ToLowerInvariant() == trimmedCode);
         }
 
         public State GetStateByName(string name)
