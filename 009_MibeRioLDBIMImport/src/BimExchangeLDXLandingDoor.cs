@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using MibeRio.LDBIM.Import.XML;
 using System.Xml.Serialization;
 
@@ -81,8 +82,8 @@ public class BimExchangeLDXLandingDoor : BaseCompNode
     private double? GetDoubleValue(string name)
     {
         string value = GetValueForName(name);
-        // Parsed with the current culture, so decimal separators in the file have to match it.
-        if (double.TryParse(value, out double result))
+        // Parsed with the invariant culture, so the file uses a point as the decimal separator.
+        if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out double result))
             return result;
         return null;
     }
@@ -103,14 +104,15 @@ public class BimExchangeLDXLandingDoor : BaseCompNode
     #endregion
 
     /// <summary>
-    /// AddRange throws when either array is null, which happens when the XML has no elements of
-    /// that kind.
+    /// Either array is null when the XML has no elements of that kind; such an array is skipped.
     /// </summary>
     internal override List<BaseNode> GetLoopObjects()
     {
         List<BaseNode> nodes = new List<BaseNode>();
-        nodes.AddRange(LDXTableInLandingDoor);
-        nodes.AddRange(LDXObjectsDimInLandingDoor);
+        if (LDXTableInLandingDoor != null)
+            nodes.AddRange(LDXTableInLandingDoor);
+        if (LDXObjectsDimInLandingDoor != null)
+            nodes.AddRange(LDXObjectsDimInLandingDoor);
         return nodes;
     }
 }
