@@ -74,14 +74,14 @@ namespace MibeRio.LDBIM.Import
             }
 
             // get Entries No
-            if (int.TryParse(treeNameSplit[1].Replace("Entries", ""), out _))
+            if (treeNameSplit.Length > 1 && int.TryParse(treeNameSplit[1].Replace("Entries", ""), out _))
             {
                 // The entries number is one-based in the name, so "Entries1" selects index 0.
                 entriesno = Convert.ToInt32(treeNameSplit[1].Replace("Entries", "")) - 1;
             }
 
             // get Entry No
-            if (int.TryParse(treeNameSplit[2].Replace("E", ""), out _))
+            if (treeNameSplit.Length > 2 && int.TryParse(treeNameSplit[2].Replace("E", ""), out _))
             {
                 // The entry number is used directly as a zero-based index, unlike the entries
                 // number.
