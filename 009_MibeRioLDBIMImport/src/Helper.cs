@@ -624,8 +624,8 @@ namespace MibeRio.LDBIM.Import
 
         /// <summary>
         /// Formats a length in inches as feet-inches with a reduced fraction. For example, 40.3125
-        /// in with rounding 1/16 gives 3'-4 5/16". The fraction step is rounding*16, capped at 256,
-        /// so rounding 1 gives sixteenths and rounding 0.0625 gives 1/1.
+        /// in with rounding 1/16 gives 3'-4 5/16". The fraction step is 1/rounding, capped at 256,
+        /// so rounding 1 gives whole inches and rounding 0.0625 gives sixteenths.
         /// </summary>
         public static string InchesToImperialString(object dblValue, double rounding)
         {
@@ -640,7 +640,7 @@ namespace MibeRio.LDBIM.Import
                 if (dblValue == null || dblValue.ToString().Trim().Length == 0) dblValue = 0;
                 double dblInchesValue = Convert.ToDouble(dblValue);
                 feet = dblInchesValue / 12;
-                maxValue = Factor = rounding * 16;
+                maxValue = Factor = 1.0 / rounding;
                 if (maxValue > 256) maxValue = Factor = 256;
                 // Math.Floor rounds negative values down, so -6 in becomes feet -1 and inches 6,
                 // which prints as -1'-6" rather than -0'-6".
@@ -708,13 +708,13 @@ namespace MibeRio.LDBIM.Import
         }
 
         /// <summary>
-        /// Uses rounding 1, which sets the fraction step to 1/16 inch.
+        /// Uses rounding 0.0625, which sets the fraction step to 1/16 inch.
         /// </summary>
         public static string ConverMMToImperialString(double mmValue)
         {
             double convertValue = ConvertMMToInches(mmValue);
             string retVal = string.Empty;
-            retVal = InchesToImperialString(convertValue, 1);
+            retVal = InchesToImperialString(convertValue, 0.0625);
             return retVal;
         }
 
@@ -989,8 +989,10 @@ namespace MibeRio.LDBIM.Import
             if (param == null)
                 return false;
 
-            // SetValueString parses display text for the parameter's type. On a string parameter
-            // it can return false, so callers may try another name.
+            // String parameters take the text as it is. Other types parse display text through
+            // SetValueString, which can return false, so callers may try another name.
+            if (param.StorageType == StorageType.String)
+                return param.Set(value.ToString());
             return param.SetValueString(value.ToString());
         }
 
