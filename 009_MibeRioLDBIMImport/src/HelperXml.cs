@@ -315,12 +315,12 @@ namespace MibeRio.LDBIM.Import
             }
 
             XmlNode iNode = document2.DocumentElement;
-            // The new node is prepended, so it becomes the parent's first child instead of taking
-            // the old node's position among siblings.
-            parentNode.RemoveChild(targetNode);
+            // The new node takes the old node's position among siblings.
             // ImportNode is required because the serialized element belongs to document2, not to
             // the target's document.
-            targetNode = parentNode.PrependChild(document.ImportNode(iNode, true));
+            XmlNode newNode = document.ImportNode(iNode, true);
+            parentNode.ReplaceChild(newNode, targetNode);
+            targetNode = newNode;
             return true;
         }
 
