@@ -175,7 +175,7 @@ namespace MibeRio.LDBIM.Import
       parsedLdBim.BaseOffset = BimInformation.BimExchangeInfo.EaxDocument.LDBimComps.RootLocal.R0.Z;
       // A file with no GeometryHash gets a fresh GUID, so it never matches a saved hash and is
       // handled as changed on every run. Entries with a blank FileName are dropped.
-      parsedLdBim.Files = BimInformation.CADInsertedFiles.Items.Select(i => new MibeRio.LDBIM.Import.XML.InsertedFiles
+      parsedLdBim.Files = (BimInformation.CADInsertedFiles?.Items ?? new List<CADInsertedFile>()).Select(i => new MibeRio.LDBIM.Import.XML.InsertedFiles
       {
         FileName = i.CopiedCadDocument.EmbeddedFileContainer.FileName,
         GeometryHash = string.IsNullOrWhiteSpace(i.CopiedCadDocument.EmbeddedFileContainer.GeometryHash) ? Guid.NewGuid().ToString() : i.CopiedCadDocument.EmbeddedFileContainer.GeometryHash,
@@ -185,7 +185,7 @@ namespace MibeRio.LDBIM.Import
       // Each instance of each file becomes one entry, tagged with its file's hash and name, so
       // instances follow their file's changes. Instances of files with a blank FileName are
       // dropped.
-      parsedLdBim.Familys = BimInformation.CADInsertedFiles.Items.Select(i => i.Instances.Items.Select(inst => new MibeRio.LDBIM.Import.XML.InsertedFamily
+      parsedLdBim.Familys = (BimInformation.CADInsertedFiles?.Items ?? new List<CADInsertedFile>()).Select(i => i.Instances.Items.Select(inst => new MibeRio.LDBIM.Import.XML.InsertedFamily
       {
         Id = null,
         Position = inst.GetRelativeXYZ(),
@@ -251,8 +251,8 @@ namespace MibeRio.LDBIM.Import
     }
 
     /// <summary>
-    /// Loads the DWG again for each file to reload, then loads the edited family back into the
-    /// project with overwrite options.
+    /// Loads the DWG again for each file to reload, then loads it into the project under the
+    /// family's name with overwrite options.
     /// </summary>
     private async Task HandleReloadFile(AsyncContext asyncContext, InsertInfoAction actions)
     {
@@ -263,7 +263,7 @@ namespace MibeRio.LDBIM.Import
         foreach (var re in actions.Reload.Files)
         {
           var docRft = await DocumentFamilies.LoadDwgToRevit(asyncContext, re.Original.CadFullFilename, re.Original.CopiedCadDocument.EmbeddedFileContainer.RevitFamilyMinimumVersion, re.Original.CopiedCadDocument.SavedRevitVersion, re.Original.CopiedCadDocument.EmbeddedFileContainer.RevitFamilyTemplateName, m_Prefix, re.Original?.CopiedCadDocument?.EmbeddedFileContainer?.RevitTargetName, re.Original?.CopiedCadDocument?.EmbeddedFileContainer?.FileName);
-          var elem = RevitDocument.GetElement(re.Id);
+          var elem = long.TryParse(re.Id, out var reId) ? RevitDocument.GetElement(new ElementId(reId)) : RevitDocument.GetElement(re.Id);
           var fam = elem as Autodesk.Revit.DB.Family;
           var doc = RevitDocument.EditFamily(fam);
 
@@ -286,7 +286,8 @@ namespace MibeRio.LDBIM.Import
               asyncContext.LogCritical(TR.Format("Exception during Synchronize Load Family: {0}", exc.Message));
             }
           }
-          doc.LoadFamily(RevitDocument, new CustomIFamilyLoadOptions());
+          doc.Close(false);
+          if (docRft != null) await InsertFamilyAsync(asyncContext, docRft, fam.Name);
           MaybeRedraw();
         }
       }
