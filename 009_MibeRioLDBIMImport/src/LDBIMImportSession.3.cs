@@ -67,11 +67,14 @@ namespace MibeRio.LDBIM.Import
                             {
                                 RevitDocument?.Delete(revitElement.Id);
                             }
-                        }
-                        finally
-                        {
                             // The transaction is committed whether or not the deletion ran.
                             txt.Commit();
+                        }
+                        catch (Exception ex)
+                        {
+                            // On an error the transaction is rolled back and the family is kept.
+                            if (txt.Status == TransactionStatus.Started) txt.RollBack();
+                            asyncContext.LogCritical(Common.XML.TR.Get("Error during family delete: ") + ex.Message);
                         }
                     }
 
