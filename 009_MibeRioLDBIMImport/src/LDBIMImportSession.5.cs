@@ -111,12 +111,12 @@ namespace MibeRio.LDBIM.Import
                     var hideVec = hideCS?.GetXAxis();
                     // This is the plan angle of the stored X axis, in radians. For example, an
                     // axis of (0, 1) gives π/2.
-                    var origin = Math.Atan2(hideVec.Y, hideVec.X);
+                    var origin = hideVec != null ? Math.Atan2(hideVec.Y, hideVec.X) : 0.0;
                     // Stored coordinates are in millimetres and are converted before any
                     // comparison with the element's position.
-                    var location = Helper.GetLocationFromMillimeter(hideCS.R0.X, hideCS.R0.Y, hideCS.R0.Z);
+                    var location = hideCS != null ? Helper.GetLocationFromMillimeter(hideCS.R0.X, hideCS.R0.Y, hideCS.R0.Z) : null;
 
-                    if (collectedRoot != null)
+                    if (collectedRoot != null && hideCS != null && hideVec != null)
                     {
                         // Any coordinate or angle difference beyond the zero tolerance triggers a
                         // single combined move-and-rotate transaction.
