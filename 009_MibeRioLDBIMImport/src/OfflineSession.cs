@@ -151,9 +151,9 @@ namespace MibeRio.LDBIM.Import
             }
             if (ImportRequirements != null) m_bimInformation.FamilyPrefix = ImportRequirements.Prefix;
             if (FamilyInstance != null) m_bimInformation.SaveFamilyInstanceToBDS(FamilyInstance);
-            // After setup the session is validated as an instance session, which requires a
-            // FamilyInstance from then on.
-            if (m_CheckDocumentOnly) m_CheckDocumentOnly = false;
+            // Once a FamilyInstance exists after setup, the session is validated as an instance
+            // session, which requires a FamilyInstance from then on.
+            if (m_CheckDocumentOnly && FamilyInstance != null) m_CheckDocumentOnly = false;
         }
         /// <summary>
         /// An explicit base level wins over the instance. Without either, the level from the
@@ -1061,6 +1061,7 @@ namespace MibeRio.LDBIM.Import
                                 await DocumentParameters.ApplyToFamilyInstanceAsync(asyncContext, instance, instanceParameter); // parameters are in self contained family instance
                             } 
                             oldfamily                         = null;
+                            if (familyDoc.IsValidObject) familyDoc.Close(false);
                             familyDoc                         = null;
                             familyManager                     = null;
                             #endregion
