@@ -160,8 +160,9 @@ namespace MibeRio.LDBIM.Import {
 					                                      changes, permanentFailures,
 					                                      extendedLog, defaultFamilyTypeName);
 				// On success, permanent failures were already removed from the change list and are
-				// only reported; Error stays false.
+				// reported; Error is set when any exist.
 				if (optimisticResult == ChangeResult.Accepted) {
+					Error = permanentFailures.Count > 0;
 					ReportSetFailuresAsync(asyncContext, permanentFailures, extendedLog);
 					return;
 				}
@@ -241,8 +242,9 @@ namespace MibeRio.LDBIM.Import {
 				ChangeResult optimisticResult = await ApplyToFamilyInstanceInTransactionAsync(asyncContext, element, changes, permanentFailures,
 																					 extendedLog);
 				// On success, permanent failures were already removed from the change list and are
-				// only reported; Error stays false.
+				// reported; Error is set when any exist.
 				if (optimisticResult == ChangeResult.Accepted) {
+					Error = permanentFailures.Count > 0;
 					ReportSetFailuresAsync(asyncContext, permanentFailures, extendedLog);
 					return;
 				}
