@@ -119,7 +119,7 @@ public class RevitContextIdleDispatcher
                 // without bound.
                 wakeupTask = Task.CompletedTask;
             }
-            wakeupTask = wakeupTask.ContinueWith(t => wakeupAsync());
+            wakeupTask = wakeupTask.ContinueWith(t => wakeupAsync()).Unwrap();
         }
     }
 
@@ -199,8 +199,24 @@ public class RevitContextIdleDispatcher
 
             using (new BimRevitContext(app))
             {
-                foreach (Action action in queue)
-                    action();
+                try
+                {
+                    while (queue.Count > 0)
+                        queue.Dequeue()();
+                }
+                finally
+                {
+                    if (queue.Count > 0)
+                    {
+                        lock (m_LockObj)
+                        {
+                            foreach (Action pending in m_pendingActions)
+                                queue.Enqueue(pending);
+                            m_pendingActions = queue;
+                        }
+                        AddWakeup(WakeRevitWindowAsync, ref m_wakeWindowTask);
+                    }
+                }
             }
         }
     }
