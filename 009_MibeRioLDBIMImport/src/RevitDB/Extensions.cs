@@ -342,9 +342,9 @@ namespace MibeRio.LDBIM.Import.RevitDB
                 if (parentNode == null || parentNode.OwnerDocument == null || childNode == null)
                     return null;
 
-                // The removal goes by name, so it takes the first child with that name, which may
-                // be a different node from childNode.
-                XmlNode result = RemoveChildNode(parentNode, childNode.Name);
+                // A direct child is removed as given; otherwise the removal goes by name and takes
+                // the first child with that name.
+                XmlNode result = childNode.ParentNode == parentNode ? parentNode.RemoveChild(childNode) : RemoveChildNode(parentNode, childNode.Name);
                 return result;
             }
             catch (Exception)
