@@ -25,6 +25,11 @@ namespace MibeRio.LDBIM.Import
 		private readonly ConcurrentDictionary<string, LDBIMImportSession> m_OnlineSessions =
 			new ConcurrentDictionary<string, LDBIMImportSession>();
 
+		// Initialisation still running for element sessions, so that callers sharing a session
+		// can wait for it to finish.
+		private readonly ConcurrentDictionary<LDBIMImportSession, TaskCompletionSource<bool>> m_PendingInits =
+			new ConcurrentDictionary<LDBIMImportSession, TaskCompletionSource<bool>>();
+
 
 		// the singleton instance of the LDBIM Import session
 		//
@@ -214,6 +219,7 @@ namespace MibeRio.LDBIM.Import
 			await BimRevitContext.SwitchToAsync();
 
 			Tuple<LDBIMImportSession, bool> ret;
+			TaskCompletionSource<bool> pendingInit = null;
 
 			lock (m_OnlineSessions)
 			{
@@ -244,6 +250,7 @@ namespace MibeRio.LDBIM.Import
 				{
 					// session exists
 					ret = new Tuple<LDBIMImportSession, bool>(m_OnlineSessions[id], false);
+					m_PendingInits.TryGetValue(ret.Item1, out pendingInit);
 				}
 				else
 				{
@@ -253,14 +260,36 @@ namespace MibeRio.LDBIM.Import
 					// and store new session
 					m_OnlineSessions.TryAdd(id, session);
 
+					pendingInit = new TaskCompletionSource<bool>();
+					m_PendingInits[session] = pendingInit;
+
 					ret = new Tuple<LDBIMImportSession, bool>(session, true);
 				}
 
 			} // end for lock
 
-			// Only a newly created session is initialised. A reused one is returned as it is, and
+			// Only a newly created session is initialised. A reused one is returned once any
+			// initialisation still running for it has finished, and
 			// the flag tells the caller which case applied.
-			if (ret.Item2) await ret.Item1.FinishInitAsync(asyncContext); // do not switch to UI thread in here
+			if (ret.Item2)
+			{
+				try
+				{
+					await ret.Item1.FinishInitAsync(asyncContext); // do not switch to UI thread in here
+					pendingInit.SetResult(true);
+				}
+				catch (Exception ex)
+				{
+					pendingInit.SetException(ex);
+					throw;
+				}
+				finally
+				{
+					TaskCompletionSource<bool> done;
+					m_PendingInits.TryRemove(ret.Item1, out done);
+				}
+			}
+			else if (pendingInit != null) await pendingInit.Task;
 
 			return ret;
 		}
