@@ -614,9 +614,8 @@ namespace MibeRio.LDBIM.Import.XML
                     if (parameter.Definition.GetDataType() == Autodesk.Revit.DB.SpecTypeId.Boolean.YesNo)
                     {
                         ParameterType = CADInsertedFileInstanceParameterType.YesNo;
-                        // AsValueString returns the formatted display text, so comparisons here
-                        // depend on that text. Any unrecognised text maps to false.
-                        string strValue = parameter.AsValueString()?.ToUpperInvariant();
+                        // The stored integer decides the value, independent of the display text.
+                        string strValue = ParameterValueInteger != 0 ? "1" : "0";
 
                         switch (strValue)
                         {
@@ -738,9 +737,8 @@ namespace MibeRio.LDBIM.Import.XML
                     if (parameter.Definition.GetDataType() == Autodesk.Revit.DB.SpecTypeId.Boolean.YesNo)
                     {
                         ParameterType = CADInsertedFileInstanceParameterType.YesNo;
-                        // Unlike the element variant, this string is not upper-cased before
-                        // matching.
-                        strValue = familyMgr.CurrentType.AsString(parameter);
+                        // As in the element variant, the stored integer decides the value.
+                        strValue = ParameterValueInteger != 0 ? "1" : "0";
 
                         switch (strValue)
                         {
