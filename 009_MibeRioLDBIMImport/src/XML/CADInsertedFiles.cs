@@ -24,12 +24,17 @@ namespace MibeRio.LDBIM.Import.XML
                 {
                     m_Items = new List<CADInsertedFile>();
                 }
+                foreach (var item in m_Items)
+                {
+                    if (item != null && item.pCADInsertedFiles == null)
+                        item.pCADInsertedFiles = this;
+                }
                 return m_Items;
             }
             set
             {
-                // Called by the serializer; it restores each file's back reference to this
-                // collection. Parent is not set here.
+                // Restores each file's back reference to this collection; the getter does the
+                // same for files the serializer adds through it. Parent is not set here.
                 m_Items = value;
                 if (m_Items?.Count > 0)
                 {
