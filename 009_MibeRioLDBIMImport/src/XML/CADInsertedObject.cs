@@ -142,14 +142,13 @@ namespace MibeRio.LDBIM.Import.XML
         /// <returns></returns>
         public CADInsertedFileParameter AddNewParameter()
         {
-            // The item is created with its back link already set. It is added to the list only
-            // when the backing field is non-null. Before the getter has run, the field is null,
-            // and the new item is returned without being stored.
+            // The item is created with its back link already set. It is added through the
+            // getter, so it is stored even before the list has been read.
             var newItem = new CADInsertedFileParameter();
 
             newItem.pCADInsertedObject = this;
 
-            m_InstanceParameters?.Add(newItem);
+            InstanceParameters.Add(newItem);
 
             return newItem;
         }
@@ -171,7 +170,7 @@ namespace MibeRio.LDBIM.Import.XML
             if (newItem == null)
             {
                 // Adds a clone rather than the source object, so the source keeps its own owner.
-                // As with AddNewParameter, nothing is stored if the backing field is still null.
+                // The lookup above has already read the getter, so the backing field is set.
                 newItem = HelperXml<CADInsertedFileParameter>.Clone(sourceCADInsertedFileInstanceParameter);
                 if (newItem != null)
                     m_InstanceParameters?.Add(newItem);
@@ -384,9 +383,8 @@ namespace MibeRio.LDBIM.Import.XML
 
             newItem.pCADInsertedObjects = this;
 
-            // If the backing field is still null because the getter has never run, the new item is
-            // returned but not stored.
-            m_Items?.Add(newItem);
+            // The item is added through the getter, so it is stored even before Items has been read.
+            Items.Add(newItem);
 
             return newItem;
         }
