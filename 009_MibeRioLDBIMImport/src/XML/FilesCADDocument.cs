@@ -118,8 +118,9 @@ namespace MibeRio.LDBIM.Import.XML
             get
             {
                 // Unlike CadFullSrcFilename this ignores the template name and checks neither
-                // value for blanks, so Path.Combine needs a non-null extraction path.
+                // value for blanks; a missing extraction path or file name returns an empty string.
                 string path = EmbeddedFileContainer?.FileName;
+                if (pBimInformation.ExctactedPath == null || path == null) return "";
                 string fullpath = Path.Combine(pBimInformation.ExctactedPath, path);
                 if (File.Exists(fullpath))
                 {
