@@ -104,8 +104,13 @@ namespace MibeRio.LDBIM.Import.XML
             Familys.Clear();
             Files.Clear();
         }
+        private static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions
+        {
+            NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals
+        };
+
         public string ToJSON()
-            => JsonSerializer.Serialize<InsertInfo>(this);
+            => JsonSerializer.Serialize<InsertInfo>(this, JsonOptions);
 
         /// <summary>
         /// Blank or "null" JSON yields an empty InsertInfo instead of null; members marked
@@ -116,7 +121,7 @@ namespace MibeRio.LDBIM.Import.XML
             if (string.IsNullOrWhiteSpace(json))
                 return new InsertInfo();
 
-            return JsonSerializer.Deserialize<InsertInfo>(json) ?? new InsertInfo();
+            return JsonSerializer.Deserialize<InsertInfo>(json, JsonOptions) ?? new InsertInfo();
         }
 
         /// <summary>
