@@ -114,6 +114,8 @@ namespace MibeRio.Revit.Plugin
 
             // Pane registration waits for ApplicationInitialized.
             m_Application.ControlledApplication.ApplicationInitialized += ControlledApplication_ApplicationInitialized;
+            // Flushes the network cache whenever a document is closed.
+            m_Application.ControlledApplication.DocumentClosed += ControlledApplication_DocumentClosed;
             // The first view activation hides the pane; the handler removes itself after one call.
             m_Application.ViewActivated += HideDockablePanel;
 
