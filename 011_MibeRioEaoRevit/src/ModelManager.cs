@@ -65,6 +65,10 @@ namespace MibeRio.EaoRevit
             // the existing instance in place.
             if ((model.BaseFloorLevel?.Id ?? Guid.Empty) == Guid.Empty)
                 throw new ArgumentNullException(Xml.TR.Get("No valid base floor level given"));
+            // The base floor is resolved before the old model is deleted, so an unknown floor
+            // leaves the existing instance in place.
+            await BimRevitContext.SwitchToAsync();
+            RevitFloor baseLevel = GetRevitFloor(model.BaseFloorLevel);
             // A model that already has a Revit id is replaced: the old instance is removed first.
             if (!string.IsNullOrEmpty(model.RevitId))
             {
@@ -86,7 +90,6 @@ namespace MibeRio.EaoRevit
                 // Z is 0: the height comes from the base level the instance is placed on. Feet
                 // match Revit's internal length unit.
                 XYZ origin = new XYZ(pos.X, pos.Y, 0);
-                RevitFloor baseLevel = GetRevitFloor(model.BaseFloorLevel);
                 
                 // The family file is opened as its own document so the group id parameter can be
                 // added before loading.
