@@ -136,11 +136,9 @@ namespace MivoLia
                 if (this.Title != null)
                     hashCode = (hashCode * 59) + this.Title.GetHashCode();
 
-                // Requirements is hashed by its own GetHashCode while Equals compares it by
-                // sequence, so equal instances get equal hashes only if Requirements hashes by
-                // content.
+                // Requirements is hashed by its entries, as Equals compares it by sequence.
                 if (this.Requirements != null)
-                    hashCode = (hashCode * 59) + this.Requirements.GetHashCode();
+                    hashCode = (hashCode * 59) + this.Requirements.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
 
                 if (this.Settings != null)
                     hashCode = (hashCode * 59) + this.Settings.GetHashCode();

@@ -146,10 +146,9 @@ namespace MivoLia
                 if (this.Sx != null)
                     hashCode = (hashCode * 59) + this.Sx.GetHashCode();
 
-                // Hashes Requirements by its own GetHashCode while Equals compares its items, so
-                // content-equal instances match hashes only if that type hashes by content.
+                // Hashes Requirements by its items, as Equals compares them.
                 if (this.Requirements != null)
-                    hashCode = (hashCode * 59) + this.Requirements.GetHashCode();
+                    hashCode = (hashCode * 59) + this.Requirements.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
 
                 if (this.Title != null)
                     hashCode = (hashCode * 59) + this.Title.GetHashCode();

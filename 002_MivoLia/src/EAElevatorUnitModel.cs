@@ -794,10 +794,9 @@ namespace MivoLia
                     hashCode = hashCode * 59 + this.Services.GetHashCode();
                 if (this.MrLess != null)
                     hashCode = hashCode * 59 + this.MrLess.GetHashCode();
-                // This uses the collection's own GetHashCode, while Equals compares Requirements
-                // by sequence.
+                // Requirements is hashed by its entries, as Equals compares it by sequence.
                 if (this.Requirements != null)
-                    hashCode = hashCode * 59 + this.Requirements.GetHashCode();
+                    hashCode = hashCode * 59 + this.Requirements.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
                 if (this.UsedUserFilters != null)
                     hashCode = hashCode * 59 + this.UsedUserFilters.GetHashCode();
                 if (this.AllPossibleRecords != null)

@@ -160,7 +160,7 @@ namespace MivoLia
                 if (this.SupplierId != null)
                     hashCode = hashCode * 59 + this.SupplierId.GetHashCode();
                 if (this.Requirements != null)
-                    hashCode = hashCode * 59 + this.Requirements.GetHashCode();
+                    hashCode = hashCode * 59 + this.Requirements.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
                 if (this.PreviewType != null)
                     hashCode = hashCode * 59 + this.PreviewType.GetHashCode();
                 // The hash depends on the Settings type's GetHashCode staying consistent with its

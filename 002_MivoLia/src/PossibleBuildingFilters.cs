@@ -79,10 +79,10 @@ namespace MivoLia
         /// <returns>Hash code</returns>
         public override int GetHashCode()
         {
-            // Seed 41, then hash*59 + the list's own GetHashCode when the list is non-null.
+            // Seed 41, then hash*59 + the hash of its entries when the list is non-null.
             int hashCode = 41;
             if (this.PossibleBuildingTypes != null)
-                hashCode = hashCode * 59 + this.PossibleBuildingTypes.GetHashCode();
+                hashCode = hashCode * 59 + this.PossibleBuildingTypes.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
             return hashCode;
         }
 

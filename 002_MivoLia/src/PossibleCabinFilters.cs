@@ -148,17 +148,17 @@ namespace MivoLia
             // lists are skipped.
             int hashCode = 41;
             if (this.PossibleCarWidths != null)
-                hashCode = hashCode * 59 + this.PossibleCarWidths.GetHashCode();
+                hashCode = hashCode * 59 + this.PossibleCarWidths.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
             if (this.PossibleCarHeights != null)
-                hashCode = hashCode * 59 + this.PossibleCarHeights.GetHashCode();
+                hashCode = hashCode * 59 + this.PossibleCarHeights.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
             if (this.PossibleCarDepths != null)
-                hashCode = hashCode * 59 + this.PossibleCarDepths.GetHashCode();
+                hashCode = hashCode * 59 + this.PossibleCarDepths.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
             if (this.PossibleWideCars != null)
-                hashCode = hashCode * 59 + this.PossibleWideCars.GetHashCode();
+                hashCode = hashCode * 59 + this.PossibleWideCars.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
             if (this.PossibleWheelChairs != null)
-                hashCode = hashCode * 59 + this.PossibleWheelChairs.GetHashCode();
+                hashCode = hashCode * 59 + this.PossibleWheelChairs.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
             if (this.PossibleBeds != null)
-                hashCode = hashCode * 59 + this.PossibleBeds.GetHashCode();
+                hashCode = hashCode * 59 + this.PossibleBeds.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
             return hashCode;
         }
 

@@ -111,11 +111,11 @@ namespace MivoLia
             // adds hash*59 + list hash.
             int hashCode = 641;
             if (this.PossibleCounterweightSides != null)
-                hashCode = hashCode * 59 + this.PossibleCounterweightSides.GetHashCode();
+                hashCode = hashCode * 59 + this.PossibleCounterweightSides.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
             if (this.PossibleCounterweightPositions != null)
-                hashCode = hashCode * 59 + this.PossibleCounterweightPositions.GetHashCode();
+                hashCode = hashCode * 59 + this.PossibleCounterweightPositions.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
             if (this.PossibleWithSafetyGears != null)
-                hashCode = hashCode * 59 + this.PossibleWithSafetyGears.GetHashCode();
+                hashCode = hashCode * 59 + this.PossibleWithSafetyGears.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
             return hashCode;
         }
 

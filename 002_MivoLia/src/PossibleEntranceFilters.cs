@@ -147,17 +147,17 @@ namespace MivoLia
             // Seed 41, then hash*59 + list hash for each non-null list in declaration order.
             int hashCode = 41;
             if (this.PossibleShaftDoorWidths != null)
-                hashCode = hashCode * 59 + this.PossibleShaftDoorWidths.GetHashCode();
+                hashCode = hashCode * 59 + this.PossibleShaftDoorWidths.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
             if (this.PossibleShaftDoorPanels != null)
-                hashCode = hashCode * 59 + this.PossibleShaftDoorPanels.GetHashCode();
+                hashCode = hashCode * 59 + this.PossibleShaftDoorPanels.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
             if (this.PossibleShaftDoorTypes != null)
-                hashCode = hashCode * 59 + this.PossibleShaftDoorTypes.GetHashCode();
+                hashCode = hashCode * 59 + this.PossibleShaftDoorTypes.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
             if (this.PossibleShaftDoorModels != null)
-                hashCode = hashCode * 59 + this.PossibleShaftDoorModels.GetHashCode();
+                hashCode = hashCode * 59 + this.PossibleShaftDoorModels.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
             if (this.PossibleShaftDoorPockets != null)
-                hashCode = hashCode * 59 + this.PossibleShaftDoorPockets.GetHashCode();
+                hashCode = hashCode * 59 + this.PossibleShaftDoorPockets.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
             if (this.PossibleDoorHeights != null)
-                hashCode = hashCode * 59 + this.PossibleDoorHeights.GetHashCode();
+                hashCode = hashCode * 59 + this.PossibleDoorHeights.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
             return hashCode;
         }
 

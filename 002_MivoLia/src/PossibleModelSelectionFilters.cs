@@ -120,11 +120,11 @@ namespace MivoLia {
                 // Two set lists give (2419 + a) * 59 + b.
                 int hashCode = 41;
                 if (this.PossibleElevatorSupplierModels != null)
-                    hashCode = hashCode * 59 + this.PossibleElevatorSupplierModels.GetHashCode();
+                    hashCode = hashCode * 59 + this.PossibleElevatorSupplierModels.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
                 if (this.PossibleMRLess != null)
-                    hashCode = hashCode * 59 + this.PossibleMRLess.GetHashCode();
+                    hashCode = hashCode * 59 + this.PossibleMRLess.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
                 if (this.PossibleElevatorSystemTypes != null)
-                    hashCode = hashCode * 59 + this.PossibleElevatorSystemTypes.GetHashCode();
+                    hashCode = hashCode * 59 + this.PossibleElevatorSystemTypes.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
                 return hashCode;
             }
         }

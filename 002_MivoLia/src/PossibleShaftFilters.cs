@@ -127,17 +127,17 @@ namespace MivoLia {
             // Wrap-around on overflow is allowed.
             unchecked // Overflow is fine, just wrap
             {
-                // Each non-null list multiplies the running value by 59 and adds its own hash.
+                // Each non-null list multiplies the running value by 59 and adds the hash of its entries.
                 // With only the widths list set, the result is 2419 + its hash.
                 int hashCode = 41;
                 if (this.PossibleShaftWidths != null)
-                    hashCode = hashCode * 59 + this.PossibleShaftWidths.GetHashCode();
+                    hashCode = hashCode * 59 + this.PossibleShaftWidths.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
                 if (this.PossibleShaftDepths != null)
-                    hashCode = hashCode * 59 + this.PossibleShaftDepths.GetHashCode();
+                    hashCode = hashCode * 59 + this.PossibleShaftDepths.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
                 if (this.PossibleReducedPits != null)
-                    hashCode = hashCode * 59 + this.PossibleReducedPits.GetHashCode();
+                    hashCode = hashCode * 59 + this.PossibleReducedPits.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
                 if (this.PossibleReducedHeads != null)
-                    hashCode = hashCode * 59 + this.PossibleReducedHeads.GetHashCode();
+                    hashCode = hashCode * 59 + this.PossibleReducedHeads.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
                 return hashCode;
             }
         }

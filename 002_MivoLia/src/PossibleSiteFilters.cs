@@ -86,11 +86,11 @@ namespace MivoLia {
         public override int GetHashCode() {
             unchecked // Overflow is fine, just wrap
             {
-                // When the list is null, the hash is 41. Otherwise it is 2419 plus the list's hash
-                // code.
+                // When the list is null, the hash is 41. Otherwise it is 2419 plus the hash of the
+                // list's entries.
                 int hashCode = 41;
                 if (this.PossibleSeismicZones != null)
-                    hashCode = hashCode * 59 + this.PossibleSeismicZones.GetHashCode();
+                    hashCode = hashCode * 59 + this.PossibleSeismicZones.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
                 return hashCode;
             }
         }

@@ -150,13 +150,13 @@ namespace MivoLia {
                 if (this.FoundSuppliers != null)
                     hashCode = hashCode * 59 + this.FoundSuppliers.GetHashCode();
                 if (this.PossibleEntranceSides != null)
-                    hashCode = hashCode * 59 + this.PossibleEntranceSides.GetHashCode();
+                    hashCode = hashCode * 59 + this.PossibleEntranceSides.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
                 if (this.PossiblePayLoads != null)
-                    hashCode = hashCode * 59 + this.PossiblePayLoads.GetHashCode();
+                    hashCode = hashCode * 59 + this.PossiblePayLoads.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
                 if (this.PossibleSpeeds != null)
-                    hashCode = hashCode * 59 + this.PossibleSpeeds.GetHashCode();
+                    hashCode = hashCode * 59 + this.PossibleSpeeds.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
                 if (this.PossibleStandards != null)
-                    hashCode = hashCode * 59 + this.PossibleStandards.GetHashCode();
+                    hashCode = hashCode * 59 + this.PossibleStandards.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
                 return hashCode;
             }
         }
