@@ -26,10 +26,11 @@ namespace MibeRio.EaoRevit.EaoModel
 
         static public string SerializeToString<T>(T t)
         {
-            // This mutates the shared settings, so the Serialize value also applies to every later
-            // call using them, including deserialization.
-            m_SerializerSettings.ReferenceLoopHandling = ReferenceLoopHandling.Serialize;
-            return JsonConvert.SerializeObject(t, m_SerializerSettings);
+            // This uses its own copy of the settings, so the shared ones are not affected.
+            // With Ignore, reference loops are skipped instead of throwing.
+            var settings = CreateJsonSerializerSettings();
+            settings.ReferenceLoopHandling = ReferenceLoopHandling.Ignore;
+            return JsonConvert.SerializeObject(t, settings);
         }
 
         /// <summary>
