@@ -100,7 +100,7 @@ namespace MibeRio.LDBIM.Import
                         HEIGHT = connDoor.HEIGHT;
 
                         // DT_K
-                        foreach (BimExchangeLDXTable obTable in connDoor.LDXTableInLandingDoor)
+                        foreach (BimExchangeLDXTable obTable in connDoor.LDXTableInLandingDoor ?? Array.Empty<BimExchangeLDXTable>())
                         {
                             // Door type and dimension tables are separate; if either table is
                             // absent, the matching properties keep their previous values.
