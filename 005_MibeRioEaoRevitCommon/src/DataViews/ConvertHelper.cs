@@ -493,7 +493,7 @@ namespace MibeRio.EaoRevit.Common.DataViews
                 dblTmp2 = Convert.ToDouble(dblValue);
                 dblTmp = dblTmp2 / feet2inch;
 
-                iInchDiv = rounding * 16;
+                iInchDiv = 1.0 / rounding;
                 if (iInchDiv > 256) iInchDiv = 256;
 
                 // Floor rounds negative values down, so -6 inches comes out as -1' 6".
@@ -562,7 +562,7 @@ namespace MibeRio.EaoRevit.Common.DataViews
         {
             double inch = ConvertMMToInches(mmValue);
             string imp = string.Empty;
-            imp = InchesToImperialString(inch, 1);
+            imp = InchesToImperialString(inch, 0.0625);
             return imp;
         }
 
