@@ -446,14 +446,13 @@ namespace MibeRio.LDBIM.Import
             {
                 var optimisticChangeResult = await ApplyToFamilyInTransactionAsync(asyncContext, editFamilyDocument, element, changes, permanentFailures, showExtendedLog, defaultFamilyTypeName);
                 // Permanent failures found during the optimistic pass have been removed from
-                // changes and are reported here. The call still returns success, because error is
-                // not set on this path.
+                // changes and are reported here. The call returns false when any exist.
                 if (optimisticChangeResult == ParameterSetterShared.ChangeResult.Accepted)
                 {
                     //Our optimistic approach succeeded
                     ParameterSetterShared.ReportSetFailuresAsync(asyncContext, permanentFailures, showExtendedLog);
 
-                    return !error;
+                    return permanentFailures.Count == 0;
                 }
             }
 
@@ -541,7 +540,7 @@ namespace MibeRio.LDBIM.Import
                 {
                     //Our optimistic approach succeeded
                     ParameterSetterShared.ReportSetFailuresAsync(asyncContext, permanentFailures, showExtendedLog);
-                    return !error;
+                    return permanentFailures.Count == 0;
                 }
             }
 
