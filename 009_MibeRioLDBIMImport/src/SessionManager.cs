@@ -25,7 +25,7 @@ namespace MibeRio.LDBIM.Import
 		private readonly ConcurrentDictionary<string, LDBIMImportSession> m_OnlineSessions =
 			new ConcurrentDictionary<string, LDBIMImportSession>();
 
-		// Initialisation still running for element sessions, so that callers sharing a session
+		// Initialisation still running for new sessions, so that callers sharing a session
 		// can wait for it to finish.
 		private readonly ConcurrentDictionary<LDBIMImportSession, TaskCompletionSource<bool>> m_PendingInits =
 			new ConcurrentDictionary<LDBIMImportSession, TaskCompletionSource<bool>>();
@@ -175,6 +175,7 @@ namespace MibeRio.LDBIM.Import
 			// we do not switch here, because this may be called from background thread
 
 			LDBIMImportSession ret;
+			TaskCompletionSource<bool> pendingInit = new TaskCompletionSource<bool>();
 
 			// Locks the dictionary object so the dispose and replace run as one step for callers
 			// that take the same lock. Plain dictionary calls elsewhere do not take this lock.
@@ -196,12 +197,13 @@ namespace MibeRio.LDBIM.Import
 				// create new import session and associate it with the element via the dictionary
 				//
 				ret = m_OnlineSessions[id] = new LDBIMImportSession(familyInstance);
+				m_PendingInits[ret] = pendingInit;
 
 			} // end for lock
 
-			// Initialisation runs after the lock is released, so other callers can see the new
-			// session before FinishInitAsync has completed.
-			await ret.FinishInitAsync(asyncContext); // do not switch to UI thread in here
+			// Initialisation runs after the lock is released; other callers that see the new
+			// session meanwhile wait until FinishInitAsync has completed.
+			await FinishOrAwaitInitAsync(asyncContext, Tuple.Create(ret, true), pendingInit);
 
 			return ret;
 		}
@@ -271,6 +273,15 @@ namespace MibeRio.LDBIM.Import
 			// Only a newly created session is initialised. A reused one is returned once any
 			// initialisation still running for it has finished, and
 			// the flag tells the caller which case applied.
+			await FinishOrAwaitInitAsync(asyncContext, ret, pendingInit);
+
+			return ret;
+		}
+
+		// Initialises a new session and lets callers that found it meanwhile wait for that.
+		private async Task FinishOrAwaitInitAsync(AsyncContext asyncContext, Tuple<LDBIMImportSession, bool> ret,
+			TaskCompletionSource<bool> pendingInit)
+		{
 			if (ret.Item2)
 			{
 				try
@@ -290,8 +301,6 @@ namespace MibeRio.LDBIM.Import
 				}
 			}
 			else if (pendingInit != null) await pendingInit.Task;
-
-			return ret;
 		}
 
 		// Get or create an LDBIMImportSession and store it in the current session
@@ -308,6 +317,7 @@ namespace MibeRio.LDBIM.Import
 			await BimRevitContext.SwitchToAsync();
 
 			Tuple<LDBIMImportSession, bool> ret;
+			TaskCompletionSource<bool> pendingInit = null;
 
 			lock (m_OnlineSessions)
 			{
@@ -355,6 +365,7 @@ namespace MibeRio.LDBIM.Import
 				{
 					// session exists
 					ret = new Tuple<LDBIMImportSession, bool>(m_OnlineSessions[id], false);
+					m_PendingInits.TryGetValue(ret.Item1, out pendingInit);
 				}
 				else
 				{
@@ -364,13 +375,17 @@ namespace MibeRio.LDBIM.Import
 					// and store new session
 					m_OnlineSessions.TryAdd(id, session);
 
+					pendingInit = new TaskCompletionSource<bool>();
+					m_PendingInits[session] = pendingInit;
+
 					ret = new Tuple<LDBIMImportSession, bool>(session, true);
 				}
 
 			} // end for lock
 
-			// The lock cannot span an await, so initialisation of a new session runs outside it.
-			if (ret.Item2) await ret.Item1.FinishInitAsync(asyncContext); // do not switch to UI thread in here
+			// The lock cannot span an await, so initialisation of a new session runs outside it;
+			// callers that find the session meanwhile wait for it.
+			await FinishOrAwaitInitAsync(asyncContext, ret, pendingInit);
 
 			return ret;
 		}
