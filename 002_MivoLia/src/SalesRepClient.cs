@@ -66,7 +66,7 @@ namespace MivoLia
                 // OperationCanceledException from the token, so callers catching cancellation must
                 // inspect InnerException. The argument checks sit outside the try, so their
                 // ArgumentNullException reaches the caller unwrapped.
-                throw new ApiException("An exception was thrown.", (int)StatusCodes.Status417ExpectationFailed, "Error", null, exception);
+                throw new ApiException("An exception was thrown.", StatusCodes.Status417ExpectationFailed, "Error", null, exception);
             }
         }
 
@@ -95,7 +95,7 @@ namespace MivoLia
             catch (ApiException) { throw; }
             catch (System.Exception exception)
             {
-                throw new ApiException("An exception was thrown.", (int)StatusCodes.Status417ExpectationFailed, "Error", null, exception);
+                throw new ApiException("An exception was thrown.", StatusCodes.Status417ExpectationFailed, "Error", null, exception);
             }
         }
 
@@ -129,7 +129,7 @@ namespace MivoLia
             catch (ApiException) { throw; }
             catch (System.Exception exception)
             {
-                throw new ApiException("An exception was thrown.", (int)StatusCodes.Status417ExpectationFailed, "Error", null, exception);
+                throw new ApiException("An exception was thrown.", StatusCodes.Status417ExpectationFailed, "Error", null, exception);
             }
         }
 
@@ -193,7 +193,7 @@ namespace MivoLia
             catch (ApiException) { throw; }
             catch (System.Exception exception)
             {
-                throw new ApiException("An exception was thrown.", (int)StatusCodes.Status417ExpectationFailed, "Error", null, exception);
+                throw new ApiException("An exception was thrown.", StatusCodes.Status417ExpectationFailed, "Error", null, exception);
             }
         }
 
@@ -245,7 +245,7 @@ namespace MivoLia
             catch (ApiException) { throw; }
             catch (System.Exception exception)
             {
-                throw new ApiException("An exception was thrown.", (int)StatusCodes.Status417ExpectationFailed, "Error", null, exception);
+                throw new ApiException("An exception was thrown.", StatusCodes.Status417ExpectationFailed, "Error", null, exception);
             }
         }
 
@@ -274,7 +274,7 @@ namespace MivoLia
             catch (ApiException) { throw; }
             catch (System.Exception exception)
             {
-                throw new ApiException("An exception was thrown.", (int)StatusCodes.Status417ExpectationFailed, "Error", null, exception);
+                throw new ApiException("An exception was thrown.", StatusCodes.Status417ExpectationFailed, "Error", null, exception);
             }
         }
 
@@ -330,7 +330,7 @@ namespace MivoLia
             catch (ApiException) { throw; }
             catch (System.Exception exception)
             {
-                throw new ApiException("An exception was thrown.", (int)StatusCodes.Status417ExpectationFailed, "Error", null, exception);
+                throw new ApiException("An exception was thrown.", StatusCodes.Status417ExpectationFailed, "Error", null, exception);
             }
         }
 
@@ -359,7 +359,7 @@ namespace MivoLia
             catch (ApiException) { throw; }
             catch (System.Exception exception)
             {
-                throw new ApiException("An exception was thrown.", (int)StatusCodes.Status417ExpectationFailed, "Error", null, exception);
+                throw new ApiException("An exception was thrown.", StatusCodes.Status417ExpectationFailed, "Error", null, exception);
             }
         }
 
@@ -387,7 +387,7 @@ namespace MivoLia
             catch (ApiException) { throw; }
             catch (System.Exception exception)
             {
-                throw new ApiException("An exception was thrown.", (int)StatusCodes.Status417ExpectationFailed, "Error", null, exception);
+                throw new ApiException("An exception was thrown.", StatusCodes.Status417ExpectationFailed, "Error", null, exception);
             }
         }
 
@@ -415,7 +415,7 @@ namespace MivoLia
             catch (ApiException) { throw; }
             catch (System.Exception exception)
             {
-                throw new ApiException("An exception was thrown.", (int)StatusCodes.Status417ExpectationFailed, "Error", null, exception);
+                throw new ApiException("An exception was thrown.", StatusCodes.Status417ExpectationFailed, "Error", null, exception);
             }
         }
 
@@ -447,7 +447,7 @@ namespace MivoLia
             catch (ApiException) { throw; }
             catch (System.Exception exception)
             {
-                throw new ApiException("An exception was thrown.", (int)StatusCodes.Status417ExpectationFailed, "Error", null, exception);
+                throw new ApiException("An exception was thrown.", StatusCodes.Status417ExpectationFailed, "Error", null, exception);
             }
         }
 
@@ -476,7 +476,7 @@ namespace MivoLia
             catch (ApiException) { throw; }
             catch (System.Exception exception)
             {
-                throw new ApiException("An exception was thrown.", (int)StatusCodes.Status417ExpectationFailed, "Error", null, exception);
+                throw new ApiException("An exception was thrown.", StatusCodes.Status417ExpectationFailed, "Error", null, exception);
             }
         }
 
@@ -505,7 +505,7 @@ namespace MivoLia
             catch (ApiException) { throw; }
             catch (System.Exception exception)
             {
-                throw new ApiException("An exception was thrown.", (int)StatusCodes.Status417ExpectationFailed, "Error", null, exception);
+                throw new ApiException("An exception was thrown.", StatusCodes.Status417ExpectationFailed, "Error", null, exception);
             }
         }
     }

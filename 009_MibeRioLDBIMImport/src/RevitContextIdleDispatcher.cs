@@ -78,7 +78,7 @@ public class RevitContextIdleDispatcher
             await Task.Delay(delay / 10);
             WakeRevitWindow(lParam + 1);
             await Task.Delay(delay / 5);
-            WakeRevitWindow((int)(lParam + 3));
+            WakeRevitWindow(lParam + 3);
             await Task.Delay(delay);
             delay = Math.Min(delay * 2, 10 * 1000);
         }
