@@ -16,7 +16,7 @@ namespace Autodesk.Revit.DB
 
     public enum BuiltInCategory
     {
-        // 011's Helper tells these two categories apart by these id values.
+        // MibeRioEaoRevit's Helper tells these two categories apart by these id values.
         OST_GenericModel = -2000151,
         OST_SpecialityEquipment = -2001350,
         OST_ProjectInformation = -2000103,
