@@ -108,16 +108,16 @@ namespace MibeRio.EaoRevit.EaoModel.RegionData
 
         public State[] States { get; set; }
 
-        public State GetStateByCode(string stateName)
+        public State GetStateByCode(string stateCode)
         {
-            if (string.IsNullOrEmpty(stateName))
+            if (string.IsNullOrEmpty(stateCode))
                 return null;
 
             // This handles a case where the list of states hasn't been initialized yet
             if (States == null)
                 return null;
 
-            var trimmedCode = stateName.Trim().ToLowerInvariant();
+            var trimmedCode = stateCode.Trim().ToLowerInvariant();
             return Array.Find(States, s => s.ShortCode?.Trim().ToLowerInvariant() == trimmedCode);
         }
 
