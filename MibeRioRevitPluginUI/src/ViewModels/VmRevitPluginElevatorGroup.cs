@@ -1594,118 +1594,117 @@ namespace MibeRio.Revit.Plugin.UI.ViewModels
                 LDBIMImportSession session = new LDBIMImportSession(m_Family);
                 try
                 {
-                await session.FinishInitAsync(UpdateContext);
+                    await session.FinishInitAsync(UpdateContext);
 
-                // Convert to a LdBim Requirements, for the session to import it as an IfcProduct
-                // reference at the same floor level
-                MivoLia.FloorLevelsDutyFilter fl = m_EAElevatorGroupInfoModel.Requirements[0].Single(r => r is MivoLia.FloorLevelsDutyFilter) as MivoLia.FloorLevelsDutyFilter;
-                if (fl != null)
-                {
-                    // Depend on fl != null
-                    BIMFloor floor = session.BIMFloors.GetFloors().Single(f => f.RevitLevel.GetFloorLevel().Id == fl.BottomFloorLevelId);
-                    Requirements req = new Requirements(
-                            floor.RevitLevel,
-                            string.Empty,
-                            Helper.ConvertFeetsToM(lp.Point.X) * 1000,
-                            Helper.ConvertFeetsToM(lp.Point.Y) * 1000,
-                            floor.Elevation,
-                            50,
-                            Helper.RadToDegree(lp.Rotation),
-                            Prefix,
-                            ElevatorGroupTitle);
-
-                    byte[] bytes = ReadFully(ldbim);
-
-                    // In the local development environment only, writes the downloaded bytes to a
-                    // random temp file and puts its path on the clipboard. Any failure is ignored.
-                    if (Configuration.TheConfiguration.Environment == Configuration.ServiceEnvironment.LocalDev)
+                    // Convert to a LdBim Requirements, for the session to import it as an IfcProduct
+                    // reference at the same floor level
+                    MivoLia.FloorLevelsDutyFilter fl = m_EAElevatorGroupInfoModel.Requirements[0].Single(r => r is MivoLia.FloorLevelsDutyFilter) as MivoLia.FloorLevelsDutyFilter;
+                    if (fl != null)
                     {
+                        // Depend on fl != null
+                        BIMFloor floor = session.BIMFloors.GetFloors().Single(f => f.RevitLevel.GetFloorLevel().Id == fl.BottomFloorLevelId);
+                        Requirements req = new Requirements(
+                                floor.RevitLevel,
+                                string.Empty,
+                                Helper.ConvertFeetsToM(lp.Point.X) * 1000,
+                                Helper.ConvertFeetsToM(lp.Point.Y) * 1000,
+                                floor.Elevation,
+                                50,
+                                Helper.RadToDegree(lp.Rotation),
+                                Prefix,
+                                ElevatorGroupTitle);
 
-                        try
+                        byte[] bytes = ReadFully(ldbim);
+
+                        // In the local development environment only, writes the downloaded bytes to a
+                        // random temp file and puts its path on the clipboard. Any failure is ignored.
+                        if (Configuration.TheConfiguration.Environment == Configuration.ServiceEnvironment.LocalDev)
                         {
-                            string newPath = System.IO.Path.GetTempPath() + Path.GetRandomFileName() + ".ldbim";
-                            Clipboard.SetText(newPath);
-                            using (FileStream stream = new FileStream(newPath, FileMode.Create, FileAccess.Write))
+
+                            try
                             {
-                                await stream.WriteAsync(bytes);
-                                await stream.DisposeAsync();
+                                string newPath = System.IO.Path.GetTempPath() + Path.GetRandomFileName() + ".ldbim";
+                                Clipboard.SetText(newPath);
+                                using (FileStream stream = new FileStream(newPath, FileMode.Create, FileAccess.Write))
+                                {
+                                    await stream.WriteAsync(bytes);
+                                    await stream.DisposeAsync();
+                                }
+                            }
+                            catch (Exception)
+                            {
+                                // Do nothing
                             }
                         }
-                        catch (Exception)
+
+
+                        // now transform, to bind it to the family instance
+                        try
                         {
-                            // Do nothing
+                            await session.ReplaceLDBIM(UpdateContext, req, bytes, string.Empty);
+                            var extraParams = new List<CADInsertedFileParameter>();
+                            CADInsertedFileParameter param = new CADInsertedFileParameter()
+                            {
+                                ParameterType = CADInsertedFileParameter.CADInsertedFileInstanceParameterType.Text,
+                                ParameterName = "MibeRio.IfcProjectName",
+                                ParameterValueText = ElevatorGroupTitle,
+                                IsTypeParameter = false,
+                                ParameterMode = CADInsertedFileParameter.CADInsertedFileInstanceParameterMode.DefaultParameter,
+                            };
+                            extraParams.Add(param);
+
+                            param = new CADInsertedFileParameter()
+                            {
+                                ParameterType = CADInsertedFileParameter.CADInsertedFileInstanceParameterType.Text,
+                                ParameterName = "MibeRio.IfcSiteName",
+                                ParameterValueText = Global.Global.Instance?.MainVM?.VmHome?.ActiveDocument?.Site?.SiteTitle,
+                                IsTypeParameter = false,
+                                ParameterMode = CADInsertedFileParameter.CADInsertedFileInstanceParameterMode.DefaultParameter,
+                            };
+                            extraParams.Add(param);
+
+                            param = new CADInsertedFileParameter()
+                            {
+                                ParameterType = CADInsertedFileParameter.CADInsertedFileInstanceParameterType.Text,
+                                ParameterName = "MibeRio.IfcBuildingName",
+                                ParameterValueText = Global.Global.Instance?.MainVM?.VmHome?.ActiveDocument?.Building?.BuildingTitle,
+                                IsTypeParameter = false,
+                                ParameterMode = CADInsertedFileParameter.CADInsertedFileInstanceParameterMode.DefaultParameter,
+                            };
+                            extraParams.Add(param);
+
+                            // Opens the family for editing so that the title, site and building names
+                            // can be written as instance parameters on the imported family, then loads
+                            // it back with overwrite and closes it without saving.
+                            Document doc = m_RevitDocument.EditFamily(session.FamilyInstance.Symbol.Family);
+                            _ = await session.DocumentParameters.ApplyToFamilyAsync(m_TopAsyncContext, doc, session.FamilyInstance, extraParams, session.FamilyInstance.Symbol.Name);
+                            doc.LoadFamily(m_RevitDocument, new FamilyLoadOptions { Overwrite = true });
+                            doc.Close(false);
+
+                            SavedLdBimInsert = session.SavedLdBim;
+                        }
+                        finally
+                        {
+                            // Update family
+                            m_Family = session.FamilyInstance;
+                            _ = await WriteToExtensibleStorageAsync(m_TopAsyncContext, m_Family, IDName, IDName, IDGuids, m_Family.UniqueId);
+
+                            session.BimInformation.BaseDocumentsSettings.RevitCleanUp();
+
+                            _ = await session.BimInformation.SaveToAsync(UpdateContext, Family);
+                            _ = await SaveToRevit();
+
+                            // Cleanup
+                            await ldbim.DisposeAsync();
                         }
                     }
-
-
-                    // now transform, to bind it to the family instance
-                    try
-                    {
-                        await session.ReplaceLDBIM(UpdateContext, req, bytes, string.Empty);
-                        var extraParams = new List<CADInsertedFileParameter>();
-                        CADInsertedFileParameter param = new CADInsertedFileParameter()
-                        {
-                            ParameterType = CADInsertedFileParameter.CADInsertedFileInstanceParameterType.Text,
-                            ParameterName = "MibeRio.IfcProjectName",
-                            ParameterValueText = ElevatorGroupTitle,
-                            IsTypeParameter = false,
-                            ParameterMode = CADInsertedFileParameter.CADInsertedFileInstanceParameterMode.DefaultParameter,
-                        };
-                        extraParams.Add(param);
-
-                        param = new CADInsertedFileParameter()
-                        {
-                            ParameterType = CADInsertedFileParameter.CADInsertedFileInstanceParameterType.Text,
-                            ParameterName = "MibeRio.IfcSiteName",
-                            ParameterValueText = Global.Global.Instance?.MainVM?.VmHome?.ActiveDocument?.Site?.SiteTitle,
-                            IsTypeParameter = false,
-                            ParameterMode = CADInsertedFileParameter.CADInsertedFileInstanceParameterMode.DefaultParameter,
-                        };
-                        extraParams.Add(param);
-
-                        param = new CADInsertedFileParameter()
-                        {
-                            ParameterType = CADInsertedFileParameter.CADInsertedFileInstanceParameterType.Text,
-                            ParameterName = "MibeRio.IfcBuildingName",
-                            ParameterValueText = Global.Global.Instance?.MainVM?.VmHome?.ActiveDocument?.Building?.BuildingTitle,
-                            IsTypeParameter = false,
-                            ParameterMode = CADInsertedFileParameter.CADInsertedFileInstanceParameterMode.DefaultParameter,
-                        };
-                        extraParams.Add(param);
-
-                        // Opens the family for editing so that the title, site and building names
-                        // can be written as instance parameters on the imported family, then loads
-                        // it back with overwrite and closes it without saving.
-                        Document doc = m_RevitDocument.EditFamily(session.FamilyInstance.Symbol.Family);
-                        _ = await session.DocumentParameters.ApplyToFamilyAsync(m_TopAsyncContext, doc, session.FamilyInstance, extraParams, session.FamilyInstance.Symbol.Name);
-                        doc.LoadFamily(m_RevitDocument, new FamilyLoadOptions { Overwrite = true });
-                        doc.Close(false);
-
-                        SavedLdBimInsert = session.SavedLdBim;
-                    }
-                    finally
-                    {
-                        // Update family
-                        m_Family = session.FamilyInstance;
-                        _ = await WriteToExtensibleStorageAsync(m_TopAsyncContext, m_Family, IDName, IDName, IDGuids, m_Family.UniqueId);
-
-                        session.BimInformation.BaseDocumentsSettings.RevitCleanUp();
-
-                        _ = await session.BimInformation.SaveToAsync(UpdateContext, Family);
-                        _ = await SaveToRevit();
-
-                        // Cleanup
-                        await ldbim.DisposeAsync();
-                    }
-                }
-
                 }
                 finally
                 {
-                // Finish (whether we were cancelled or not, we need to alert revit  to end the declarations).
-                session.Abandon();
-                session.Dispose();
-                await session.WaitDisposeAsync();
+                    // Finish (whether we were cancelled or not, we need to alert revit  to end the declarations).
+                    session.Abandon();
+                    session.Dispose();
+                    await session.WaitDisposeAsync();
                 }
 
                 timeMeasure.Stop();
