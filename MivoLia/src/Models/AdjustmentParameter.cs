@@ -116,8 +116,8 @@ namespace MivoLia.Models
                 return false;
 
             // Each pair matches when the values are equal by ==, or both are null. Value and
-            // DefaultValue otherwise fall back to object.Equals, which for boxed objects usually
-            // means reference equality.
+            // DefaultValue otherwise fall back to their own Equals, so boxed numbers compare by
+            // value.
             return 
                 (
                     this.Name == input.Name ||
