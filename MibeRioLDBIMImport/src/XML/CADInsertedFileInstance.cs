@@ -35,10 +35,10 @@ namespace MibeRio.LDBIM.Import.XML
             }
             set
             {
-                // The XML serializer assigns the whole list through this setter, so back
-                // references are restored here after loading. pCADInsertedFile is copied from this
-                // collection's current value. If it is still null at that moment, every item
-                // receives null and must be relinked later.
+                // The XML serializer fills the list through the getter, so after loading the back
+                // references are set by the relinking walks; here they are set when code assigns a
+                // list. pCADInsertedFile is copied from this collection's current value. If it is
+                // still null at that moment, every item receives null and must be relinked later.
                 m_Items = value;
                 if (m_Items?.Count > 0)
                 {

@@ -350,8 +350,8 @@ namespace MibeRio.LDBIM.Import.XML
 			set
 			{
 				m_TypeParameters = value;
-				// Deserialisation can assign the list through this setter, so back-links are set
-				// again here.
+				// Code that assigns a list gets its back-links set here; the XML serializer fills
+				// the list through the getter instead.
 				if (m_TypeParameters != null)
 				{
 					foreach (var param in m_TypeParameters)
