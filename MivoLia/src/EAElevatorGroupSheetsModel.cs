@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Runtime.Serialization;
+using MivoLia.Global;
 
 namespace MivoLia
 {
@@ -114,8 +115,7 @@ namespace MivoLia
                 if (this.ElevatorGroupId != null)
                     hashCode = hashCode * 59 + this.ElevatorGroupId.GetHashCode();
                 if (this.SheetNames != null)
-                    foreach (var name in this.SheetNames)
-                        hashCode = hashCode * 59 + (name != null ? name.GetHashCode() : 0);
+                    hashCode = hashCode * 59 + this.SheetNames.SequenceHashCode();
                 return hashCode;
             }
         }

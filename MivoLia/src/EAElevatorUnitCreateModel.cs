@@ -5,6 +5,7 @@ using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Text;
+using MivoLia.Global;
 
 namespace MivoLia
 {
@@ -138,7 +139,7 @@ namespace MivoLia
 
                 // Requirements is hashed by its entries, as Equals compares it by sequence.
                 if (this.Requirements != null)
-                    hashCode = (hashCode * 59) + this.Requirements.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
+                    hashCode = (hashCode * 59) + this.Requirements.SequenceHashCode();
 
                 if (this.Settings != null)
                     hashCode = (hashCode * 59) + this.Settings.GetHashCode();

@@ -5,6 +5,7 @@ using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Text;
+using MivoLia.Global;
 
 namespace MivoLia
 {
@@ -148,7 +149,7 @@ namespace MivoLia
 
                 // Hashes Requirements by its items, as Equals compares them.
                 if (this.Requirements != null)
-                    hashCode = (hashCode * 59) + this.Requirements.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
+                    hashCode = (hashCode * 59) + this.Requirements.SequenceHashCode();
 
                 if (this.Title != null)
                     hashCode = (hashCode * 59) + this.Title.GetHashCode();

@@ -6,6 +6,7 @@ using System.ComponentModel.DataAnnotations;
 using Newtonsoft.Json;
 using System.Runtime.Serialization;
 using MivoLia.Models;
+using MivoLia.Global;
 
 namespace MivoLia
 { 
@@ -796,7 +797,7 @@ namespace MivoLia
                     hashCode = hashCode * 59 + this.MrLess.GetHashCode();
                 // Requirements is hashed by its entries, as Equals compares it by sequence.
                 if (this.Requirements != null)
-                    hashCode = hashCode * 59 + this.Requirements.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
+                    hashCode = hashCode * 59 + this.Requirements.SequenceHashCode();
                 if (this.UsedUserFilters != null)
                     hashCode = hashCode * 59 + this.UsedUserFilters.GetHashCode();
                 if (this.AllPossibleRecords != null)

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Runtime.Serialization;
+using MivoLia.Global;
 
 namespace MivoLia
 {
@@ -160,7 +161,7 @@ namespace MivoLia
                 if (this.SupplierId != null)
                     hashCode = hashCode * 59 + this.SupplierId.GetHashCode();
                 if (this.Requirements != null)
-                    hashCode = hashCode * 59 + this.Requirements.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
+                    hashCode = hashCode * 59 + this.Requirements.SequenceHashCode();
                 if (this.PreviewType != null)
                     hashCode = hashCode * 59 + this.PreviewType.GetHashCode();
                 // The hash depends on the Settings type's GetHashCode staying consistent with its

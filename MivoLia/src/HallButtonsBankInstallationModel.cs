@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Runtime.Serialization;
+using MivoLia.Global;
 
 namespace MivoLia
 {
@@ -103,7 +104,7 @@ namespace MivoLia
                 if (BankIndex != null)
                     hashCode = hashCode * 59 + BankIndex.GetHashCode();
                 if (HallButtonsOptions != null)
-                    hashCode = hashCode * 59 + HallButtonsOptions.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
+                    hashCode = hashCode * 59 + HallButtonsOptions.SequenceHashCode();
                 return hashCode;
             }
         }

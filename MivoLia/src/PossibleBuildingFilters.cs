@@ -3,6 +3,7 @@ using Newtonsoft.Json;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Runtime.Serialization;
+using MivoLia.Global;
 namespace MivoLia
 {
     /// <summary>
@@ -82,7 +83,7 @@ namespace MivoLia
             // Seed 41, then hash*59 + the hash of its entries when the list is non-null.
             int hashCode = 41;
             if (this.PossibleBuildingTypes != null)
-                hashCode = hashCode * 59 + this.PossibleBuildingTypes.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
+                hashCode = hashCode * 59 + this.PossibleBuildingTypes.SequenceHashCode();
             return hashCode;
         }
 

@@ -3,6 +3,7 @@ using Newtonsoft.Json;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Runtime.Serialization;
+using MivoLia.Global;
 namespace MivoLia
 {
     /// <summary>
@@ -148,17 +149,17 @@ namespace MivoLia
             // lists are skipped.
             int hashCode = 41;
             if (this.PossibleCarWidths != null)
-                hashCode = hashCode * 59 + this.PossibleCarWidths.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
+                hashCode = hashCode * 59 + this.PossibleCarWidths.SequenceHashCode();
             if (this.PossibleCarHeights != null)
-                hashCode = hashCode * 59 + this.PossibleCarHeights.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
+                hashCode = hashCode * 59 + this.PossibleCarHeights.SequenceHashCode();
             if (this.PossibleCarDepths != null)
-                hashCode = hashCode * 59 + this.PossibleCarDepths.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
+                hashCode = hashCode * 59 + this.PossibleCarDepths.SequenceHashCode();
             if (this.PossibleWideCars != null)
-                hashCode = hashCode * 59 + this.PossibleWideCars.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
+                hashCode = hashCode * 59 + this.PossibleWideCars.SequenceHashCode();
             if (this.PossibleWheelChairs != null)
-                hashCode = hashCode * 59 + this.PossibleWheelChairs.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
+                hashCode = hashCode * 59 + this.PossibleWheelChairs.SequenceHashCode();
             if (this.PossibleBeds != null)
-                hashCode = hashCode * 59 + this.PossibleBeds.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
+                hashCode = hashCode * 59 + this.PossibleBeds.SequenceHashCode();
             return hashCode;
         }
 

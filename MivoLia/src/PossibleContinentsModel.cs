@@ -3,6 +3,7 @@ using Newtonsoft.Json;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Runtime.Serialization;
+using MivoLia.Global;
 namespace MivoLia
 {
     /// <summary>
@@ -82,7 +83,7 @@ namespace MivoLia
             // Seed 41, then hash*59 + the list hash when it is present.
             int hashCode = 41;
             if (this.PossibleContinents != null)
-                hashCode = hashCode * 59 + this.PossibleContinents.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
+                hashCode = hashCode * 59 + this.PossibleContinents.SequenceHashCode();
             return hashCode;
         }
 

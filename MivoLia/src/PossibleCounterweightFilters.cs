@@ -3,6 +3,7 @@ using Newtonsoft.Json;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Runtime.Serialization;
+using MivoLia.Global;
 namespace MivoLia
 {
     /// <summary>
@@ -111,11 +112,11 @@ namespace MivoLia
             // adds hash*59 + list hash.
             int hashCode = 641;
             if (this.PossibleCounterweightSides != null)
-                hashCode = hashCode * 59 + this.PossibleCounterweightSides.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
+                hashCode = hashCode * 59 + this.PossibleCounterweightSides.SequenceHashCode();
             if (this.PossibleCounterweightPositions != null)
-                hashCode = hashCode * 59 + this.PossibleCounterweightPositions.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
+                hashCode = hashCode * 59 + this.PossibleCounterweightPositions.SequenceHashCode();
             if (this.PossibleWithSafetyGears != null)
-                hashCode = hashCode * 59 + this.PossibleWithSafetyGears.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
+                hashCode = hashCode * 59 + this.PossibleWithSafetyGears.SequenceHashCode();
             return hashCode;
         }
 

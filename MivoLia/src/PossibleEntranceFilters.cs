@@ -3,6 +3,7 @@ using Newtonsoft.Json;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Runtime.Serialization;
+using MivoLia.Global;
 namespace MivoLia
 {
     /// <summary>
@@ -147,17 +148,17 @@ namespace MivoLia
             // Seed 41, then hash*59 + list hash for each non-null list in declaration order.
             int hashCode = 41;
             if (this.PossibleShaftDoorWidths != null)
-                hashCode = hashCode * 59 + this.PossibleShaftDoorWidths.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
+                hashCode = hashCode * 59 + this.PossibleShaftDoorWidths.SequenceHashCode();
             if (this.PossibleShaftDoorPanels != null)
-                hashCode = hashCode * 59 + this.PossibleShaftDoorPanels.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
+                hashCode = hashCode * 59 + this.PossibleShaftDoorPanels.SequenceHashCode();
             if (this.PossibleShaftDoorTypes != null)
-                hashCode = hashCode * 59 + this.PossibleShaftDoorTypes.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
+                hashCode = hashCode * 59 + this.PossibleShaftDoorTypes.SequenceHashCode();
             if (this.PossibleShaftDoorModels != null)
-                hashCode = hashCode * 59 + this.PossibleShaftDoorModels.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
+                hashCode = hashCode * 59 + this.PossibleShaftDoorModels.SequenceHashCode();
             if (this.PossibleShaftDoorPockets != null)
-                hashCode = hashCode * 59 + this.PossibleShaftDoorPockets.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
+                hashCode = hashCode * 59 + this.PossibleShaftDoorPockets.SequenceHashCode();
             if (this.PossibleDoorHeights != null)
-                hashCode = hashCode * 59 + this.PossibleDoorHeights.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
+                hashCode = hashCode * 59 + this.PossibleDoorHeights.SequenceHashCode();
             return hashCode;
         }
 

@@ -6,6 +6,7 @@ using Newtonsoft.Json.Converters;
 using System;
 using System.Linq;
 using System.Collections.Generic;
+using MivoLia.Global;
 
 namespace MivoLia {
     /// <summary>
@@ -165,28 +166,18 @@ namespace MivoLia {
                 // A null list is skipped, not folded in as zero. Field order still matters,
                 // because every step multiplies the running value by 59.
                 if (this.PossibleShaftDoor1Widths != null)
-                    hashCode = hashCode * 59 + ListHash(this.PossibleShaftDoor1Widths);
+                    hashCode = hashCode * 59 + this.PossibleShaftDoor1Widths.SequenceHashCode();
                 if (this.PossibleShaftDoor1Panels != null)
-                    hashCode = hashCode * 59 + ListHash(this.PossibleShaftDoor1Panels);
+                    hashCode = hashCode * 59 + this.PossibleShaftDoor1Panels.SequenceHashCode();
                 if (this.PossibleShaftDoor1Types != null)
-                    hashCode = hashCode * 59 + ListHash(this.PossibleShaftDoor1Types);
+                    hashCode = hashCode * 59 + this.PossibleShaftDoor1Types.SequenceHashCode();
                 if (this.PossibleShaftDoor1Models != null)
-                    hashCode = hashCode * 59 + ListHash(this.PossibleShaftDoor1Models);
+                    hashCode = hashCode * 59 + this.PossibleShaftDoor1Models.SequenceHashCode();
                 if (this.PossibleShaftDoor1Pockets != null)
-                    hashCode = hashCode * 59 + ListHash(this.PossibleShaftDoor1Pockets);
+                    hashCode = hashCode * 59 + this.PossibleShaftDoor1Pockets.SequenceHashCode();
                 if (this.PossibleDoorHeights != null)
-                    hashCode = hashCode * 59 + ListHash(this.PossibleDoorHeights);
+                    hashCode = hashCode * 59 + this.PossibleDoorHeights.SequenceHashCode();
                 return hashCode;
-            }
-        }
-
-        private static int ListHash(List<EAPossibleValueModel> list) {
-            unchecked
-            {
-                int hash = 0;
-                foreach (var item in list)
-                    hash = hash * 31 + (item == null ? 0 : item.GetHashCode());
-                return hash;
             }
         }
 

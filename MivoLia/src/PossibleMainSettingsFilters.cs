@@ -6,6 +6,7 @@ using Newtonsoft.Json.Converters;
 using System;
 using System.Linq;
 using System.Collections.Generic;
+using MivoLia.Global;
 
 namespace MivoLia {
     /// <summary>
@@ -119,22 +120,12 @@ namespace MivoLia {
                 // PossibleSpeeds is set, with entry hash 3, the result is 2419 + 3 = 2422.
                 int hashCode = 41;
                 if (this.PossibleNoOfPassengers != null)
-                    hashCode = hashCode * 59 + ListHash(this.PossibleNoOfPassengers);
+                    hashCode = hashCode * 59 + this.PossibleNoOfPassengers.SequenceHashCode();
                 if (this.PossiblePayLoads != null)
-                    hashCode = hashCode * 59 + ListHash(this.PossiblePayLoads);
+                    hashCode = hashCode * 59 + this.PossiblePayLoads.SequenceHashCode();
                 if (this.PossibleSpeeds != null)
-                    hashCode = hashCode * 59 + ListHash(this.PossibleSpeeds);
+                    hashCode = hashCode * 59 + this.PossibleSpeeds.SequenceHashCode();
                 return hashCode;
-            }
-        }
-
-        private static int ListHash(List<EAPossibleValueModel> list) {
-            unchecked
-            {
-                int hash = 17;
-                foreach (var item in list)
-                    hash = hash * 31 + (item == null ? 0 : item.GetHashCode());
-                return hash;
             }
         }
 

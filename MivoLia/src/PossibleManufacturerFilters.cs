@@ -6,6 +6,7 @@ using Newtonsoft.Json.Converters;
 using System;
 using System.Linq;
 using System.Collections.Generic;
+using MivoLia.Global;
 
 namespace MivoLia {
     /// <summary>
@@ -91,7 +92,7 @@ namespace MivoLia {
                 // entries, that is 2419 + hash. With it null, the result stays 41.
                 int hashCode = 41;
                 if (this.PossibleIsStandardCarSizes != null)
-                    hashCode = hashCode * 59 + this.PossibleIsStandardCarSizes.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
+                    hashCode = hashCode * 59 + this.PossibleIsStandardCarSizes.SequenceHashCode();
                 return hashCode;
             }
         }

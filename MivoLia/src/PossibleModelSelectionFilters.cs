@@ -6,6 +6,7 @@ using Newtonsoft.Json.Converters;
 using System;
 using System.Linq;
 using System.Collections.Generic;
+using MivoLia.Global;
 
 namespace MivoLia {
     /// <summary>
@@ -120,11 +121,11 @@ namespace MivoLia {
                 // Two set lists give (2419 + a) * 59 + b.
                 int hashCode = 41;
                 if (this.PossibleElevatorSupplierModels != null)
-                    hashCode = hashCode * 59 + this.PossibleElevatorSupplierModels.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
+                    hashCode = hashCode * 59 + this.PossibleElevatorSupplierModels.SequenceHashCode();
                 if (this.PossibleMRLess != null)
-                    hashCode = hashCode * 59 + this.PossibleMRLess.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
+                    hashCode = hashCode * 59 + this.PossibleMRLess.SequenceHashCode();
                 if (this.PossibleElevatorSystemTypes != null)
-                    hashCode = hashCode * 59 + this.PossibleElevatorSystemTypes.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
+                    hashCode = hashCode * 59 + this.PossibleElevatorSystemTypes.SequenceHashCode();
                 return hashCode;
             }
         }

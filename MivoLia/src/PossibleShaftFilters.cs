@@ -6,6 +6,7 @@ using Newtonsoft.Json.Converters;
 using System;
 using System.Linq;
 using System.Collections.Generic;
+using MivoLia.Global;
 
 namespace MivoLia {
     /// <summary>
@@ -131,13 +132,13 @@ namespace MivoLia {
                 // With only the widths list set, the result is 2419 + its hash.
                 int hashCode = 41;
                 if (this.PossibleShaftWidths != null)
-                    hashCode = hashCode * 59 + this.PossibleShaftWidths.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
+                    hashCode = hashCode * 59 + this.PossibleShaftWidths.SequenceHashCode();
                 if (this.PossibleShaftDepths != null)
-                    hashCode = hashCode * 59 + this.PossibleShaftDepths.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
+                    hashCode = hashCode * 59 + this.PossibleShaftDepths.SequenceHashCode();
                 if (this.PossibleReducedPits != null)
-                    hashCode = hashCode * 59 + this.PossibleReducedPits.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
+                    hashCode = hashCode * 59 + this.PossibleReducedPits.SequenceHashCode();
                 if (this.PossibleReducedHeads != null)
-                    hashCode = hashCode * 59 + this.PossibleReducedHeads.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
+                    hashCode = hashCode * 59 + this.PossibleReducedHeads.SequenceHashCode();
                 return hashCode;
             }
         }

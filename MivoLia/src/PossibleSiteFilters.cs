@@ -6,6 +6,7 @@ using Newtonsoft.Json.Converters;
 using System;
 using System.Linq;
 using System.Collections.Generic;
+using MivoLia.Global;
 
 namespace MivoLia {
     /// <summary>
@@ -90,7 +91,7 @@ namespace MivoLia {
                 // list's entries.
                 int hashCode = 41;
                 if (this.PossibleSeismicZones != null)
-                    hashCode = hashCode * 59 + this.PossibleSeismicZones.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
+                    hashCode = hashCode * 59 + this.PossibleSeismicZones.SequenceHashCode();
                 return hashCode;
             }
         }

@@ -6,6 +6,7 @@ using Newtonsoft.Json.Converters;
 using System;
 using System.Linq;
 using System.Collections.Generic;
+using MivoLia.Global;
 
 namespace MivoLia {
     /// <summary>
@@ -106,8 +107,7 @@ namespace MivoLia {
                 if (this.SupplierId != null)
                     hashCode = hashCode * 59 + this.SupplierId.GetHashCode();
                 if (this.Requirements != null)
-                    foreach (var requirement in this.Requirements)
-                        hashCode = hashCode * 59 + (requirement == null ? 0 : requirement.GetHashCode());
+                    hashCode = hashCode * 59 + this.Requirements.SequenceHashCode();
                 return hashCode;
             }
         }

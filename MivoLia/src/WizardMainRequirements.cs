@@ -6,6 +6,7 @@ using Newtonsoft.Json.Converters;
 using System;
 using System.Linq;
 using System.Collections.Generic;
+using MivoLia.Global;
 
 namespace MivoLia {
     /// <summary>
@@ -150,13 +151,13 @@ namespace MivoLia {
                 if (this.FoundSuppliers != null)
                     hashCode = hashCode * 59 + this.FoundSuppliers.GetHashCode();
                 if (this.PossibleEntranceSides != null)
-                    hashCode = hashCode * 59 + this.PossibleEntranceSides.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
+                    hashCode = hashCode * 59 + this.PossibleEntranceSides.SequenceHashCode();
                 if (this.PossiblePayLoads != null)
-                    hashCode = hashCode * 59 + this.PossiblePayLoads.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
+                    hashCode = hashCode * 59 + this.PossiblePayLoads.SequenceHashCode();
                 if (this.PossibleSpeeds != null)
-                    hashCode = hashCode * 59 + this.PossibleSpeeds.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
+                    hashCode = hashCode * 59 + this.PossibleSpeeds.SequenceHashCode();
                 if (this.PossibleStandards != null)
-                    hashCode = hashCode * 59 + this.PossibleStandards.Aggregate(17, (h, item) => unchecked(h * 59 + (item == null ? 0 : item.GetHashCode())));
+                    hashCode = hashCode * 59 + this.PossibleStandards.SequenceHashCode();
                 return hashCode;
             }
         }

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.IO;
 
 namespace MivoLia.Global
@@ -12,6 +13,21 @@ namespace MivoLia.Global
             using var memory = new MemoryStream();
             stream.CopyTo(memory);
             return memory.ToArray();
+        }
+
+        /// <summary>
+        /// Folds the hash codes of the items in order, a null item as 0, so sequences that
+        /// SequenceEqual finds equal hash alike.
+        /// </summary>
+        public static int SequenceHashCode(this IEnumerable items)
+        {
+            unchecked
+            {
+                int hash = 17;
+                foreach (var item in items)
+                    hash = hash * 59 + (item == null ? 0 : item.GetHashCode());
+                return hash;
+            }
         }
 
         public static string SerializeToString<T>(this T value)
