@@ -231,10 +231,7 @@ namespace MibeRio.LDBIM.Import
             EaxBaseDocumentsSettings bds = await GetBDSFromFamilyAsync(asyncContext, familyInstance);
             try
             {
-                BimInformation bimInfo = new BimInformation(bds)
-                {
-                    BaseDocumentsSettings = bds
-                };
+                BimInformation bimInfo = new BimInformation(bds);
                 BimExchangeFile bimExchangeFile = await GetBimExchangeInfoFromFamilyAsync(asyncContext, familyInstance);
                 if (bimExchangeFile != null)
                 {

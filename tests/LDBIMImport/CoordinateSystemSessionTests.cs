@@ -34,12 +34,14 @@ namespace MibeRio.Tests.LDBIMImport
         /// Runs inside a Revit context, where SwitchToAsync completes at once; the idle dispatcher behind it holds a
         /// WPF dispatcher, so an unconstructed one stands in for it.
         /// </summary>
-        private T InRevit<T>(Func<Task<T>> work)
+        private T InRevit<T>(Func<Task<T>> work) => InRevit(m_Document, work);
+
+        internal static T InRevit<T>(Document document, Func<Task<T>> work)
         {
             if (RevitContextIdleDispatcher.TheDispatcher == null)
                 typeof(RevitContextIdleDispatcher).GetField("m_theDispatcher", BindingFlags.NonPublic | BindingFlags.Static)
                     .SetValue(null, RuntimeHelpers.GetUninitializedObject(typeof(RevitContextIdleDispatcher)));
-            using (new BimRevitContext(new UIApplication(m_Document.Application)))
+            using (new BimRevitContext(new UIApplication(document.Application)))
                 return work().GetAwaiter().GetResult();
         }
 

@@ -107,6 +107,10 @@ namespace MibeRio.Tests.LDBIMImport
                 symbol.Activate();
                 FamilyInstance instance = document.Create.NewFamilyInstance(XYZ.Zero, symbol, level, StructuralType.NonStructural);
 
+                // Nothing stored yet: new settings that hold their document, so a later save keeps it.
+                BimInformation fresh = CoordinateSystemSessionTests.InRevit(document, () => BimInformation.ReadBDSFromAsync(new AsyncContext(), instance));
+                Assert.Same(fresh.EaxDocument, fresh.BaseDocumentsSettings.EaxDocuments.Items.Single());
+
                 BimInformation bimInformation = BimInformation.CreateNew();
                 bimInformation.EaxDocument.X0 = 1250.5;
                 bimInformation.FamilyPrefix = "A_";
