@@ -125,8 +125,6 @@ namespace MibeRio.EaoRevit
                 Document revitDocument = revitElement.Document;
                 using (RevitTransactionWrapper createSchemaAndStoreData = await BimRevitContext.GetTransactionAsync(asyncContext, revitDocument, "tCreateAndStore"))
                 {
-					try
-					{
                         await BimRevitContext.SwitchToAsync();
                         FailureHandlingOptions elemFailOpt = createSchemaAndStoreData.GetFailureHandlingOptions();
 						// Failures raised while committing go to ErrorSwallower in ConfirmedOnly
@@ -135,8 +133,8 @@ namespace MibeRio.EaoRevit
 						createSchemaAndStoreData.SetFailureHandlingOptions(elemFailOpt);
 						createSchemaAndStoreData.Start();
 
-						// If the checkout fails, CheckOutAsync has already rolled back, but the
-						// finally block still calls Commit on that transaction.
+						// If the checkout fails, CheckOutAsync has already rolled back. Without the
+						// Commit below, as on a failed write, the wrapper's Dispose rolls back.
 						if (!await CheckOutAsync(asyncContext, createSchemaAndStoreData, revitElement)) 
 							return false;
 
@@ -152,11 +150,7 @@ namespace MibeRio.EaoRevit
 							WriteToExtensibleStorage(revitElement, schemaName, schemaFieldName, schemaGuids.m_v20, StorageVersion.v20, toSave);
 							DeleteExtensibleStorage(revitElement, schemaGuids.m_v18);
 						}
-					}
-					finally
-					{
 						createSchemaAndStoreData.Commit();
-					}
 				}
             }
 			catch (TaskCanceledException) { throw; }
@@ -691,8 +685,7 @@ namespace MibeRio.EaoRevit
 				        }
 
 				        bool ret = parameter.Set(base64Strings[index]);
-				        // Any exception here is caught below, which rolls back, but the method
-				        // still returns true.
+				        // Any exception here is caught below, which rolls back and returns false.
 				        if (!ret) throw new InvalidOperationException();
 			        }
 
@@ -715,6 +708,7 @@ namespace MibeRio.EaoRevit
             catch
             {
                 saveTransaction.RollBack();
+                return false;
             }
 	}
 	        return true;
