@@ -30,7 +30,7 @@ namespace MibeRio.LDBIM.Import
         {
             T result = default(T);
             RevitBlockingDispatcher dispatcher = new RevitBlockingDispatcher();
-            result = dispatcher.Run<T>(uiApp, async () => await TakeOverBlockingAsync<T>(task, dispatcher));
+            result = dispatcher.Run<T>(uiApp, () => TakeOverBlockingAsync<T>(task, dispatcher));
             return result;
         }
 

@@ -1,5 +1,6 @@
 using Autodesk.Revit.UI;
 using System;
+using System.Threading.Tasks;
 using System.Windows.Threading;
 
 namespace MibeRio.LDBIM.Import
@@ -49,7 +50,11 @@ namespace MibeRio.LDBIM.Import
             }
         }
 
-        public T Run<T>(UIApplication app, Action firstAction = null)
+        /// <summary>
+        /// The result is the value of the task that firstAction returns, read once the frame has
+        /// ended; default when that task has not completed.
+        /// </summary>
+        public T Run<T>(UIApplication app, Func<Task<T>> firstAction = null)
         {
             T result = default(T);
             using (new BimRevitContext(app))
@@ -57,15 +62,14 @@ namespace MibeRio.LDBIM.Import
                 try
                 {
                     DispatcherFrame dispatcherFrame = null;
+                    DispatcherOperation operation = null;
                     lock (m_LockObj)
                     {
                         m_dispatcherFrame = dispatcherFrame = new DispatcherFrame();
                         m_dispatcher = Dispatcher.CurrentDispatcher;
                         if (firstAction != null)
                         {
-                            DispatcherOperation operation = m_dispatcher.BeginInvoke(firstAction);
-                            if (operation.Result is T t)
-                                result = t;
+                            operation = m_dispatcher.BeginInvoke(firstAction);
                         }
                     }
                     Push();
@@ -74,6 +78,8 @@ namespace MibeRio.LDBIM.Import
                     RevitContextIdleDispatcher.TheDispatcher.RegisterIdleEvent(app);
 
                     Dispatcher.PushFrame(dispatcherFrame);
+                    if (operation?.Result is Task<T> task && task.IsCompleted)
+                        result = task.Result;
                 }
                 finally
                 {
