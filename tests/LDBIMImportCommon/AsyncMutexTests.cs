@@ -31,6 +31,27 @@ namespace MibeRio.Tests.LDBIMImportCommon
         }
 
         [Fact]
+        public async Task ReentryWhileTheSameContextReleasesDoesNotDeadlock()
+        {
+            var mutex = new AsyncRecursiveMutex();
+            var owner = new AsyncContext();
+            var both = new Barrier(2);
+            var run = Task.Run(() =>
+            {
+                for (int i = 0; i < 20000; i++)
+                {
+                    // One thread releases the context's handle while the other re-enters with it.
+                    var held = mutex.AcquireRecursiveLockAsync(owner).Result;
+                    var release = Task.Run(() => { both.SignalAndWait(); held.Dispose(); });
+                    both.SignalAndWait();
+                    mutex.AcquireRecursiveLockAsync(owner).Result.Dispose();
+                    release.Wait();
+                }
+            });
+            Assert.Same(run, await Task.WhenAny(run, Task.Delay(20000)));
+        }
+
+        [Fact]
         public async Task CancelledWaiterFailsAndLeavesTheHolderExclusive()
         {
             var mutex = new AsyncRecursiveMutex();

@@ -19,7 +19,10 @@ namespace MibeRio.LDBIM.Import.Common.Async
             /// zero.
             /// </summary>
             int m_refCount = 0;
-            object m_mutex = new object();
+            /// <summary>
+            /// The owner's lock, so a re-entry and the last release never wait on each other.
+            /// </summary>
+            object m_mutex;
             AsyncRecursiveMutex m_owner;
 
             public RecursiveLock(IDisposable realLock, AsyncContext asyncContext, AsyncRecursiveMutex owner)
@@ -27,6 +30,7 @@ namespace MibeRio.LDBIM.Import.Common.Async
                 m_lock = realLock;
                 m_asyncContext = asyncContext;
                 m_owner = owner;
+                m_mutex = owner.m_mutex;
             }
 
             public AsyncContext AsyncContext
@@ -52,6 +56,7 @@ namespace MibeRio.LDBIM.Import.Common.Async
 
             public void Release()
             {
+                IDisposable realLock = null;
                 lock (m_mutex)
                 {
                     m_refCount--;
@@ -59,21 +64,19 @@ namespace MibeRio.LDBIM.Import.Common.Async
                     {
                         if (m_owner != null)
                         {
-                            // Lock order is this lock's m_mutex, then the owner's; taking them the
-                            // other way elsewhere could deadlock.
+                            // The same object as m_mutex, already held here.
                             lock (m_owner.m_mutex)
                             {
                                 m_owner.m_currentExclusiveLock = null;
                                 m_owner = null;
                             }
                         }
-                        if (m_lock != null)
-                        {
-                            m_lock.Dispose();
-                            m_lock = null;
-                        }
+                        realLock = m_lock;
+                        m_lock = null;
                     }
                 }
+                // Released outside the shared monitor, as a waiter may continue at once on this thread.
+                realLock?.Dispose();
             }
         }
         private class RecursiveLockHandle : IDisposable
