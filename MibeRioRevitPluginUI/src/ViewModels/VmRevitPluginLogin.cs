@@ -589,11 +589,11 @@ namespace MibeRio.Revit.Plugin.UI.ViewModels
             if (string.IsNullOrWhiteSpace(m_EaoModel?.Credentials?.Credentials?.ContractId))
                 await m_EaoModel.Credentials.InitialzeUserContract(m_TopAsyncContext);
 
+            UserName = m_EaoModel?.Credentials?.Credentials?.Name;
+            ContractId = m_EaoModel?.Credentials?.Credentials?.ContractId;
             // This needs ContractId to be already known. When the saved file has none, the
             // contract request above must run first.
             await GetUserData();
-            UserName = m_EaoModel?.Credentials?.Credentials?.Name;
-            ContractId = m_EaoModel?.Credentials?.Credentials?.ContractId;
         }
 
         /// <summary>
@@ -674,8 +674,8 @@ namespace MibeRio.Revit.Plugin.UI.ViewModels
                     m_Logout = false;
                     RefreshToken = m_EaoModel?.Credentials?.Credentials?.RefreshToken;
                     Token = m_EaoModel?.Credentials?.Credentials?.Token;
-                    m_EaoModel?.Credentials.InitialzeUserName(m_TopAsyncContext);
-                    m_EaoModel?.Credentials.InitialzeUserContract(m_TopAsyncContext);
+                    await m_EaoModel.Credentials.InitialzeUserName(m_TopAsyncContext);
+                    await m_EaoModel.Credentials.InitialzeUserContract(m_TopAsyncContext);
                     UserName = m_EaoModel?.Credentials?.Credentials?.Name;
                     ContractId = m_EaoModel?.Credentials?.Credentials?.ContractId;
                     SaveCredentials();
