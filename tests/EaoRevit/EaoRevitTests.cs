@@ -1,10 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using MibeRio.EaoRevit;
+using MibeRio.EaoRevit.Common.XML;
+using MibeRio.EaoRevit.XML;
+using MivoLia;
 using Xunit;
 
 namespace MibeRio.Tests.EaoRevit
@@ -50,6 +54,24 @@ namespace MibeRio.Tests.EaoRevit
 
             upper.Name = "Roof";
             Assert.Equal("Roof", observer.GetChangedFloorLevels().Last().Name);
+        }
+
+        [Fact]
+        public void GroupFloorsFollowTheLevelsAndStayWithNoLevels()
+        {
+            var filter = new FloorLevelsDutyFilter();
+            var requirements = new Requirements { filter };
+            var group = new EaoElevatorGroupModel { EaoUnits = new[] { new EaoElevatorUnit { Requirements = requirements } } };
+            var ground = new FloorLevel(Guid.NewGuid(), 0.0, "Ground");
+            var roof = new FloorLevel(Guid.NewGuid(), 10.0, "Roof");
+
+            // The floor filter is the only requirement.
+            group.UpdateFloorsByBimFloors(new List<FloorLevel> { roof, ground });
+            Assert.Equal(new[] { "Ground", "Roof" }, filter.FloorLevels.Select(f => f.DESC));
+            Assert.Equal((ground.Id, roof.Id), (filter.BottomFloorLevelId, filter.TopFloorLevelId));
+
+            group.UpdateFloorsByBimFloors(new List<FloorLevel>());
+            Assert.Equal(2, filter.FloorLevels.Count);
         }
 
         [Fact]

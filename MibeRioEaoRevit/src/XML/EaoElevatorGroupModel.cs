@@ -252,7 +252,7 @@ namespace MibeRio.EaoRevit.XML
                 Requirements requirements = EaoUnits[i].Requirements;
                 if (requirements != null)
                 {
-                    for (int i2 = 0; i2 < requirements.Count - 1; i2++)
+                    for (int i2 = 0; i2 < requirements.Count; i2++)
                     {
                         MivoLia.DutyFilterBase dutyFilterBase = requirements[i2];
                         FloorLevelsDutyFilter filter1 = dutyFilterBase as FloorLevelsDutyFilter;
@@ -409,7 +409,8 @@ namespace MibeRio.EaoRevit.XML
 
         private static void UpdateFloorsByBimFloors(List<FloorLevel> revitFloors, FloorLevelsDutyFilter floorFilter)
         {
-            if (floorFilter.FloorLevels == null) return;
+            // With no levels there is nothing to match, so the floors stay as they are.
+            if (floorFilter.FloorLevels == null || revitFloors.Count == 0) return;
 
             bool floorsRemoved = false;
             // Removing from a list while enumerating it with foreach throws. So each removal
@@ -455,8 +456,7 @@ namespace MibeRio.EaoRevit.XML
             // as the bottom and top floors.
             OrderByPotZ(floorFilter.FloorLevels);
 
-            // This needs at least one floor. With an empty revitFloors, every floor has been
-            // removed above, and indexing [0] throws.
+            // This needs at least one floor; the loop above added one for each of the revitFloors.
             floorFilter.BottomFloorLevelId = floorFilter.FloorLevels[0].Id;
             floorFilter.TopFloorLevelId = floorFilter.FloorLevels[floorFilter.FloorLevels.Count - 1].Id;
         }
